@@ -1,0 +1,9 @@
+/// <summary>
+/// Base type for each outcome of a login step.
+/// </summary>
+internal abstract class AuthStepResult
+{
+	protected AuthStepResult()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Main body format of an IMailMessage.
+/// </summary>
+internal enum BodyFormat
+{
+	PlainText,
+	Html
+}

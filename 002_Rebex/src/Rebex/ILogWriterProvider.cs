@@ -1,0 +1,13 @@
+using System.Runtime.InteropServices;
+
+namespace Rebex
+{
+  /// <summary>
+  /// Supplies the ILogWriter that an object writes its log through.
+  /// </summary>
+  [ComVisible(false)]
+  public interface ILogWriterProvider
+  {
+    ILogWriter LogWriter { get; }
+  }
+}

@@ -1,0 +1,28 @@
+namespace Rebex.IO
+{
+  /// <summary>
+  /// Each number equals the Win32 system error code of the same name; keep them in step.
+  /// </summary>
+  internal enum Errors
+  {
+    ERROR_FILE_NOT_FOUND = 2,
+    ERROR_PATH_NOT_FOUND = 3,
+    ERROR_ACCESS_DENIED = 5,
+    ERROR_INVALID_HANDLE = 6,
+    ERROR_NO_MORE_FILES = 18, // 0x00000012
+    ERROR_SEEK = 25,
+    ERROR_WRITE_FAULT = 29,
+    ERROR_READ_FAULT = 30, // 0x0000001E
+    ERROR_SHARING_VIOLATION = 32, // 0x00000020
+    ERROR_HANDLE_DISK_FULL = 39, // 0x00000027
+    ERROR_FILE_EXISTS = 80, // 0x00000050
+    ERROR_INVALID_PARAMETER = 87, // 0x00000057
+    ERROR_OPEN_FAILED = 110, // 0x0000006E
+    ERROR_DISK_FULL = 112, // 0x00000070
+    ERROR_INVALID_NAME = 123, // 0x0000007B
+    ERROR_DIR_NOT_EMPTY = 145, // 0x00000091
+    ERROR_ALREADY_EXISTS = 183, // 0x000000B7
+    ERROR_FILENAME_EXCED_RANGE = 206, // 0x000000CE
+    ERROR_DIRECTORY = 267, // 0x0000010B
+  }
+}

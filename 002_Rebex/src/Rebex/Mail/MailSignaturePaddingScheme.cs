@@ -1,0 +1,15 @@
+using System.Runtime.InteropServices;
+
+namespace Rebex.Mail
+{
+  /// <summary>
+  /// Default is 0 and so the unset padding scheme.
+  /// </summary>
+  [ComVisible(false)]
+  public enum MailSignaturePaddingScheme
+  {
+    Default,
+    Pkcs1,
+    Pss,
+  }
+}

@@ -1,0 +1,7 @@
+namespace Rebex.Net.Tls13.RecordProtocol
+{
+    internal interface IWriteRecordStatistics
+    {
+        ulong WriteRecordsCount { get; }
+    }
+}

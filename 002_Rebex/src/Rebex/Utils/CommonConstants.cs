@@ -1,0 +1,6 @@
+namespace Rebex.Utils
+{
+    internal class CommonConstants
+    {
+    }
+}
