@@ -1,5 +1,9 @@
-/*----- Tls13ServerName.cs ----------------------------------------------------*/
 using System;
+using Rebex.Net.Tls13.CryptoServices.AeadCiphers;
+using Rebex.Net.Tls13.Utils;
+using Rebex.Utils;
+using Rebex.Net.Tls13.HandshakeProtocol.Extensions;
+/*----- Tls13ServerName.cs ----------------------------------------------------*/
 namespace Rebex.Net.Tls13.CryptoServices
 {
 	/// <summary>
@@ -68,10 +72,6 @@ namespace Rebex.Net.Tls13.CryptoServices
 	}
 }
 /*----- Tls13ServerAeadEntries.cs ---------------------------------------------*/
-using System;
-using Rebex.Net.Tls13.CryptoServices.AeadCiphers;
-using Rebex.Net.Tls13.Utils;
-using Rebex.Utils;
 namespace Rebex.Net.Tls13.CryptoServices
 {
 	/// <summary>
@@ -157,10 +157,6 @@ namespace Rebex.Net.Tls13.CryptoServices
 	}
 }
 /*----- Tls13ServerAeadIv.cs --------------------------------------------------*/
-using System;
-using Rebex.Net.Tls13.CryptoServices.AeadCiphers;
-using Rebex.Net.Tls13.Utils;
-using Rebex.Utils;
 namespace Rebex.Net.Tls13.CryptoServices
 {
 	/// <summary>
@@ -243,9 +239,6 @@ namespace Rebex.Net.Tls13.CryptoServices
 	}
 }
 /*----- TranscriptHashSignatureAlgorithmPair.cs -------------------------------*/
-using System;
-using Rebex.Net.Tls13.HandshakeProtocol.Extensions;
-using Rebex.Utils;
 namespace Rebex.Net.Tls13.CryptoServices
 {
 	internal class TranscriptHashSignatureAlgorithmPair

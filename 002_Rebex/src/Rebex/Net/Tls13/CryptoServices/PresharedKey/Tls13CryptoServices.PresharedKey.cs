@@ -1,7 +1,19 @@
-/*----- NewSessionTicketSnapshot.cs -------------------------------------------*/
 using System;
 using Rebex.Net.Tls13.PseudoRandomComputation;
 using Rebex.Utils;
+using Rebex.Net.Tls13.Utils;
+using System.Linq;
+using Rebex.Net.Tls13.CryptoServices.KeySchedule;
+using Rebex.Net.Tls13.CryptoServices.Extensions;
+using Rebex.Net.Tls13.CryptoServices.Utils;
+using Rebex.Net.Tls13.HandshakeProtocol;
+using Rebex.Net.Tls13.HandshakeProtocol.Extensions;
+using Rebex.Security.Cryptography;
+using Rebex;
+using Rebex.AsyncHelpers;
+using Rebex.Security.Certificates;
+using System.Collections.Generic;
+/*----- NewSessionTicketSnapshot.cs -------------------------------------------*/
 namespace Rebex.Net.Tls13.CryptoServices.PresharedKey
 {
 	/// <summary>
@@ -32,10 +44,6 @@ namespace Rebex.Net.Tls13.CryptoServices.PresharedKey
 	}
 }
 /*----- Tls13Psk.cs -----------------------------------------------------------*/
-using System;
-using Rebex.Net.Tls13.PseudoRandomComputation;
-using Rebex.Net.Tls13.Utils;
-using Rebex.Utils;
 namespace Rebex.Net.Tls13.CryptoServices.PresharedKey
 {
 	/// <summary>
@@ -105,17 +113,6 @@ namespace Rebex.Net.Tls13.CryptoServices.PresharedKey
 	}
 }
 /*----- Tls13PskBinderEntryService.cs -----------------------------------------*/
-using System;
-using System.Linq;
-using Rebex.Net.Tls13.CryptoServices.KeySchedule;
-using Rebex.Net.Tls13.CryptoServices.Extensions;
-using Rebex.Net.Tls13.CryptoServices.Utils;
-using Rebex.Net.Tls13.HandshakeProtocol;
-using Rebex.Net.Tls13.HandshakeProtocol.Extensions;
-using Rebex.Net.Tls13.PseudoRandomComputation;
-using Rebex.Net.Tls13.Utils;
-using Rebex.Security.Cryptography;
-using Rebex.Utils;
 namespace Rebex.Net.Tls13.CryptoServices.PresharedKey
 {
 	internal class PskBinderEntryService : IPskBinderEntryService, IDisposable
@@ -178,12 +175,6 @@ namespace Rebex.Net.Tls13.CryptoServices.PresharedKey
 	}
 }
 /*----- PskSessionTicket.cs ---------------------------------------------------*/
-using System;
-using Rebex;
-using Rebex.AsyncHelpers;
-using Rebex.Net.Tls13.Utils;
-using Rebex.Security.Certificates;
-using Rebex.Utils;
 namespace Rebex.Net.Tls13.CryptoServices.PresharedKey
 {
 	/// <summary>
@@ -351,15 +342,6 @@ namespace Rebex.Net.Tls13.CryptoServices.PresharedKey
 	}
 }
 /*----- Tls13PskSessionTicketService.cs ---------------------------------------*/
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using Rebex.Net.Tls13.CryptoServices.KeySchedule;
-using Rebex.Net.Tls13.CryptoServices.Extensions;
-using Rebex.Net.Tls13.PseudoRandomComputation;
-using Rebex.Net.Tls13.Utils;
-using Rebex.Security.Cryptography;
-using Rebex.Utils;
 namespace Rebex.Net.Tls13.CryptoServices.PresharedKey
 {
 	internal class PskSessionTicketService : IPskSessionTicketService, IDisposable
@@ -465,9 +447,6 @@ namespace Rebex.Net.Tls13.CryptoServices.PresharedKey
 	}
 }
 /*----- PskTicketWithKeySchedule.cs -------------------------------------------*/
-using System;
-using Rebex.Net.Tls13.CryptoServices.KeySchedule;
-using Rebex.Security.Cryptography;
 namespace Rebex.Net.Tls13.CryptoServices.PresharedKey
 {
 	/// <summary>
@@ -521,11 +500,6 @@ namespace Rebex.Net.Tls13.CryptoServices.PresharedKey
 	}
 }
 /*----- TlsOriginalSessionData.cs ---------------------------------------------*/
-using System;
-using Rebex.Security.Certificates;
-using Rebex.Security.Cryptography;
-using System.Linq;
-using Rebex.Utils;
 namespace Rebex.Net.Tls13.CryptoServices.PresharedKey
 {
 	/// <summary>

@@ -1,6 +1,11 @@
-/*----- AeadCipherHelper.cs ---------------------------------------------------*/
 using System;
 using Rebex.Utils;
+using Rebex.Net.Tls13.CryptoServices.KeySchedule;
+using Rebex.Net.Tls13.CryptoServices.Extensions;
+using Rebex.Net.Tls13.HandshakeProtocol;
+using Rebex.Net.Tls13.PseudoRandomComputation;
+using Rebex.Security.Cryptography;
+/*----- AeadCipherHelper.cs ---------------------------------------------------*/
 namespace Rebex.Net.Tls13.CryptoServices.Utils
 {
 	internal static class AeadCipherHelper
@@ -85,13 +90,6 @@ namespace Rebex.Net.Tls13.CryptoServices.Utils
 	}
 }
 /*----- CommonFinishedPskBinderEntryCalculations.cs ---------------------------*/
-using System;
-using Rebex.Net.Tls13.CryptoServices.KeySchedule;
-using Rebex.Net.Tls13.CryptoServices.Extensions;
-using Rebex.Net.Tls13.HandshakeProtocol;
-using Rebex.Net.Tls13.PseudoRandomComputation;
-using Rebex.Security.Cryptography;
-using Rebex.Utils;
 namespace Rebex.Net.Tls13.CryptoServices.Utils
 {
 	internal static class CommonFinishedPskBinderEntryCalculations
