@@ -21,6 +21,7 @@ namespace ObroVik.MSO {
 
 		#region SinkHelpers
 
+#if OTHER_HOSTS // other hosts' event sinks: nothing creates them; not built (see README)
 		#region Word EventSinkHelpers
 
 		#region WordApplicationEvents_SinkHelper
@@ -310,6 +311,7 @@ namespace ObroVik.MSO {
 		}
 		#endregion
 		#endregion
+#endif
 
 		#region BelraVel_SinkHelper
 		#region CommandBarsEvents_SinkHelper

@@ -410,6 +410,7 @@ namespace ObroVik.MSO
 			}
 		}
 
+#if OTHER_HOSTS // other hosts' event sinks: nothing creates them; not built (see README)
 		#region Data available to all sinks
 		/// <summary>
 		/// Common logic for the word-processor application event sinks. Subclasses supply only the
@@ -1116,5 +1117,6 @@ namespace ObroVik.MSO
 			}
 		}
 		#endregion
+#endif
 	}
 }

@@ -24,7 +24,7 @@ namespace ObroVik.MSO
 
         #region _OlApplicationEvents
         [ClassInterface(ClassInterfaceType.None)]
-        public class OlApplicationEvents_11_SinkHelper : OlApplicationEvents_BaseLogic, IOutlookApplicationEvents_11
+        public partial class OlApplicationEvents_11_SinkHelper : OlApplicationEvents_BaseLogic, IOutlookApplicationEvents_11
         {
             #region _ApplicationEvents_11 Members
 
@@ -1085,7 +1085,7 @@ namespace ObroVik.MSO
 
         #region _OlInspectorsEvents
         [ClassInterface(ClassInterfaceType.None)]
-        public class OlInspectorsEvents_SinkHelper : IInspectorsEvents, IDisposable
+        public partial class OlInspectorsEvents_SinkHelper : IInspectorsEvents, IDisposable
         {
             private bool disposed = false;
             private IConnectionPoint m_oConnectionPoint = null;

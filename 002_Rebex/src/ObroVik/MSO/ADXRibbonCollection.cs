@@ -334,6 +334,7 @@ namespace ObroVik.MSO
     }
     #endregion
 
+#if OTHER_HOSTS // the spreadsheet host's function descriptors: not built (see README)
     #region ADXExcelFunctionDescriptors
     /// <summary>
     /// Represents a collection of the ADXExcelFunctionDescriptor.
@@ -509,6 +510,7 @@ namespace ObroVik.MSO
         }
     }
     #endregion
+#endif
 
 
 }

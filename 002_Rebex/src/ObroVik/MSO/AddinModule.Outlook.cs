@@ -806,6 +806,7 @@ public class OlNameSpaceEvents_SinkHelper : INameSpaceEvents, IDisposable {
 }
 #endregion
 
+#if OTHER_HOSTS // other hosts' event sinks: nothing creates them; not built (see README)
 #region ADXAddinModule.ExcelApplicationEvents_SinkHelper
 // helps to connect to Excel Application events
 [ClassInterface(ClassInterfaceType.None)]
@@ -917,6 +918,7 @@ public partial class ExcelApplicationEvents_SinkHelper : IExcelApplicationEvents
 	}
 }
 #endregion
+#endif
 
 }
 #endregion ADXAddinModule
