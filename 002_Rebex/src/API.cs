@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
+using RalviRio.Common.WorkerFramework;
 
 [JsonObject(MemberSerialization.OptIn)]
 internal sealed class MessageSearchRequest

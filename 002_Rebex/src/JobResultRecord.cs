@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using RalviRio.Common;
+using RalviRio.Common.WorkerFramework;
 
 internal sealed class JobResultRecord
 {

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Threading;
+using RalviRio.Common.WorkerFramework;
 
 /// <summary>
 /// Base class for operations that run on a separate thread and report progress, status and results.

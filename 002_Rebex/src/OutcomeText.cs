@@ -1,4 +1,5 @@
 using RalviRio.Common;
+using RalviRio.Common.WorkerFramework;
 
 /// <summary>
 /// Provides formatting methods for the WorkerOutcome class.

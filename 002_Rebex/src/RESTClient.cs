@@ -15,7 +15,7 @@ internal sealed class SessionStateRecord
 	[Newtonsoft.Json.JsonConverter(typeof(DateIntervalJsonConverter))]
 	public OpenIdLoginState State { get; set; }
 
-	[Newtonsoft.Json.JsonConverter(typeof(BinaryStringConverter))]
+	[Newtonsoft.Json.JsonConverter(typeof(MSBinaryStringConverter))]
 	public MSBinaryString? SessionID { get; set; }
 
 	public string UserName { get; set; }

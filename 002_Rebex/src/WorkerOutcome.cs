@@ -1,4 +1,5 @@
 using System;
+using RalviRio.Common.WorkerFramework;
 
 /// <summary>
 /// Stores information about the result of a finished operation.

@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Bson;
 
 using RalviRio.Core;
+using RalviRio.Common.WorkerFramework;
 
 /// <summary>
 /// Only members marked with JsonProperty are written, so a new property stays out of both binary

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using RalviRio.Common;
 using RalviRio.Common.Types;
+using RalviRio.Common.WorkerFramework;
 
 internal sealed class WorkerResult
 {

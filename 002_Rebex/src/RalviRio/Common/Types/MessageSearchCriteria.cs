@@ -12,7 +12,7 @@ namespace RalviRio.Common.Types
 		{
 		}
 
-		public MessageSearchCriteria(CriteriaSnapshot criteria)
+		public MessageSearchCriteria(MessageSearchRequest criteria)
 		{
 			this.Query = criteria.Query;
 			this.QueryAttachmentContents = criteria.QueryAttachmentContents;
@@ -22,14 +22,14 @@ namespace RalviRio.Common.Types
 			this.QuerySubject = criteria.QuerySubject;
 			this.From = criteria.From;
 			this.To = criteria.To;
-			this.DateRange = DateRangeConverter.Convert(criteria.DateRange);
+			this.DateRange = DateRangeHelper.Convert(criteria.DateRange);
 			// A missing date becomes DateTime.MinValue rather than null, since the range fields
 			// here are not nullable.
 			this.DateRangeFrom = criteria.DateRangeFrom.GetValueOrDefault(DateTime.MinValue);
 			this.DateRangeTo = criteria.DateRangeTo.GetValueOrDefault(DateTime.MinValue);
 			this.DateInterval = criteria.DateInterval;
 			this.IntervalCount = criteria.IntervalCount;
-			this.ArchiveDateRange = DateRangeConverter.Convert(criteria.ArchiveDateRange);
+			this.ArchiveDateRange = DateRangeHelper.Convert(criteria.ArchiveDateRange);
 			this.ArchiveDateRangeFrom = criteria.ArchiveDateRangeFrom.GetValueOrDefault(DateTime.MinValue);
 			this.ArchiveDateRangeTo = criteria.ArchiveDateRangeTo.GetValueOrDefault(DateTime.MinValue);
 			this.ArchiveDateInterval = criteria.ArchiveDateInterval;

@@ -4,7 +4,7 @@ namespace RalviRio.Common.WorkerFramework
   /// None (0) is the default of an unset result. Values are explicit, so reordering lines does not
   /// renumber them.
   /// </summary>
-  public enum ManagedWorkerResultType
+  public enum WorkerResultStatus
   {
     [StringValue("none")]
     None = 0,

@@ -1,0 +1,45 @@
+using System;
+using System.Globalization;
+using Newtonsoft.Json;
+
+/// <summary>
+/// Writes a UTC time as ISO 8601 text with a "Z" ("2020-05-06T07:08:09.0000000Z") and reads such
+/// text back as a UTC time. A local time is turned into UTC first; an unspecified one is taken as UTC.
+/// </summary>
+internal sealed class DateTimeConverter : JsonConverter {
+
+	public override bool CanConvert(Type objectType) {
+		return objectType == typeof(DateTime) || objectType == typeof(DateTime?);
+	}
+
+	public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) {
+		if (value == null) {
+			writer.WriteNull();
+			return;
+		}
+		var time = (DateTime)value;
+		if (time.Kind == DateTimeKind.Local) {
+			time = time.ToUniversalTime();
+		}
+		writer.WriteValue(DateTime.SpecifyKind(time, DateTimeKind.Utc).ToString("o", CultureInfo.InvariantCulture));
+	}
+
+	public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer) {
+		if (reader.TokenType == JsonToken.Null) {
+			if (objectType == typeof(DateTime?)) {
+				return null;
+			}
+			throw new JsonSerializationException("Cannot convert null to DateTime.");
+		}
+		if (reader.TokenType == JsonToken.Date) {
+			// The reader has parsed the text itself already.
+			var parsed = (DateTime)reader.Value;
+			return parsed.Kind == DateTimeKind.Local ? parsed.ToUniversalTime() : DateTime.SpecifyKind(parsed, DateTimeKind.Utc);
+		}
+		if (reader.TokenType != JsonToken.String) {
+			throw new JsonSerializationException("Unexpected token " + reader.TokenType + " for a date.");
+		}
+		return DateTime.Parse((string)reader.Value, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal);
+	}
+
+}
