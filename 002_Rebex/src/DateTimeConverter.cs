@@ -17,11 +17,17 @@ internal sealed class DateTimeConverter : JsonConverter {
 			writer.WriteNull();
 			return;
 		}
-		var time = (DateTime)value;
+		writer.WriteValue(SerializeDateISO((DateTime)value));
+	}
+
+	/// <summary>
+	/// The ISO 8601 text of a time in UTC, for example "2020-05-06T07:08:09.0000000Z".
+	/// </summary>
+	public static string SerializeDateISO(DateTime time) {
 		if (time.Kind == DateTimeKind.Local) {
 			time = time.ToUniversalTime();
 		}
-		writer.WriteValue(DateTime.SpecifyKind(time, DateTimeKind.Utc).ToString("o", CultureInfo.InvariantCulture));
+		return DateTime.SpecifyKind(time, DateTimeKind.Utc).ToString("o", CultureInfo.InvariantCulture);
 	}
 
 	public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer) {

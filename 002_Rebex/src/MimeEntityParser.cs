@@ -15,7 +15,7 @@ internal static class MimeEntityParser
     /// </summary>
     private static readonly int MaxLineLength = 1024;
     private static readonly byte[] XRalviRioDash = ArchiveConstants.Encoding.GetBytes("X-RalviRio-");
-    private static readonly byte[] XRalviRioGatewayDash = ArchiveConstants.Encoding.GetBytes(MailHeaders.GatewayHeaderPrefix);
+    private static readonly byte[] XRalviRioGatewayDash = ArchiveConstants.Encoding.GetBytes(RalviRio.Common.Mime.Header.RalviRioGatewayMailAttributePrefix);
     private static readonly byte[] CRBytes = new byte[] { (byte)'\r' };
     private static readonly byte[] LFBytes = new byte[] { (byte)'\n' };
     private static readonly byte[] CRLFBytes = new byte[] { (byte)'\r', (byte)'\n' };

@@ -45,7 +45,7 @@ internal sealed class MimeEntity2 : IDisposable, IComparable<MimeEntity2>
     [NonSerialized]
     private Rebex.Mime.MimeEntity headerRX;
     [NonSerialized]
-    private MailHeaders headerMS;
+    private Header headerMS;
     [NonSerialized]
     private Dictionary<string /*field-name*/, object> headerFields = new System.Collections.Generic.Dictionary<string /*field-name*/, object>();
 
@@ -214,7 +214,7 @@ internal sealed class MimeEntity2 : IDisposable, IComparable<MimeEntity2>
     /// <summary>
     /// Gets header fields
     /// </summary>
-    private MailHeaders HeaderMS
+    private Header HeaderMS
     {
         get
         {
@@ -222,7 +222,7 @@ internal sealed class MimeEntity2 : IDisposable, IComparable<MimeEntity2>
             {
                 // A second, independent header view parsed from the same string; GetAddressList
                 // and GetRawFieldValue read raw field values from here, not from HeaderRX.
-                this.headerMS = MailHeaders.FromString(this.headerString ?? String.Empty);
+                this.headerMS = Header.Parse(this.headerString ?? String.Empty);
             }
             return this.headerMS;
         }

@@ -2,7 +2,7 @@
 
 internal static class NdrTypeDetector
 {
-    public static NdrType DetectNDRType(MailHeaders header)
+    public static NdrType DetectNDRType(RalviRio.Common.Mime.Header header)
     {
         // The header's presence decides the result: a missing header means no NDR. Only an empty
         // value counts as an Exchange NDR, and any other value is logged and treated as no NDR.

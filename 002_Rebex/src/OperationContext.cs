@@ -3,9 +3,9 @@ internal static class OperationContext {
         /// <summary>
         /// Restored on dispose, so nested Attach calls unwind in reverse order.
         /// </summary>
-        private oz _oldContext;
+        private IBackgroundTask _oldContext;
 
-        internal ContextScope(oz oldContext ) {
+        internal ContextScope(IBackgroundTask oldContext ) {
             _oldContext = oldContext;
         }
 
@@ -19,7 +19,7 @@ internal static class OperationContext {
     /// others.
     /// </summary>
     [System.ThreadStatic]
-    private static oz _current;
+    private static IBackgroundTask _current;
 
     public static void SafeToCancel() {
         if( _current != null ) {
@@ -30,7 +30,7 @@ internal static class OperationContext {
     /// <summary>
     /// Dispose the returned scope on the same thread to restore the previous context.
     /// </summary>
-    public static System.IDisposable Attach( oz context ) {
+    public static System.IDisposable Attach( IBackgroundTask context ) {
         ContextScope oldContext = new ContextScope( _current );
         _current = context;
         return oldContext;

@@ -7,7 +7,6 @@ using RalviRio.Common.Mail;
 using RalviRio.Common.IO;
 using RalviRio.Common.Security;
 using RalviRio.Common.Text;
-using RalviRio.Common.Globalization;
 
 namespace RalviRio.Common.Mime
 {
@@ -15,7 +14,7 @@ namespace RalviRio.Common.Mime
 	/// Keeps the raw header lines in their original order, including folded continuation lines, so
 	/// that ToString reproduces the header line by line.
 	/// </summary>
-	public sealed class Header
+	internal sealed class Header
 	{
 		private List<string> _lines = new List<string>();
 
