@@ -7,7 +7,7 @@ namespace RalviRio.Common {
     // To add or remove a member, edit your .ResX file then rerun ResGen
     // with the /str option, or rebuild your VS project.
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "2.0.0.0")]
-    internal sealed class StringResources {
+    internal sealed class SR {
         
         /// <summary>
         /// Keyed access to the same resource set; every typed member of StringResources is a thin
@@ -22,7 +22,7 @@ namespace RalviRio.Common {
             /// every lookup fails with MissingManifestResourceException. That happens on the first
             /// lookup, not when the type loads, because the manager reads resources lazily.
             /// </summary>
-            private static global::System.Resources.ResourceManager resourceManager = new global::System.Resources.ResourceManager("RalviRio.Common.SR", typeof(StringResources).Assembly);
+            private static global::System.Resources.ResourceManager resourceManager = new global::System.Resources.ResourceManager("RalviRio.Common.SR", typeof(SR).Assembly);
             
             /// <summary>
             /// Null means no override, so lookups follow each calling thread's CurrentUICulture.
