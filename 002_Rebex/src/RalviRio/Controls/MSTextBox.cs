@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using RalviRio.Core;
 
 namespace RalviRio.Controls {
 
@@ -71,7 +72,7 @@ namespace RalviRio.Controls {
         /// later, so the properties can be set at any time.
         /// </summary>
         private void InternalSetCueBanner() {
-            if (IsHandleCreated) {
+            if (IsHandleCreated && Win32.IsWindows) {
                 // wParam 1 keeps the banner visible while the control has focus. A null banner is
                 // sent as "", which clears it.
                 Win32.SendMessage(Handle, Win32.EM_SETCUEBANNER, _cueBannerShowWhenFocused ? new IntPtr(1) : IntPtr.Zero, _cueBanner ?? String.Empty);
@@ -79,7 +80,7 @@ namespace RalviRio.Controls {
         }
 
         private void InternalMaybeRemoveMultilineMargins() {
-            if (_multilineMarginsRemoved) {
+            if (_multilineMarginsRemoved && Win32.IsWindows) {
                 Win32.SendMessage(Handle, Win32.EM_SETMARGINS, Win32.EC_LEFTMARGIN | Win32.EC_RIGHTMARGIN, 0);
             }
         }
@@ -113,6 +114,12 @@ namespace RalviRio.Controls {
         #endregion
 
         private static class Win32 {
+
+            /// <summary>
+            /// Cue banners and margins are messages of the Windows edit control; elsewhere
+            /// (Mono on Linux) there is no user32 to send them to.
+            /// </summary>
+            internal static readonly bool IsWindows = Environment.OSVersion.Platform == PlatformID.Win32NT;
 
             internal const int EM_SETCUEBANNER = 0x1501;
             internal const int EM_SETMARGINS = 0x00D3;
