@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using System.Web;
 using System.Windows.Forms;
+using RalviRio.Common;
 using RalviRio.Common.Interfaces;
 using RalviRio.Common.Progress;
 using RalviRio.Core;

@@ -2,6 +2,7 @@ namespace RalviRio.OutlookAddin3
 {
     using System;
     using Microsoft.Win32;
+    using RalviRio.Core;
 
     /// <summary>
     /// Administrator settings read from the current user's policy key. PoliciesEnabled is true

@@ -154,7 +154,10 @@ namespace RalviRio.OutlookAddin3
                 AddinImageLists images = new AddinImageLists();
                 ImageList imageList16x16 = images.imageList16x16;
                 ImageList imageList32x32 = images.imageList32x32;
-                int outlookVersion = new Version(Process.GetCurrentProcess().MainModule.FileVersionInfo.FileVersion).Major;
+                // A managed host under Mono has the runtime as main module, whose file version is
+                // null; the host program is then the entry assembly.
+                int outlookVersion = new Version(Process.GetCurrentProcess().MainModule.FileVersionInfo.FileVersion
+                    ?? FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetEntryAssembly().Location).FileVersion).Major;
 
                 //
                 // _IMPORTANT_
@@ -571,12 +574,13 @@ namespace RalviRio.OutlookAddin3
         /// instance containing the event data.</param>
         private void AddinModule_AddinInitialize(object sender, EventArgs e)
         {
-            // The current process is Outlook, so the main module's file version is the Outlook
-            // version. For example, a file version of 16.0.x gives Major 16.
+            // The current process is Outlook, so the main module is the Outlook executable. The
+            // version is the host's, as the framework read it from the application object
+            // (e.g. "16.0.0.0" gives Major 16).
             var processModule = Process.GetCurrentProcess().MainModule;
 
             _outlookExecutablePath = processModule.FileName;
-            _outlookVersion = new Version(processModule.FileVersionInfo.FileVersion);
+            _outlookVersion = new Version(HostVersion);
 
             // The add-in core is built only once Office initializes the add-in. Subscribing before
             // Initialize means no page-shown notification raised during initialization is missed.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
 using System.Windows.Forms;
+using RalviRio.Common;
 using RalviRio.Common.Progress;
 using RalviRio.Controls;
 using RalviRio.Core;
