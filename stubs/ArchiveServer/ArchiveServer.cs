@@ -14,7 +14,7 @@ using Newtonsoft.Json.Linq;
 
 namespace ArchiveServer
 {
-	internal sealed class ArchiveHttpServer : IDisposable
+	public sealed class ArchiveHttpServer : IDisposable
 	{
 		private const int SessionExpiredStatus = 440;
 		private const int AuthenticationSourceInternal = 1;

@@ -8,7 +8,7 @@ using System.Security.Cryptography;
 
 namespace ArchiveServer
 {
-	internal sealed class ArchiveUser
+	public sealed class ArchiveUser
 	{
 		public string Name;
 		public string Password;
@@ -17,7 +17,7 @@ namespace ArchiveServer
 		public DateTime NextAllowedLogin;
 	}
 
-	internal sealed class ArchiveSession
+	public sealed class ArchiveSession
 	{
 		public string Id;
 		public ArchiveUser User;
@@ -25,14 +25,14 @@ namespace ArchiveServer
 		public bool MfaPending;
 	}
 
-	internal enum SessionState
+	public enum SessionState
 	{
 		Valid,
 		Unknown,
 		Expired,
 	}
 
-	internal sealed class UserStore
+	public sealed class UserStore
 	{
 		private readonly Dictionary<string, ArchiveUser> users = new Dictionary<string, ArchiveUser>(StringComparer.OrdinalIgnoreCase);
 		private readonly Dictionary<string, ArchiveSession> sessions = new Dictionary<string, ArchiveSession>();
