@@ -17,7 +17,7 @@ namespace ArchiveServer
 			int port = int.Parse(Setting(args, "--port", "ARCHIVE_SERVER_PORT", "8086"));
 			string users = Setting(args, "--users", "ARCHIVE_SERVER_USERS", Path.Combine(baseDir, "users.txt"));
 			string messages = Setting(args, "--messages", "ARCHIVE_SERVER_MESSAGES", Path.Combine(baseDir, "messages"));
-			int minutes = int.Parse(Setting(args, "--session-minutes", "ARCHIVE_SERVER_SESSION_MINUTES", "20"));
+			double minutes = double.Parse(Setting(args, "--session-minutes", "ARCHIVE_SERVER_SESSION_MINUTES", "20"), System.Globalization.CultureInfo.InvariantCulture);
 
 			using (var server = new ArchiveHttpServer(port, UserStore.Load(users), messages, TimeSpan.FromMinutes(minutes)))
 			{
