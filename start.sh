@@ -2,11 +2,11 @@
 # Starts the add-in the way it runs on this machine: builds if needed, starts the archive server
 # stand-in (stubs/ArchiveServer) with the sample users and messages, then the Outlook stand-in
 # (stubs/OutlookHost) that loads the add-in, under xvfb-run (or on $DISPLAY when set).
-# The server stops when the Outlook stand-in closes. Port: ARCHIVE_SERVER_PORT (default 8086).
+# The server stops when the Outlook stand-in closes. Port: ARCHIVE_SERVER_PORT (default 8462).
 set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
-port="${ARCHIVE_SERVER_PORT:-8086}"
+port="${ARCHIVE_SERVER_PORT:-8462}"
 server=stubs/ArchiveServer/bin/Debug/net48/ArchiveServer.exe
 host=stubs/OutlookHost/bin/Debug/net48/OutlookHost.exe
 

@@ -1,7 +1,7 @@
 // Stands in for the e-mail archive server's HTTP interface as the Outlook add-in uses it:
 // authentication sessions (/outlook-auth), password log-in (/outlook-signin/) and second factor
-// (/outlook-signin/mfaunlock), keep-alive, message download from a folder of .eml files named
-// "{gid}-{mid}.eml", the help address, and the archive pages (/outlook-go-2/, /outlook-go/).
+// (/outlook-signin/mfaunlock), Windows log-in refused, keep-alive, message download from a folder
+// of .eml files named "{gid}-{mid}.eml", the help address, the archive pages (/outlook-go-2/ ...).
 // The session travels in the cookie MWA_SID; 401 means no such session, 440 an expired one.
 using System;
 using System.Collections.Generic;
@@ -89,6 +89,11 @@ namespace ArchiveServer
 				else if (path.TrimEnd('/') == "/outlook-signin" && request.HttpMethod == "POST")
 				{
 					LogIn(request, response);
+				}
+				else if (path == "/outlook-signin/windows/")
+				{
+					// This server keeps its own users only.
+					Text(response, 403, "Windows authentication is not enabled on this server.");
 				}
 				else if (path == "/outlook-signin/mfaunlock" && request.HttpMethod == "POST")
 				{

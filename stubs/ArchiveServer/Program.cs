@@ -1,6 +1,6 @@
 // Stands in for the e-mail archive server the add-in talks to. Starts the replacement server
 // (ArchiveServer.cs) with its settings and runs until Enter is pressed or the process is ended.
-// Settings: --port N (or env ARCHIVE_SERVER_PORT, default 8086), --users FILE (default users.txt
+// Settings: --port N (or env ARCHIVE_SERVER_PORT, default 8462), --users FILE (default users.txt
 // beside the program), --messages DIR (default messages/ beside the program), --session-minutes N
 // (or env ARCHIVE_SERVER_SESSION_MINUTES, default 20).
 using System;
@@ -14,7 +14,7 @@ namespace ArchiveServer
 		private static int Main(string[] args)
 		{
 			string baseDir = AppDomain.CurrentDomain.BaseDirectory;
-			int port = int.Parse(Setting(args, "--port", "ARCHIVE_SERVER_PORT", "8086"));
+			int port = int.Parse(Setting(args, "--port", "ARCHIVE_SERVER_PORT", "8462"));
 			string users = Setting(args, "--users", "ARCHIVE_SERVER_USERS", Path.Combine(baseDir, "users.txt"));
 			string messages = Setting(args, "--messages", "ARCHIVE_SERVER_MESSAGES", Path.Combine(baseDir, "messages"));
 			double minutes = double.Parse(Setting(args, "--session-minutes", "ARCHIVE_SERVER_SESSION_MINUTES", "20"), System.Globalization.CultureInfo.InvariantCulture);
