@@ -99,7 +99,9 @@ namespace ObroVik.MSO {
 	}
 
 	[ComVisible(false)]
+#if OTHER_HOSTS // another host's event: not built (see README)
 	public delegate void ADXFrontPageBeforeWebPublish_EventHandler(object sender, ADXFrontPageBeforeWebPublishEventArgs e);
+#endif
 
 	[ComVisible(false)]
 	public delegate void ADXHostAction_EventHandler(object sender, ADXHostActionEventArgs e);
@@ -427,7 +429,9 @@ namespace ObroVik.MSO {
 	public delegate void ADXMsfBeforeDragOver_EventHandler(object sender, object cancel, object data, float x, float y, ADXDragState dragState, object effect, short shift);
 
 	[ComVisible(false)]
+#if OTHER_HOSTS // another host's event: not built (see README)
 	public delegate void ADXMsfBeforeDropOrPaste_EventHandler(object sender, object cancel, ADXAction action, object data, float x, float y, object effect, short shift);
+#endif
 
 	[ComVisible(false)]
 	public delegate void ADXMsfDblClick_EventHandler(object sender, object cancel);
@@ -798,7 +802,9 @@ namespace ObroVik.MSO {
 	}
 
 	[ComVisible(false)]
+#if OTHER_HOSTS // another host's event: not built (see README)
 	public delegate void ADXPowerPointPresentationBeforeClose_EventHandler(object sender, ADXPowerPointPresentationBeforeCloseEventArgs e);
+#endif
 
 	[ComVisible(false)]
 	public delegate void ADXPowerPointPresentationCloseFinal_EventHandler(object sender, object presentation);
@@ -810,10 +816,14 @@ namespace ObroVik.MSO {
 	public delegate void ADXPowerPointProtectedViewWindowActivate_EventHandler(object sender, object protectedViewWindow);
 
 	[ComVisible(false)]
+#if OTHER_HOSTS // another host's event: not built (see README)
 	public delegate void ADXPowerPointProtectedViewWindowBeforeClose_EventHandler(object sender, ADXPowerPointProtectedViewWindowBeforeCloseEventArgs e);
+#endif
 
 	[ComVisible(false)]
+#if OTHER_HOSTS // another host's event: not built (see README)
 	public delegate void ADXPowerPointProtectedViewWindowBeforeEdit_EventHandler(object sender, ADXPowerPointProtectedViewWindowBeforeEditEventArgs e);
+#endif
 
 	[ComVisible(false)]
 	public delegate void ADXPowerPointProtectedViewWindowDeactivate_EventHandler(object sender, object protectedViewWindow);
@@ -828,7 +838,9 @@ namespace ObroVik.MSO {
 	public delegate void ADXPowerPointSlideShow_EventHandler(object sender, object window);
 
 	[ComVisible(false)]
+#if OTHER_HOSTS // another host's event: not built (see README)
 	public delegate void ADXProjectAfterCubeBuilt_EventHandler(object sender, ADXProjectAfterCubeBuiltEventArgs e);
+#endif
 
 	/// <summary>
 	/// The parameter name assigment is part of the public signature. Renaming it would break
@@ -849,13 +861,17 @@ namespace ObroVik.MSO {
 	/// events.
 	/// </summary>
 	[ComVisible(false)]
+#if OTHER_HOSTS // another host's event: not built (see README)
 	public delegate void ADXProjectBeforeClearBaseline_EventHandler(object sender, object project, bool interim, ADXBaselines bl, ADXSaveBaselineTo interimFrom, bool allTasks, object info);
+#endif
 
 	[ComVisible(false)]
 	public delegate void ADXProjectBeforeClose_EventHandler(object sender, object info);
 
 	[ComVisible(false)]
+#if OTHER_HOSTS // another host's event: not built (see README)
 	public delegate void ADXProjectBeforePublish_EventHandler(object sender, ADXProjectBeforePublishEventArgs e);
+#endif
 
 	[ComVisible(false)]
 	public delegate void ADXProjectBeforeResourceChange2_EventHandler(object sender, object res, ADXField field, object newVal, object Info);
@@ -864,7 +880,9 @@ namespace ObroVik.MSO {
 	public delegate void ADXProjectBeforeSave2_EventHandler(object sender, object project, bool saveAsUi, object info);
 
 	[ComVisible(false)]
+#if OTHER_HOSTS // another host's event: not built (see README)
 	public delegate void ADXProjectBeforeSaveBaseline_EventHandler(object sender, object project, bool interim, ADXBaselines bl, ADXSaveBaselineFrom interimCopy, ADXSaveBaselineTo interimInto, bool allTasks, bool rollupToSummaryTasks, bool rollupFromSubtasks, object Info);
+#endif
 
 	[ComVisible(false)]
 	public delegate void ADXProjectBeforeTaskChange2_EventHandler(object sender, object task, ADXField field, object newVal, object info);
@@ -885,10 +903,14 @@ namespace ObroVik.MSO {
 	public delegate void ADXProjectJobStart_EventHandler(object sender, string name, string projGuid, string jobGuid, int jobType, int lResult);
 
 	[ComVisible(false)]
+#if OTHER_HOSTS // another host's event: not built (see README)
 	public delegate void ADXProjectLoadWebPage_EventHandler(object sender, ADXProjectLoadWebPageEventArgs e);
+#endif
 
 	[ComVisible(false)]
+#if OTHER_HOSTS // another host's event: not built (see README)
 	public delegate void ADXProjectLoadWebPane_EventHandler(object sender, ADXProjectLoadWebPaneEventArgs e);
+#endif
 
 	[ComVisible(false)]
 	public delegate void ADXProjectNew_EventHandler(object sender, object project, int id);
@@ -946,10 +968,14 @@ namespace ObroVik.MSO {
 	}
 
 	[ComVisible(false)]
+#if OTHER_HOSTS // another host's event: not built (see README)
 	public delegate void ADXPublisherBeforeMerge_EventHandler(object sender, ADXPublisherBeforeMergeEventArgs e);
+#endif
 
 	[ComVisible(false)]
+#if OTHER_HOSTS // another host's event: not built (see README)
 	public delegate void ADXPublisherGenerateBarcode_EventHandler(object sender, ADXPublisherGenerateBarcodeEventArgs e);
+#endif
 
 	[ComVisible(false)]
 	public delegate void ADXPublisherWizardStateChange_EventHandler(object sender, object document, int fromState);
