@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 using RalviRio.Common.QualityAssurance;
 using RalviRio.Core;
+using RalviRio.Common.Types;
 
 internal static class ExceptionReport
 {
