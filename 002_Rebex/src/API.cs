@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
 using RalviRio.Common.WorkerFramework;
+using RalviRio.Core;
 
 [JsonObject(MemberSerialization.OptIn)]
 internal sealed class MessageSearchRequest

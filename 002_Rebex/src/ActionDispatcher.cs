@@ -1,3 +1,4 @@
+using RalviRio.Core;
 /// <summary>
 /// Runs every action on one dedicated worker thread, one at a time, and blocks the caller until it
 /// finishes.

@@ -1,3 +1,4 @@
+using RalviRio.Core;
 /// <summary>
 /// Caches objects per owner and key with reference counts; unreferenced ones are disposed once the
 /// table grows past bestSize or when maintenance asks for it.

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
+using RalviRio.Core;
 
 /// <summary>
 /// Provides an abstraction for a fast, alpha-translucency supporting bitmap suitable for use in a System.Drawing.Graphics context.

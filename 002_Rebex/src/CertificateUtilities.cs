@@ -10,6 +10,7 @@ using RalviRio.Common.Extensions;
 using RalviRio.Common.Interfaces;
 using Rebex.Security.Cryptography.Pkcs;
 using Rebex.Security.Certificates;        
+using RalviRio.Core;
 
 /// <summary>
 /// Helpers for finding, creating, installing, picking and removing server certificates in the local

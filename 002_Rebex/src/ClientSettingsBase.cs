@@ -1,5 +1,6 @@
 using Microsoft.Win32;
 using System;
+using RalviRio.Core;
 
 /// <summary>
 /// A settings provider for storing client-specific settings in the registry.

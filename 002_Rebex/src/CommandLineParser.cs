@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.RegularExpressions;
+using RalviRio.Core;
 
 ///<summary>
 /// Provides static helper methods for the handling of command line arguments

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using RalviRio.Core;
 
 internal sealed class ContainerFile : IDisposable
 {

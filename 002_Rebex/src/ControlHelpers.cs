@@ -5,6 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 using RalviRio.Common;
+using RalviRio.Core;
 
 /// <summary>
 /// Provides static helper methods that perform typical GUI related task.

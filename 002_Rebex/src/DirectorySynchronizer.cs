@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using RalviRio.Common;
+using RalviRio.Core;
 
 internal static class DirectorySynchronizer
 {

@@ -1,3 +1,5 @@
+using RalviRio.Core;
+using RalviRio.Common.Types;
 internal static class EventLogWriter {
     private static string LogAppName {
         get {

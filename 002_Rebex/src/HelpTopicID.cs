@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Web;
+using RalviRio.Common.Types;
 
 internal static class HelpRouter
 {

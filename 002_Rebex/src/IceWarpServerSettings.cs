@@ -1,5 +1,6 @@
 using RalviRio.Common.Types;
 using Newtonsoft.Json;
+using RalviRio.Core;
 
 /// <summary>
 /// IceWarp server settings. It has no protocol field, so only the certificate-error flag decides

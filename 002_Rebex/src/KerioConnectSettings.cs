@@ -1,6 +1,7 @@
 using RalviRio.Common.Types;
 using Newtonsoft.Json;
 using System;
+using RalviRio.Core;
 
 /// <summary>
 /// Kerio Connect settings. Besides the directory server, an optional IMAP host is kept, and it

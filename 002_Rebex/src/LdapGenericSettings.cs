@@ -1,6 +1,7 @@
 using RalviRio.Common.Types;
 using Newtonsoft.Json;
 using System;
+using RalviRio.Core;
 
 /// <summary>
 /// Generic LDAP directory settings. Reads and writes the flat "public.ldap.generic.*" keys and is

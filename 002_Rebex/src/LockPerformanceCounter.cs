@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Security.Permissions;
+using RalviRio.Common.Types;
 
 /// <summary>
 /// Generic implementation for the tracking of a performance counter value.

@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using RalviRio.Common.Types;
+using RalviRio.Core;
 
 /// <summary>
 /// Dispose releases only the MIME entity; the archive info and message are just dropped. After

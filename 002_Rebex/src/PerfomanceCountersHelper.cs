@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Security.Principal;
 using System.Security.Permissions;
+using RalviRio.Common.Types;
 
 internal static class PerfomanceCountersHelper
 {

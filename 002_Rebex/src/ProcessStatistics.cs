@@ -1,6 +1,7 @@
 using System;
 using Newtonsoft.Json;
 using ProcessUniqueID = System.String;
+using RalviRio.Core;
 
 [JsonObject(MemberSerialization.OptIn)]
 internal sealed class ProcessStatistics

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using RalviRio.Core;
 
 internal sealed class PropertyBag : PersistentSettings
 {

@@ -3,6 +3,7 @@ using RalviRio.Core;
 using System;
 using System.Collections.Specialized;
 using System.Threading;
+using RalviRio.Common.Types;
 
 /// <summary>
 /// Builds URLs for the vendor sites; each builder belongs to one call chain, and a later call for

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using RalviRio.Common.Types;
 using Newtonsoft.Json;
+using RalviRio.Core;
 
 internal sealed class RetentionPolicyList : List<RetentionPolicy>
 {

@@ -1,6 +1,7 @@
 using System;
 
 using Newtonsoft.Json;
+using RalviRio.Core;
 
 /// <summary>
 /// Mail-server settings read and written as JSON under the property names below.

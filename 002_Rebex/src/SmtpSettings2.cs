@@ -4,6 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using RalviRio.Common;
 using Newtonsoft.Json;
+using RalviRio.Core;
 
 [JsonObject(MemberSerialization.OptIn)]
 internal sealed class SmtpSettings2 : SmtpSettings

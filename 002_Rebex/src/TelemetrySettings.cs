@@ -2,6 +2,7 @@ using RalviRio.Common;
 using RalviRio.Common.Types;
 using Microsoft.Win32;
 using System;
+using RalviRio.Core;
 
 [NotServiceProviderAttribute]
 [AnyProductAttribute(In = SettingLocation.PropertySet)]

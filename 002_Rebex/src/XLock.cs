@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
+using RalviRio.Common.Types;
 
 /// <summary>
 /// Thread-safe exclusive or shared non-reentrant lock.

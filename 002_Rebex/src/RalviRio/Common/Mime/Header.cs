@@ -7,6 +7,7 @@ using RalviRio.Common.Mail;
 using RalviRio.Common.IO;
 using RalviRio.Common.Security;
 using RalviRio.Common.Text;
+using RalviRio.Core;
 
 namespace RalviRio.Common.Mime
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using Rebex.Security.Cryptography.Pkcs;
+using RalviRio.Core;
 
 namespace RalviRio.Common.Security
 {
