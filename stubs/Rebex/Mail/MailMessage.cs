@@ -66,10 +66,102 @@ namespace Rebex.Mail
 				throw new ArgumentException("The format is no Outlook .msg format.", nameof(format));
 
 			using (var eml = new MemoryStream())
+			using (var msg = new MemoryStream())
 			{
 				mime.WriteTo(FormatOptions.Default, eml);
 				eml.Position = 0;
-				MsgKit.Converter.ConvertEmlToMsg(eml, output);
+				MsgKit.Converter.ConvertEmlToMsg(eml, msg);
+				if (format != MailFormat.OutlookMsg)
+					ToAnsiMsg(msg);
+				msg.Position = 0;
+				msg.CopyTo(output);
+			}
+		}
+
+		const string PropertiesStream = "__properties_version1.0";
+		const uint StoreSupportMaskTag = 0x340D0003;
+		const uint StoreUnicodeOk = 0x00040000;
+		const uint MessageCodepageTag = 0x3FFD0003;
+
+		/// <summary>
+		/// Turns the Unicode .msg file MsgKit wrote into the ANSI form older Outlook versions read:
+		/// every PT_UNICODE string property becomes PT_STRING8 in the message's code page (1252
+		/// when none is set), and the store no longer claims Unicode support.
+		/// </summary>
+		static void ToAnsiMsg(MemoryStream msg)
+		{
+			msg.Position = 0;
+			using (var root = OpenMcdf.RootStorage.Open(msg, OpenMcdf.StorageModeFlags.LeaveOpen))
+			{
+				ToAnsi(root, 32, null);
+				root.Flush();
+			}
+		}
+
+		/// <summary>
+		/// Converts one storage (message 32, embedded message 24, recipient or attachment 8 bytes of
+		/// property stream header) and the storages below it.
+		/// </summary>
+		static void ToAnsi(OpenMcdf.Storage storage, int headerSize, System.Text.Encoding ansi)
+		{
+			byte[] props;
+			using (var stream = storage.OpenStream(PropertiesStream))
+			{
+				props = new byte[stream.Length];
+				stream.Read(props, 0, props.Length);
+			}
+
+			if (ansi == null)
+			{
+				int codepage = 1252;
+				for (int i = headerSize; i + 16 <= props.Length; i += 16)
+				{
+					if (BitConverter.ToUInt32(props, i) == MessageCodepageTag)
+						codepage = BitConverter.ToInt32(props, i + 8);
+				}
+				ansi = System.Text.Encoding.GetEncoding(codepage);
+			}
+
+			for (int i = headerSize; i + 16 <= props.Length; i += 16)
+			{
+				uint tag = BitConverter.ToUInt32(props, i);
+				if (tag == StoreSupportMaskTag)
+				{
+					uint mask = BitConverter.ToUInt32(props, i + 8) & ~StoreUnicodeOk;
+					Array.Copy(BitConverter.GetBytes(mask), 0, props, i + 8, 4);
+				}
+				if ((tag & 0xFFFF) != 0x001F)
+					continue;
+
+				string name = "__substg1.0_" + tag.ToString("X8");
+				byte[] text;
+				using (var stream = storage.OpenStream(name))
+				{
+					text = new byte[stream.Length];
+					stream.Read(text, 0, text.Length);
+				}
+				string value = System.Text.Encoding.Unicode.GetString(text).TrimEnd('\0');
+				byte[] bytes = ansi.GetBytes(value + "\0");
+				storage.Delete(name);
+				using (var stream = storage.CreateStream(name.Substring(0, name.Length - 4) + "001E"))
+					stream.Write(bytes, 0, bytes.Length);
+
+				Array.Copy(BitConverter.GetBytes((tag & 0xFFFF0000) | 0x001E), 0, props, i, 4);
+				Array.Copy(BitConverter.GetBytes(bytes.Length), 0, props, i + 8, 4);
+			}
+
+			using (var stream = storage.OpenStream(PropertiesStream))
+				stream.Write(props, 0, props.Length);
+
+			foreach (var entry in new System.Collections.Generic.List<OpenMcdf.EntryInfo>(storage.EnumerateEntries()))
+			{
+				if (entry.Type != OpenMcdf.EntryType.Storage)
+					continue;
+				if (entry.Name.StartsWith("__recip_version1.0_", StringComparison.Ordinal) ||
+					entry.Name.StartsWith("__attach_version1.0_", StringComparison.Ordinal))
+					ToAnsi(storage.OpenStorage(entry.Name), 8, ansi);
+				else if (entry.Name == "__substg1.0_3701000D")
+					ToAnsi(storage.OpenStorage(entry.Name), 24, ansi);
 			}
 		}
 
