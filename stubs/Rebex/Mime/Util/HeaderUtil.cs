@@ -80,6 +80,18 @@ namespace Rebex.Mime.Util
 			return sb.ToString();
 		}
 
+		/// <summary>The value of a hexadecimal digit (either case), or -1 for any other byte.</summary>
+		public static int DecodeHexDigit(byte c)
+		{
+			if (c >= '0' && c <= '9')
+				return c - '0';
+			if (c >= 'A' && c <= 'F')
+				return c - 'A' + 10;
+			if (c >= 'a' && c <= 'f')
+				return c - 'a' + 10;
+			return -1;
+		}
+
 		/// <summary>The encoding of a charset name, or null when the name is unknown.</summary>
 		public static Encoding GetEncoding(string charset)
 		{
