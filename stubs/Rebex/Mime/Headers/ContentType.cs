@@ -3,7 +3,9 @@
 // MimeEntity hands out, over MimeKit's parsed forms.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace Rebex.Mime.Headers
 {
@@ -84,7 +86,7 @@ namespace Rebex.Mime.Headers
 	}
 
 	[ComVisible(false)]
-	public class MessageId
+	public class MessageId : IHeader
 	{
 		readonly string _id;
 
@@ -93,10 +95,50 @@ namespace Rebex.Mime.Headers
 			_id = id;
 		}
 
+		public IHeader Clone()
+		{
+			return new MessageId(_id);
+		}
+
+		public void Encode(TextWriter writer)
+		{
+			writer.Write(ToString());
+		}
+
 		/// <summary>The id in angle brackets, as it stands in a header.</summary>
 		public override string ToString()
 		{
 			return "<" + _id + ">";
+		}
+
+		/// <summary>
+		/// Reads one "&lt;id&gt;", or a bare id up to white space, ',' or ';' unless
+		/// <paramref name="requireBrackets"/> is set; null when there is none.
+		/// </summary>
+		internal static IHeader Parse(HeaderParser reader, bool requireBrackets)
+		{
+			reader.SkipCFWS();
+			if (reader.EOF)
+				return null;
+
+			var sb = new StringBuilder();
+			if (reader.Current == '<')
+			{
+				reader.ReadChar();
+				while (!reader.EOF && reader.Current != '>')
+					sb.Append(reader.ReadChar());
+				if (!reader.EOF)
+					reader.ReadChar();
+			}
+			else
+			{
+				while (!reader.EOF && !char.IsWhiteSpace(reader.Current) && reader.Current != ',' && reader.Current != ';')
+					sb.Append(reader.ReadChar());
+				if (requireBrackets)
+					return null;
+			}
+			string id = sb.ToString().Trim();
+			return id.Length == 0 ? null : new MessageId(id);
 		}
 	}
 

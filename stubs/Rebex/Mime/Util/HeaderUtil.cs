@@ -80,6 +80,19 @@ namespace Rebex.Mime.Util
 			return sb.ToString();
 		}
 
+		/// <summary>
+		/// Rejects text that cannot stand in a header: line breaks and other control characters,
+		/// and non-ASCII characters unless <paramref name="allowNonAscii"/> is set.
+		/// </summary>
+		public static void CheckHeaderText(string text, string paramName, bool allowNonAscii)
+		{
+			foreach (char c in text)
+			{
+				if ((c < 32 && c != '\t') || c == 127 || (!allowNonAscii && c > 127))
+					throw new ArgumentException("The text contains a character that cannot stand in a header.", paramName);
+			}
+		}
+
 		/// <summary>The value of a hexadecimal digit (either case), or -1 for any other byte.</summary>
 		public static int DecodeHexDigit(byte c)
 		{
