@@ -80,6 +80,31 @@ namespace Rebex.Mime.Util
 			return sb.ToString();
 		}
 
+		/// <summary>
+		/// Rejects text that cannot stand in a header: line breaks and other control characters,
+		/// and non-ASCII characters unless <paramref name="allowNonAscii"/> is set.
+		/// </summary>
+		public static void CheckHeaderText(string text, string paramName, bool allowNonAscii)
+		{
+			foreach (char c in text)
+			{
+				if ((c < 32 && c != '\t') || c == 127 || (!allowNonAscii && c > 127))
+					throw new ArgumentException("The text contains a character that cannot stand in a header.", paramName);
+			}
+		}
+
+		/// <summary>The value of a hexadecimal digit (either case), or -1 for any other byte.</summary>
+		public static int DecodeHexDigit(byte c)
+		{
+			if (c >= '0' && c <= '9')
+				return c - '0';
+			if (c >= 'A' && c <= 'F')
+				return c - 'A' + 10;
+			if (c >= 'a' && c <= 'f')
+				return c - 'a' + 10;
+			return -1;
+		}
+
 		/// <summary>The encoding of a charset name, or null when the name is unknown.</summary>
 		public static Encoding GetEncoding(string charset)
 		{
