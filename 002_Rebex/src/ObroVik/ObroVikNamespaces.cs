@@ -6,5 +6,6 @@ namespace ObroVik.Forms { }
 namespace ObroVik.Controls { }
 namespace ObroVik.OL.Dev { }
 namespace ObroVik.Localization { }
+namespace ObroVik.OL { }
 namespace ObroVik.Projects.Common.Attributes { }
 namespace ObroVik.Projects.Common.Collections { }

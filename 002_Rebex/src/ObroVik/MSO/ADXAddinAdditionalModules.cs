@@ -211,9 +211,9 @@ namespace ObroVik.MSO {
     public static void RegisterModuleInternal(Type t) {
       bool bSwap = false;
       bool bIsInstalled = false;
-      ADXRegistryKey regLM = null;
-      ADXRegistryKey regCU_CR = null;
-      ADXRegistryKey regCU2 = null;
+      ADXRegistry regLM = null;
+      ADXRegistry regCU_CR = null;
+      ADXRegistry regCU2 = null;
       try {
         bool using64 = true;
         bSwap = Utilities.CheckSystemWow64Support(ref using64);
@@ -297,9 +297,9 @@ namespace ObroVik.MSO {
     public static void UnregisterModuleInternal(Type t) {
       bool bSwap = false;
       bool bIsInstalled = false;
-      ADXRegistryKey regLM = null;
-      ADXRegistryKey regCU_CR = null;
-      ADXRegistryKey regCU2 = null;
+      ADXRegistry regLM = null;
+      ADXRegistry regCU_CR = null;
+      ADXRegistry regCU2 = null;
       try {
         bool using64 = true;
         bSwap = Utilities.CheckSystemWow64Support(ref using64);

@@ -70,7 +70,7 @@ namespace ObroVik.MSO
 		/// </summary>
 		/// <param name="control">An <see cref="IRibbonControl"/> object that represents the control calling this method</param>
 		/// <returns>An <see cref="T:stdole.IPictureDisp"/> object representing the icon to be displayed for the control</returns>
-		public stdole.IPictureDisp getImage_Callback(IRibbonControl control)
+		public IPictureDisp getImage_Callback(IRibbonControl control)
 		{
 			object ctxObject = control.Context;
 			try
@@ -139,7 +139,7 @@ namespace ObroVik.MSO
 		/// <param name="control">An <see cref="IRibbonControl"/> object that represents the control calling this method</param>
 		/// <param name="index">A zero-based integer representing the index of the menu or dynamic menu item for which the icon is desired</param>
 		/// <returns>An <see cref="T:stdole.IPictureDisp"/> object representing the icon to be displayed for the control</returns>
-		public stdole.IPictureDisp getItemImage_Callback(IRibbonControl control, int index)
+		public IPictureDisp getItemImage_Callback(IRibbonControl control, int index)
 		{
 			object ctxObject = control.Context;
 			try

@@ -722,6 +722,7 @@ namespace ObroVik.MSO
 		}
 		#endregion
 
+#if MSI_UPDATES // MSI update checks and process start: nothing calls them; they need Windows Installer and token APIs (see README)
 		#region MSI deployment
 		/// <summary>
 		/// Checks if the add-in is MSI network-deployed.
@@ -786,6 +787,7 @@ namespace ObroVik.MSO
 			Utilities.CreateProcessAsUser(fullPath);
 		}
 		#endregion
+#endif
 
 		/// <summary>
 		/// Sends a native message via PostMessage.
@@ -1018,7 +1020,7 @@ namespace ObroVik.MSO
 					this.handleShortcuts = value;
 					// Nothing is hooked in the designer or before a host is known. The flag is
 					// still stored and applies on a later change.
-					if(!DesignMode && this.applicationType != ADXOfficeHostApp.ohaNone)
+					if(!DesignMode && this.applicationType != ADXOfficeHostApp.ohaUnknown)
 					{
 						// Any existing hook and messaging window are removed first, so turning the
 						// flag off leaves none, and turning it on never stacks two hooks.

@@ -680,7 +680,7 @@ namespace ObroVik.MSO
 			{
 				// An empty string is returned until the host application type is known.
 				if (this.applicationType != ADXOfficeHostApp.ohaUnknown)
-					return GetRegKey(this.applicationType, this.GetProgID());
+					return ComposeRegKey(this.applicationType, this.GetProgID());
 				return string.Empty;
 			}
 		}

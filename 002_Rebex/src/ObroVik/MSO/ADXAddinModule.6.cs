@@ -773,7 +773,7 @@ namespace ObroVik.MSO
 						break;
 					}
 				}
-				if (this.applicationType == ADXOfficeHostApp.ohaNone)
+				if (this.applicationType == ADXOfficeHostApp.ohaUnknown)
 				{
 					MessageBox.Show("Unknown application (" + name + ").", "Add-in Express .NET", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					return;

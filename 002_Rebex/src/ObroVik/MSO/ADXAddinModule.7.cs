@@ -10,7 +10,7 @@ using System.Windows.Forms;
 using Extensibility;
 using Microsoft.Office.Core;
 using ObroVik.MSO;
-using OutlookNativeObjectClasses = ObroVik.OL.ADXOlObjectClasses;
+using OutlookNativeObjectClasses = ObroVik.MSO.OlObjectClass;
 using ObroVik.ExpressApp;
 using ObroVik.WF;
 using ObroVik.Projects.Common;
@@ -98,7 +98,7 @@ namespace ObroVik.MSO {
 		internal void SaveExplCommandBars() {
 			ADXOlExplorerCommandBar ocb = null;
 			using (ADXRegistry key = ADXRegistry.CurrentUser.CreateKey(
-			 GetRegKey(applicationType, progID) + "\\CommandBars\\Positions")) {
+			 ComposeRegKey(applicationType, progID) + "\\CommandBars\\Positions")) {
 				for (int i = 0; i < cmdByIndex.Count; i++) {
 					if (cmdByIndex[i] is ADXOlExplorerCommandBar) {
 						ocb = cmdByIndex[i] as ADXOlExplorerCommandBar;
@@ -120,10 +120,10 @@ namespace ObroVik.MSO {
 		/// Positions\&lt;bar name&gt;\&lt;class name&gt;, so each inspector kind keeps its own
 		/// layout.
 		/// </summary>
-		internal void SaveInspCommandBars(ICommandBars cmdBars, int itemClass) {
+		internal void SaveInspCommandBars(_ICommandBars cmdBars, int itemClass) {
 			ADXOlInspectorCommandBar ocb = null;
 			using (ADXRegistry key = ADXRegistry.CurrentUser.CreateKey(
-			 GetRegKey(applicationType, progID) + "\\CommandBars\\Positions")) {
+			 ComposeRegKey(applicationType, progID) + "\\CommandBars\\Positions")) {
 				for (int i = 0; i < cmdByIndex.Count; i++) {
 					if (cmdByIndex[i] is ADXOlInspectorCommandBar) {
 						ICommandBar cmdBar = null;
@@ -176,7 +176,7 @@ namespace ObroVik.MSO {
 		internal void LoadExplCommandBars() {
 			ADXOlExplorerCommandBar ocb = null;
 			using (ADXRegistry key = ADXRegistry.CurrentUser.OpenKey(
-			 GetRegKey(applicationType, progID) + "\\CommandBars\\Positions", false)) {
+			 ComposeRegKey(applicationType, progID) + "\\CommandBars\\Positions", false)) {
 				if (key.CurrentKey == null){
 					return;
 				}
@@ -225,7 +225,7 @@ namespace ObroVik.MSO {
 		internal void LoadInspCommandBars(int itemClass) {
 			ADXOlInspectorCommandBar ocb = null;
 			using (ADXRegistry key = ADXRegistry.CurrentUser.OpenKey(
-			 GetRegKey(applicationType, progID) + "\\CommandBars\\Positions", false)) {
+			 ComposeRegKey(applicationType, progID) + "\\CommandBars\\Positions", false)) {
 				if (key.CurrentKey == null) {
 					return;
 				}
@@ -449,8 +449,8 @@ namespace ObroVik.MSO {
 			// isWow6432 picks the registry view to open first; with 64-bit support both views are
 			// written.
 			bool s64support = Utilities.CheckSystemWow64Support(ref isWow6432);
-			ADXRegistryKey otherHkcu = null;
-			ADXRegistryKey otherHklm = null;
+			ADXRegistry otherHkcu = null;
+			ADXRegistry otherHklm = null;
 
 			try {
 				if (isWow6432) {
@@ -471,7 +471,7 @@ namespace ObroVik.MSO {
 							// The loop runs a second time after SwapPlatform when s64support is
 							// set; on that pass swap resets to false and the loop ends.
 							do {
-								using (ADXRegistryKey subKey = otherHkcu.OpenSubKey(this.GetRegKey((ADXOfficeHostApp)i, typeProgID), true)) {
+								using (ADXRegistry subKey = otherHkcu.OpenSubKey(ComposeRegKey((ADXOfficeHostApp)i, typeProgID), true)) {
 									if (subKey != null) {
 										subKey.SetValue("ADXStartMode", ADXConstants.adxStartModeNames[this.IndexOfStartUp(ADXStartMode.smUninstall)]);
 										// LoadBehavior 0 keeps the host from loading the add-in
@@ -479,7 +479,7 @@ namespace ObroVik.MSO {
 										subKey.SetValue("LoadBehavior", 0);
 									}
 								}
-								using (ADXRegistryKey subKey = otherHklm.OpenSubKey(this.GetRegKey((ADXOfficeHostApp)i, typeProgID), true)) {
+								using (ADXRegistry subKey = otherHklm.OpenSubKey(ComposeRegKey((ADXOfficeHostApp)i, typeProgID), true)) {
 									if (subKey != null) {
 										subKey.SetValue("ADXStartMode", ADXConstants.adxStartModeNames[this.IndexOfStartUp(ADXStartMode.smUninstall)]);
 										subKey.SetValue("LoadBehavior", 0);
@@ -787,7 +787,7 @@ namespace ObroVik.MSO {
 		/// Removes inspector bars by creating an item of the given type, reading its inspector's
 		/// bars, then closing both without saving.
 		/// </summary>
-		private void RemoveOutlookInspectorCommandBars(OlItemType itemType) {
+		private void RemoveOutlookInspectorCommandBars(OlExplorerItemTypes itemType) {
 			object olItem = this.applicationObject.GetType().InvokeMember(
 				"CreateItem", BindingFlags.InvokeMethod, null, this.applicationObject, new object[] { itemType });
 			object current = olItem.GetType().InvokeMember(

@@ -85,7 +85,7 @@ namespace ObroVik.MSO {
       return result;
     }
 
-    internal void AddinRegister(ADXRegistryKey hkcr, ADXRegistryKey hklm, ADXRegistryKey hkcu, string pID, Type t, bool isFromVS, bool adminRegistration) {
+    internal void AddinRegister(ADXRegistry hkcr, ADXRegistry hklm, ADXRegistry hkcu, string pID, Type t, bool isFromVS, bool adminRegistration) {
       Uri localUri = new Uri(t.Assembly.CodeBase);
       string manifestPath = Path.Combine(Path.GetDirectoryName(localUri.LocalPath), "adxloader.dll.manifest");
 
@@ -113,18 +113,18 @@ namespace ObroVik.MSO {
       for (int num = 1; num <= 1024; num *= 2) {
         if ((this.SupportedApps & ((ADXOfficeHostApp)num)) == (ADXOfficeHostApp)num) {
           //register "user" settings with the add-in's initial start mode
-          ADXRegistryKey loadModeWriter = hkcu;
+          ADXRegistry loadModeWriter = hkcu;
           if (this.RegisterForAllUsers && adminRegistration) {
             loadModeWriter = hklm;
           }
-          using (ADXRegistryKey hkcuLoadModeKey = hkcu.CreateSubKey(GetRegKey((ADXOfficeHostApp)num, pID))) {
+          using (ADXRegistry hkcuLoadModeKey = hkcu.CreateSubKey(ComposeRegKey((ADXOfficeHostApp)num, pID))) {
             if (hkcuLoadModeKey != null) {
               hkcuLoadModeKey.SetValue("ADXStartMode", ADXConstants.adxStartModeNames[0]);
             }
           }
 
           // register the add-in's load behaviour and friendly name and description
-          using (ADXRegistryKey hkcu_or_hklm = loadModeWriter.CreateSubKey(GetRegKey((ADXOfficeHostApp)num, pID))) {
+          using (ADXRegistry hkcu_or_hklm = loadModeWriter.CreateSubKey(ComposeRegKey((ADXOfficeHostApp)num, pID))) {
             if (hkcu_or_hklm != null) {
               hkcu_or_hklm.SetValue("FriendlyName", (!string.IsNullOrEmpty(this.AddinName)) ? this.AddinName : this.GetType().Name);
               hkcu_or_hklm.SetValue("Description", (!string.IsNullOrEmpty(this.Description)) ? this.Description : this.GetType().Name);
@@ -148,7 +148,7 @@ namespace ObroVik.MSO {
 
     }
 
-    private void RegisterTaskPane(string typeProgID, ADXRegistryKey hkcr, bool adminRegistration) {
+    private void RegisterTaskPane(string typeProgID, ADXRegistry hkcr, bool adminRegistration) {
       try {
         Type type = this.GetType().Assembly.GetType(typeProgID, true);
         Utilities.Instance.RegisterType(type, true, adminRegistration, hkcr.TargetRegistryHive, false);
@@ -171,7 +171,7 @@ namespace ObroVik.MSO {
 
       ADXAddinModule moduleInstance = null;
 
-      ADXRegistryKey hklm = null,
+      ADXRegistry hklm = null,
                      hkcr = null,
                      hkcu = null;
       try {
@@ -226,7 +226,7 @@ namespace ObroVik.MSO {
         bool doRepeat = false;
         do {
           bool createInprocServer32Key = false;
-          using (ADXRegistryKey regInprocKey = hkcr.OpenSubKey("CLSID\\" + t.GUID.ToString("B"), true)) {
+          using (ADXRegistry regInprocKey = hkcr.OpenSubKey("CLSID\\" + t.GUID.ToString("B"), true)) {
             if (regInprocKey != null) {
               // SetInprocServer returns whether the InprocServer32 entry was set up; only then is
               // the loader manifest consulted. Otherwise registration falls back to the module's
@@ -348,7 +348,7 @@ namespace ObroVik.MSO {
     /// When the manifest is missing or unreadable, hosts stays 0 and nothing is written. Parse
     /// errors in single fields keep their defaults: LoadBehavior 0, empty name and description.
     /// </summary>
-    private static void AddinRegister_XML(ADXRegistryKey hkcr, ADXRegistryKey hklm, ADXRegistryKey hkcu, string progID, string manifestFile, bool isFromVS, bool adminRegistration) {
+    private static void AddinRegister_XML(ADXRegistry hkcr, ADXRegistry hklm, ADXRegistry hkcu, string progID, string manifestFile, bool isFromVS, bool adminRegistration) {
       // load our manifest file
       int loadBehaviorVal = 0;
       int hosts = 0;
@@ -444,7 +444,7 @@ namespace ObroVik.MSO {
             }
 
             // register the add-in's load behaviour and friendly name and description
-            using (ADXRegistryKey hkcu_or_hklm = hkcu.CreateSubKey(ComposeRegKey((ADXOfficeHostApp)num, progID))) {
+            using (ADXRegistry hkcu_or_hklm = hkcu.CreateSubKey(ComposeRegKey((ADXOfficeHostApp)num, progID))) {
               if (hkcu_or_hklm != null) {
                 hkcu_or_hklm.SetValue("FriendlyName", appName);
                 hkcu_or_hklm.SetValue("Description", description);
@@ -456,7 +456,7 @@ namespace ObroVik.MSO {
 
             // only write to HKEY_LOCAL_MACHINE if you want the add-in to load for all users
             if (allUsers && (adminRegistration)) {
-              using (ADXRegistryKey userLocalMachineKey = hklm.CreateSubKey(ComposeRegKey((ADXOfficeHostApp)num, progID))) {
+              using (ADXRegistry userLocalMachineKey = hklm.CreateSubKey(ComposeRegKey((ADXOfficeHostApp)num, progID))) {
                 if (userLocalMachineKey != null) {
                   userLocalMachineKey.SetValue("FriendlyName", appName);
                   userLocalMachineKey.SetValue("Description", description);
@@ -484,7 +484,7 @@ namespace ObroVik.MSO {
       return string.Format("Software\\Microsoft\\Office\\{0}\\AddIns\\{1}", new object[] { ADXConstants.adxOfficeAppKeys[hostIndex], pID });
     }
 
-    internal void AddinUnregister(Type t, ADXRegistryKey hkcr, ADXRegistryKey hklm, ADXRegistryKey hkcu, string pID, bool adminRegistration) {
+    internal void AddinUnregister(Type t, ADXRegistry hkcr, ADXRegistry hklm, ADXRegistry hkcu, string pID, bool adminRegistration) {
       Uri localUri = new Uri(t.Assembly.CodeBase);
       string manifestPath = Path.Combine(Path.GetDirectoryName(localUri.LocalPath), "adxloader.dll.manifest");
 
@@ -508,7 +508,7 @@ namespace ObroVik.MSO {
       // supported are also removed. The second argument to DeleteSubKey controls whether an absent
       // subkey raises an error.
       for (int num = 1; num <= 1024; num *= 2) {
-        using (ADXRegistryKey hkcu_ = hkcu.OpenSubKey(GetRegKey((ADXOfficeHostApp)num, ""), true)) {
+        using (ADXRegistry hkcu_ = hkcu.OpenSubKey(ComposeRegKey((ADXOfficeHostApp)num, ""), true)) {
           if (hkcu_ != null) {
             hkcu_.DeleteSubKey(pID, true);
           }
@@ -517,7 +517,7 @@ namespace ObroVik.MSO {
         // HKLM keys are removed only under the same all-users plus admin condition that created
         // them.
         if (this.RegisterForAllUsers && adminRegistration) {
-          using (ADXRegistryKey hkcu_hklm = hklm.OpenSubKey(GetRegKey((ADXOfficeHostApp)num, ""), true)) {
+          using (ADXRegistry hkcu_hklm = hklm.OpenSubKey(ComposeRegKey((ADXOfficeHostApp)num, ""), true)) {
             if (hkcu_hklm != null) {
               hkcu_hklm.DeleteSubKey(pID, true);
             }
@@ -537,7 +537,7 @@ namespace ObroVik.MSO {
 
     }
 
-    private void UnregisterTaskPane(string typeProgID, ADXRegistryKey hkcr, bool adminRegistration) {
+    private void UnregisterTaskPane(string typeProgID, ADXRegistry hkcr, bool adminRegistration) {
       try {
         Type type = this.GetType().Assembly.GetType(typeProgID, true);
         Utilities.Instance.UnregisterType(type, adminRegistration, hkcr.TargetRegistryHive, false);
@@ -551,7 +551,7 @@ namespace ObroVik.MSO {
 
       ADXAddinModule moduleInstance = null;
 
-      ADXRegistryKey hklm = null,
+      ADXRegistry hklm = null,
                      hkcr = null,
                      hkcu = null;
       try {
@@ -678,7 +678,7 @@ namespace ObroVik.MSO {
     /// registerForAllUsers is reset to false and returned to the caller, so UninstallControls_XML
     /// knows the registration scope. Unlike the registration reader, load errors here propagate.
     /// </summary>
-    private static void AddinUnregister_XML(ADXRegistryKey hkcr, ADXRegistryKey hklm, ADXRegistryKey hkcu, string manifestFile, string progID, bool adminRegistration, ref bool registerForAllUsers) {
+    private static void AddinUnregister_XML(ADXRegistry hkcr, ADXRegistry hklm, ADXRegistry hkcu, string manifestFile, string progID, bool adminRegistration, ref bool registerForAllUsers) {
       int hosts = 0;
       registerForAllUsers = false;
       if (File.Exists(manifestFile)) {
@@ -721,14 +721,14 @@ namespace ObroVik.MSO {
       // A manifest with no parsable supportedApps gives hosts 0, and no keys are deleted.
       if (hosts != 0) {
         for (int num = 1; num <= 1024; num *= 2) {
-          using (ADXRegistryKey regHKCUVersion = hkcu.OpenSubKey(ComposeRegKey((ADXOfficeHostApp)num, ""), true)) {
+          using (ADXRegistry regHKCUVersion = hkcu.OpenSubKey(ComposeRegKey((ADXOfficeHostApp)num, ""), true)) {
             if (regHKCUVersion != null) {
               regHKCUVersion.DeleteSubKey(progID, true);
             }
           }
 
           if (registerForAllUsers && adminRegistration) {
-            using (ADXRegistryKey regHKLMVersion = hklm.OpenSubKey(ComposeRegKey((ADXOfficeHostApp)num, ""), true)) {
+            using (ADXRegistry regHKLMVersion = hklm.OpenSubKey(ComposeRegKey((ADXOfficeHostApp)num, ""), true)) {
               if (regHKLMVersion != null) {
                 regHKLMVersion.DeleteSubKey(progID, true);
               }

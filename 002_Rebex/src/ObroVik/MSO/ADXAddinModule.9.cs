@@ -390,8 +390,10 @@ namespace ObroVik.MSO
 					}
 					else if(m.Msg == 1524)
 					{
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 						if(this.module.visioEvents != null)
 							this.module.visioEvents.DoWindowActivated(null);
+#endif
 					}
 					else if (m.Msg > 1024)
 					{

@@ -23,7 +23,6 @@ namespace ObroVik.MSO
         #region Outlook Events Sink Helpers
 
         #region _OlApplicationEvents
-        [ClassInterface(ClassInterfaceType.None)]
         public partial class OlApplicationEvents_11_SinkHelper : OlApplicationEvents_BaseLogic, IOutlookApplicationEvents_11
         {
             #region _ApplicationEvents_11 Members

@@ -111,9 +111,9 @@ namespace ObroVik.MSO
 		{
 			this.disposed = true;
 
-			// applicationType is ohaNone until SetHostApplication runs, so this guard skips
+			// applicationType is ohaUnknown until SetHostApplication runs, so this guard skips
 			// everything for an unconnected module.
-			if (applicationType != ADXOfficeHostApp.ohaNone)
+			if (applicationType != ADXOfficeHostApp.ohaUnknown)
 			{
 				// The window hook handle is zeroed after unhooking so a repeated call cannot
 				// unhook a stale handle.
@@ -133,7 +133,9 @@ namespace ObroVik.MSO
 				switch (this.applicationType)
 				{
 					case ADXOfficeHostApp.ohaWord:
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 						if (this.wordEvents != null) this.wordEvents.Dispose();
+#endif
 						break;
 					case ADXOfficeHostApp.ohaOutlook:
 						if (this.inspectorsEvents != null) this.inspectorsEvents.Dispose();
@@ -142,25 +144,39 @@ namespace ObroVik.MSO
 						if (this.outlookEvents != null) this.outlookEvents.Dispose();
 						break;
 					case ADXOfficeHostApp.ohaExcel:
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 						if (this.excelEvents != null) this.excelEvents.Dispose();
+#endif
 						break;
 					case ADXOfficeHostApp.ohaProject:
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 						if (this.projectEvents != null) this.projectEvents.Dispose();
+#endif
 						break;
 					case ADXOfficeHostApp.ohaPowerPoint:
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 						if (this.pptEvents != null) this.pptEvents.Dispose();
+#endif
 						break;
 					case ADXOfficeHostApp.ohaVisio:
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 						if (this.visioEvents != null) this.visioEvents.Dispose();
+#endif
 						break;
 					case ADXOfficeHostApp.ohaMapPoint:
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 						if (this.mpEvents != null) this.mpEvents.Dispose();
+#endif
 						break;
 					case ADXOfficeHostApp.ohaPublisher:
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 						if (publisherEvents != null) this.publisherEvents.Dispose();
+#endif
 						break;
 					case ADXOfficeHostApp.ohaFrontPage:
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 						if (fpEvents != null) this.fpEvents.Dispose();
+#endif
 						break;
 					case ADXOfficeHostApp.ohaAccess:
 						// Access has no event sink; it is driven by the timer, so stopping the
@@ -169,7 +185,9 @@ namespace ObroVik.MSO
 						this.acsTimer.Enabled = false;
 						break;
 					case ADXOfficeHostApp.ohaInfoPath:
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 						if (this.ipEvents != null ) this.ipEvents.Dispose();
+#endif
 						break;
 				}
 
@@ -352,7 +370,9 @@ namespace ObroVik.MSO
 					switch (this.applicationType)
 					{
 						case ADXOfficeHostApp.ohaWord:
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 							if (this.wordEvents != null) this.wordEvents.RemoveConnection();
+#endif
 							break;
 						case ADXOfficeHostApp.ohaOutlook:
 							if (this.inspectorsEvents != null) this.inspectorsEvents.RemoveConnection();
@@ -361,28 +381,44 @@ namespace ObroVik.MSO
 							if (this.nameSpaceEvents != null) this.nameSpaceEvents.RemoveConnection();
 							break;
 						case ADXOfficeHostApp.ohaExcel:
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 							if (this.excelEvents != null) this.excelEvents.RemoveConnection();
+#endif
 							break;
 						case ADXOfficeHostApp.ohaProject:
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 							if (this.projectEvents != null) this.projectEvents.RemoveConnection();
+#endif
 							break;
 						case ADXOfficeHostApp.ohaPowerPoint:
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 							if (this.pptEvents != null) this.pptEvents.RemoveConnection();
+#endif
 							break;
 						case ADXOfficeHostApp.ohaVisio:
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 							if (this.visioEvents != null) this.visioEvents.RemoveConnection();
+#endif
 							break;
 						case ADXOfficeHostApp.ohaMapPoint:
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 							if (this.mpEvents != null) this.mpEvents.RemoveConnection();
+#endif
 							break;
 						case ADXOfficeHostApp.ohaPublisher:
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 							if (this.publisherEvents != null) this.publisherEvents.RemoveConnection();
+#endif
 							break;
 						case ADXOfficeHostApp.ohaFrontPage:
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 							if (this.fpEvents != null) this.fpEvents.RemoveConnection();
+#endif
 							break;
 						case ADXOfficeHostApp.ohaInfoPath:
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 							if (this.ipEvents != null) this.ipEvents.RemoveConnection();
+#endif
 							break;
 					}
 
@@ -480,12 +516,12 @@ namespace ObroVik.MSO
 					{
 						// Each subtree is checked with a read-only open first; it is deleted only
 						// if it exists, through a writable open of the parent key.
-						using (ADXRegistry commandBarsKey = ADXRegistry.CurrentUser.OpenKey(GetRegKey(this.applicationType, this.progID) + "\\CommandBars", false))
+						using (ADXRegistry commandBarsKey = ADXRegistry.CurrentUser.OpenKey(ComposeRegKey(this.applicationType, this.progID) + "\\CommandBars", false))
 						{
 							if (commandBarsKey.CurrentKey != null)
 							{
 								commandBarsKey.CurrentKey.Close();
-								using (ADXRegistry addinKey = ADXRegistry.CurrentUser.OpenKey(GetRegKey(this.applicationType, this.progID), true))
+								using (ADXRegistry addinKey = ADXRegistry.CurrentUser.OpenKey(ComposeRegKey(this.applicationType, this.progID), true))
 								{
 									if (addinKey.CurrentKey != null)
 									{
@@ -494,12 +530,12 @@ namespace ObroVik.MSO
 								}
 							}
 						}
-						using (ADXRegistry controlsKey = ADXRegistry.CurrentUser.OpenKey(GetRegKey(this.applicationType, this.progID) + "\\Controls", false))
+						using (ADXRegistry controlsKey = ADXRegistry.CurrentUser.OpenKey(ComposeRegKey(this.applicationType, this.progID) + "\\Controls", false))
 						{
 							if (controlsKey.CurrentKey != null)
 							{
 								controlsKey.CurrentKey.Close();
-								using (ADXRegistry addinKey = ADXRegistry.CurrentUser.OpenKey(GetRegKey(this.applicationType, this.progID), true))
+								using (ADXRegistry addinKey = ADXRegistry.CurrentUser.OpenKey(ComposeRegKey(this.applicationType, this.progID), true))
 								{
 									if (addinKey.CurrentKey != null)
 									{
@@ -508,7 +544,7 @@ namespace ObroVik.MSO
 								}
 							}
 						}
-						using (ADXRegistry addinKey = ADXRegistry.CurrentUser.OpenKey(GetRegKey(this.applicationType, this.progID), true))
+						using (ADXRegistry addinKey = ADXRegistry.CurrentUser.OpenKey(ComposeRegKey(this.applicationType, this.progID), true))
 						{
 							if (addinKey.CurrentKey != null)
 							{
@@ -716,11 +752,14 @@ namespace ObroVik.MSO
 		private ADXOfficeHostApp adxHostAppSet;
 		private ADXStartMode startMode;
 		private _ICommandBars icmdBars;
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 		internal ADXAddinModule.WordApplicationEvents_BaseLogic wordEvents;
+#endif
 		internal ADXAddinModule.OlApplicationEvents_BaseLogic outlookEvents;
 		internal ADXAddinModule.OlExplorersEvents_SinkHelper explorersEvents;
 		internal ADXAddinModule.OlInspectorsEvents_SinkHelper inspectorsEvents;
 		internal ADXAddinModule.OlNameSpaceEvents_SinkHelper nameSpaceEvents;
+#if OTHER_HOSTS // another host's event sink: not built (see README)
 		internal ADXAddinModule.ExcelApplicationEvents_SinkHelper excelEvents;
 		internal ADXAddinModule.ProjectApplicationEvents_BaseLogic projectEvents;
 		internal ADXAddinModule.PowerPointApplicationEvents_SinkHelper pptEvents;
@@ -729,6 +768,7 @@ namespace ObroVik.MSO
 		internal ADXAddinModule.PublisherApplicationEvents_SinkHelper publisherEvents;
 		internal ADXAddinModule.FrontPageApplicationEvents_SinkHelper fpEvents;
 		internal ADXAddinModule.InfoPathApplicationEvents_SinkHelper ipEvents;
+#endif
 		private System.Collections.ArrayList explorerList;
 		private System.Collections.ArrayList inspectorList;
 		private string applicationName = "";
@@ -782,7 +822,7 @@ namespace ObroVik.MSO
 		private int currentConnection = -1;
 		private System.Runtime.Remoting.Channels.IChannel adxChannel;
 		private ADXCustomTaskPaneCollection taskPanes = null;
-		private ADXRibbons startFromScratch = null;
+		private ADXRibbons startFromScratch = ADXRibbons.msrNone;
 		private System.Collections.SortedList allRibbonControls;
 		private System.Collections.ArrayList msoRibbonIds;
 		private ICTPFactory ctpFactory;

@@ -205,7 +205,7 @@ namespace ObroVik.MSO
 			}
 			try
 			{		
-				using (ObroVik.Projects.Common.ADXRegistry cmdBarsKey = ObroVik.Projects.Common.ADXRegistry.CurrentUser.OpenKey(GetRegKey(this.applicationType, this.progID) + "\\CommandBars", true))
+				using (ObroVik.Projects.Common.ADXRegistry cmdBarsKey = ObroVik.Projects.Common.ADXRegistry.CurrentUser.OpenKey(ComposeRegKey(this.applicationType, this.progID) + "\\CommandBars", true))
 				{
 					if (cmdBarsKey.CurrentKey != null)
 					{
@@ -250,7 +250,7 @@ namespace ObroVik.MSO
 												// Controls recorded under the stale bar's name are
 												// removed before the bar itself. This keeps their
 												// Controls entries from surviving as orphans.
-												using (ObroVik.Projects.Common.ADXRegistry ctrlsKey = ObroVik.Projects.Common.ADXRegistry.CurrentUser.OpenKey(GetRegKey(this.applicationType, this.progID) + "\\Controls", true))
+												using (ObroVik.Projects.Common.ADXRegistry ctrlsKey = ObroVik.Projects.Common.ADXRegistry.CurrentUser.OpenKey(ComposeRegKey(this.applicationType, this.progID) + "\\Controls", true))
 												{
 													if (ctrlsKey.CurrentKey != null)
 													{
@@ -347,7 +347,7 @@ namespace ObroVik.MSO
 			// This relies on Install filling crlByTag before it calls FindDebris.
 			try
 			{
-				using (ObroVik.Projects.Common.ADXRegistry ctrlsKey = ObroVik.Projects.Common.ADXRegistry.CurrentUser.OpenKey(GetRegKey(this.applicationType, this.progID) + "\\Controls", true))
+				using (ObroVik.Projects.Common.ADXRegistry ctrlsKey = ObroVik.Projects.Common.ADXRegistry.CurrentUser.OpenKey(ComposeRegKey(this.applicationType, this.progID) + "\\Controls", true))
 				{
 					if (ctrlsKey.CurrentKey != null)
 					{
@@ -599,7 +599,7 @@ namespace ObroVik.MSO
 									{
 										if(obj.Temporary)
 										{
-											using (ObroVik.Projects.Common.ADXRegistry rkey = ObroVik.Projects.Common.ADXRegistry.CurrentUser.OpenKey(GetRegKey(this.applicationType, this.progID) + "\\CommandBars\\Positions\\" + obj.CommandBarName, false))
+											using (ObroVik.Projects.Common.ADXRegistry rkey = ObroVik.Projects.Common.ADXRegistry.CurrentUser.OpenKey(ComposeRegKey(this.applicationType, this.progID) + "\\CommandBars\\Positions\\" + obj.CommandBarName, false))
 											{
 												if(rkey.CurrentKey != null)
 												{
@@ -761,7 +761,7 @@ namespace ObroVik.MSO
 						// check the registry see whether it was renamed
 						try
 						{
-							using (ObroVik.Projects.Common.ADXRegistry rkey = ObroVik.Projects.Common.ADXRegistry.CurrentUser.OpenKey(GetRegKey(this.applicationType, this.progID) + "\\CommandBars\\" + commandBar.CommandBarTag, false))
+							using (ObroVik.Projects.Common.ADXRegistry rkey = ObroVik.Projects.Common.ADXRegistry.CurrentUser.OpenKey(ComposeRegKey(this.applicationType, this.progID) + "\\CommandBars\\" + commandBar.CommandBarTag, false))
 							{
 								if (rkey.CurrentKey != null)
 								{
@@ -855,14 +855,14 @@ namespace ObroVik.MSO
 				{
 					if(!commandBar.BuiltIn)
 					{
-						commandBar.SetProperties(GetRegKey(this.applicationType, this.progID), shouldresetBarProps);
+						commandBar.SetProperties(ComposeRegKey(this.applicationType, this.progID), shouldresetBarProps);
 					}
 					else
 					{
 						// set the reference
 						try
 						{
-							using (ObroVik.Projects.Common.ADXRegistry rkey = ObroVik.Projects.Common.ADXRegistry.CurrentUser.CreateKey(GetRegKey(this.applicationType, this.progID) + "\\CommandBars\\" + commandBar.CommandBarTag))
+							using (ObroVik.Projects.Common.ADXRegistry rkey = ObroVik.Projects.Common.ADXRegistry.CurrentUser.CreateKey(ComposeRegKey(this.applicationType, this.progID) + "\\CommandBars\\" + commandBar.CommandBarTag))
 							{
 								if (rkey.CurrentKey != null)
 								{
@@ -927,7 +927,7 @@ namespace ObroVik.MSO
 							// After a rename, the control entries that still point to the old bar
 							// name are updated. Otherwise FindDebris would treat them as orphans
 							// of a missing bar.
-							using (ObroVik.Projects.Common.ADXRegistry ctrlsKey = ObroVik.Projects.Common.ADXRegistry.CurrentUser.OpenKey(GetRegKey(this.applicationType, this.progID) + "\\Controls", true))
+							using (ObroVik.Projects.Common.ADXRegistry ctrlsKey = ObroVik.Projects.Common.ADXRegistry.CurrentUser.OpenKey(ComposeRegKey(this.applicationType, this.progID) + "\\Controls", true))
 							{
 								if (ctrlsKey.CurrentKey != null)
 								{

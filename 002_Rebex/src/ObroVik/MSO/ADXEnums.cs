@@ -1720,6 +1720,10 @@ namespace ObroVik.MSO
     public enum ADXBackstageAllowedTaskSizes
     {
         /// <summary>
+        /// No size allowed; the AllowedTaskSizes setter ignores it.
+        /// </summary>
+        None = 0,
+        /// <summary>
         /// Task shows only an image. 
         /// </summary>
         Small = 0x0001,

@@ -106,6 +106,7 @@ namespace ObroVik.MSO
 	public interface IADXRibbonComponent
 	{
 		ADXRibbonControlCollection Collection { get; }
+		int Tag { get; set; }
 		ADXRibbons Ribbons { get; set; }
 		string Id { get; set; }
 		string IdMso { get; set; }
@@ -132,7 +133,7 @@ namespace ObroVik.MSO
 		ADXRibbonControlCollection Items { get; }
 		void DoAction(ADXRibbonOnActionEventArgs e);
 		void DoCreateMenu(ADXRibbonOnCreateMenuEventArgs e);
-		void DoChangeProperty(ADXRibbonControlPropertyType propertyType, ref object value, object context, int index);
+		void DoChangeProperty(ADXRibbonControlPropertyType propertyType, ref object value, object context, int index = -1);
 		int Image { get; set; }
 		Color ImageTransparentColor { get; set; }
 		ImageList ImageList { get; set; }

@@ -401,9 +401,9 @@ public abstract class OlInspectorEvents_BaseLogic : IDisposable {
 	/// </summary>
 	private bool CanHandleInspectorClose() {
 		if (ObroVik.Projects.Common.Utilities.GetMajorHostVersion(module.HostVersion) < 12 &&
-			this.InspectorObj is IOLEWindow && module.GetExplorerList().Count > 0 &&
+			this.InspectorObj is OutlookWindowHandle.IOLEWindow && module.GetExplorerList().Count > 0 &&
 			module.CheckOlInspectorItemTypes(ADXOlInspectorItemTypes.olMail, this.itemClass)) {
-				IOLEWindow ioleWindow = this.InspectorObj as IOLEWindow;
+				OutlookWindowHandle.IOLEWindow ioleWindow = this.InspectorObj as OutlookWindowHandle.IOLEWindow;
 				IntPtr windowHandle = IntPtr.Zero;
 				ioleWindow.GetWindow(out windowHandle);
 				if (windowHandle != System.IntPtr.Zero)
@@ -427,7 +427,7 @@ public abstract class OlInspectorEvents_BaseLogic : IDisposable {
 
 		try {
 			X = inspectorObj.CommandBars;
-			module.SaveInspCommandBars(X as ICommandBars, this.itemClass);
+			module.SaveInspCommandBars(X as _ICommandBars, this.itemClass);
 		}
 		catch {}
 		finally {

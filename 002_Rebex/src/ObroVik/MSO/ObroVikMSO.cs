@@ -22,6 +22,8 @@ namespace ObroVik.MSO {
 		adxMsoBarFloating = 4,
 		adxMsoBarPopup = 5,
 		adxMsoBarMenuBar = 6,
+		// The type library's name for the same position.
+		msoBarFloating = adxMsoBarFloating,
 	}
 
 	/// <summary>
@@ -41,6 +43,8 @@ namespace ObroVik.MSO {
 		adxMsoBarNoProtection = 0,
 		adxMsoBarNoResize = 2,
 		adxMsoBarNoVerticalDock = 32,
+		// The type library's name for the same protection.
+		msoBarNoCustomize = adxMsoBarNoCustomize,
 	}
 
 	[ComVisible(false)]
@@ -81,6 +85,9 @@ namespace ObroVik.MSO {
 		adxMsoButtonIconAndWrapCaption = 7,
 		adxMsoButtonIconAndWrapCaptionBelow = 15,
 		adxMsoButtonWrapCaption = 14,
+		// The type library's names for the same styles.
+		msoButtonIcon = adxMsoButtonIcon,
+		msoButtonIconAndCaption = adxMsoButtonIconAndCaption,
 	}
 
 	[ComVisible(false)]
@@ -98,8 +105,8 @@ namespace ObroVik.MSO {
 		adxMsoCommandBarButtonHyperlinkInsertPicture = 2,
 	}
 
-	[ComVisible(false)]
 #if OTHER_HOSTS // another host's event: not built (see README)
+	[ComVisible(false)]
 	public delegate void ADXFrontPageBeforeWebPublish_EventHandler(object sender, ADXFrontPageBeforeWebPublishEventArgs e);
 #endif
 
@@ -112,8 +119,10 @@ namespace ObroVik.MSO {
 	[ComVisible(false)]
 	public delegate void ADXHostActiveObject_EventHandler(object sender, object hostObj);
 
+#if OTHER_HOSTS // another host's event: not built (see README)
 	[ComVisible(false)]
 	public delegate void ADXHostAfterAction_EventHandler(object sender, ADXHostAfterActionEventArgs e);
+#endif
 
 	[ComVisible(false)]
 	public delegate void ADXHostBeforeAction_EventHandler(object sender, ADXHostBeforeActionEventArgs e);
@@ -428,8 +437,8 @@ namespace ObroVik.MSO {
 	[ComVisible(false)]
 	public delegate void ADXMsfBeforeDragOver_EventHandler(object sender, object cancel, object data, float x, float y, ADXDragState dragState, object effect, short shift);
 
-	[ComVisible(false)]
 #if OTHER_HOSTS // another host's event: not built (see README)
+	[ComVisible(false)]
 	public delegate void ADXMsfBeforeDropOrPaste_EventHandler(object sender, object cancel, ADXAction action, object data, float x, float y, object effect, short shift);
 #endif
 
@@ -801,8 +810,8 @@ namespace ObroVik.MSO {
 		pxtControl = 2,
 	}
 
-	[ComVisible(false)]
 #if OTHER_HOSTS // another host's event: not built (see README)
+	[ComVisible(false)]
 	public delegate void ADXPowerPointPresentationBeforeClose_EventHandler(object sender, ADXPowerPointPresentationBeforeCloseEventArgs e);
 #endif
 
@@ -815,13 +824,13 @@ namespace ObroVik.MSO {
 	[ComVisible(false)]
 	public delegate void ADXPowerPointProtectedViewWindowActivate_EventHandler(object sender, object protectedViewWindow);
 
-	[ComVisible(false)]
 #if OTHER_HOSTS // another host's event: not built (see README)
+	[ComVisible(false)]
 	public delegate void ADXPowerPointProtectedViewWindowBeforeClose_EventHandler(object sender, ADXPowerPointProtectedViewWindowBeforeCloseEventArgs e);
 #endif
 
-	[ComVisible(false)]
 #if OTHER_HOSTS // another host's event: not built (see README)
+	[ComVisible(false)]
 	public delegate void ADXPowerPointProtectedViewWindowBeforeEdit_EventHandler(object sender, ADXPowerPointProtectedViewWindowBeforeEditEventArgs e);
 #endif
 
@@ -837,8 +846,8 @@ namespace ObroVik.MSO {
 	[ComVisible(false)]
 	public delegate void ADXPowerPointSlideShow_EventHandler(object sender, object window);
 
-	[ComVisible(false)]
 #if OTHER_HOSTS // another host's event: not built (see README)
+	[ComVisible(false)]
 	public delegate void ADXProjectAfterCubeBuilt_EventHandler(object sender, ADXProjectAfterCubeBuiltEventArgs e);
 #endif
 
@@ -855,21 +864,21 @@ namespace ObroVik.MSO {
 	[ComVisible(false)]
 	public delegate void ADXProjectBeforeChange_EventHandler(object sender, ADXProjectBeforeChangeEventArgs e);
 
+#if OTHER_HOSTS // another host's event: not built (see README)
 	/// <summary>
 	/// interimFrom is typed ADXSaveBaselineTo here, while the save-baseline handler uses
 	/// ADXSaveBaselineFrom for its source. Keep this in mind when passing values between the two
 	/// events.
 	/// </summary>
 	[ComVisible(false)]
-#if OTHER_HOSTS // another host's event: not built (see README)
 	public delegate void ADXProjectBeforeClearBaseline_EventHandler(object sender, object project, bool interim, ADXBaselines bl, ADXSaveBaselineTo interimFrom, bool allTasks, object info);
 #endif
 
 	[ComVisible(false)]
 	public delegate void ADXProjectBeforeClose_EventHandler(object sender, object info);
 
-	[ComVisible(false)]
 #if OTHER_HOSTS // another host's event: not built (see README)
+	[ComVisible(false)]
 	public delegate void ADXProjectBeforePublish_EventHandler(object sender, ADXProjectBeforePublishEventArgs e);
 #endif
 
@@ -879,8 +888,8 @@ namespace ObroVik.MSO {
 	[ComVisible(false)]
 	public delegate void ADXProjectBeforeSave2_EventHandler(object sender, object project, bool saveAsUi, object info);
 
-	[ComVisible(false)]
 #if OTHER_HOSTS // another host's event: not built (see README)
+	[ComVisible(false)]
 	public delegate void ADXProjectBeforeSaveBaseline_EventHandler(object sender, object project, bool interim, ADXBaselines bl, ADXSaveBaselineFrom interimCopy, ADXSaveBaselineTo interimInto, bool allTasks, bool rollupToSummaryTasks, bool rollupFromSubtasks, object Info);
 #endif
 
@@ -902,13 +911,13 @@ namespace ObroVik.MSO {
 	[ComVisible(false)]
 	public delegate void ADXProjectJobStart_EventHandler(object sender, string name, string projGuid, string jobGuid, int jobType, int lResult);
 
-	[ComVisible(false)]
 #if OTHER_HOSTS // another host's event: not built (see README)
+	[ComVisible(false)]
 	public delegate void ADXProjectLoadWebPage_EventHandler(object sender, ADXProjectLoadWebPageEventArgs e);
 #endif
 
-	[ComVisible(false)]
 #if OTHER_HOSTS // another host's event: not built (see README)
+	[ComVisible(false)]
 	public delegate void ADXProjectLoadWebPane_EventHandler(object sender, ADXProjectLoadWebPaneEventArgs e);
 #endif
 
@@ -967,13 +976,13 @@ namespace ObroVik.MSO {
 		ptNoProtection = -1,
 	}
 
-	[ComVisible(false)]
 #if OTHER_HOSTS // another host's event: not built (see README)
+	[ComVisible(false)]
 	public delegate void ADXPublisherBeforeMerge_EventHandler(object sender, ADXPublisherBeforeMergeEventArgs e);
 #endif
 
-	[ComVisible(false)]
 #if OTHER_HOSTS // another host's event: not built (see README)
+	[ComVisible(false)]
 	public delegate void ADXPublisherGenerateBarcode_EventHandler(object sender, ADXPublisherGenerateBarcodeEventArgs e);
 #endif
 
