@@ -577,7 +577,7 @@ namespace ObroVik.MSO
 		{
 			if (ribbonUI != null)
 			{
-				Marshal.ReleaseComObject(ribbonUI);
+				Globals.ReleaseComObject(ribbonUI);
 			}
 			ribbonUI = ribbon;
 			if (string.IsNullOrEmpty(OfficeXMLNS))
@@ -780,7 +780,7 @@ namespace ObroVik.MSO
 					finally
 					{
 						if (item != null)
-							Marshal.ReleaseComObject(item);
+							Globals.ReleaseComObject(item);
 					}
 					for (int i = 0; i < msoRibbonIds.Count; i++)
 					{
@@ -980,9 +980,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if (CurrentContext != null)
-					Marshal.ReleaseComObject(CurrentContext);
+					Globals.ReleaseComObject(CurrentContext);
 				if (control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			// Unknown controls get an empty key tip.
 			return string.Empty;
@@ -1009,9 +1009,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if (CurrentContext != null)
-					Marshal.ReleaseComObject(CurrentContext);
+					Globals.ReleaseComObject(CurrentContext);
 				if (control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return string.Empty;
 		}
@@ -1041,9 +1041,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if (CurrentContext != null)
-					Marshal.ReleaseComObject(CurrentContext);
+					Globals.ReleaseComObject(CurrentContext);
 				if (control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return true;
 		}
@@ -1072,9 +1072,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if (CurrentContext != null)
-					Marshal.ReleaseComObject(CurrentContext);
+					Globals.ReleaseComObject(CurrentContext);
 				if (control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return true;
 		}

@@ -57,9 +57,9 @@ namespace ObroVik.MSO
 				// early returns and exceptions. Neither one may be used after the callback
 				// returns.
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			// An unresolved control is reported as unpressed.
 			return false;
@@ -126,9 +126,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return null;
 		}
@@ -189,9 +189,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return null;
 		}
@@ -222,9 +222,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return String.Empty;
 		}
@@ -255,9 +255,9 @@ namespace ObroVik.MSO
             finally
             {
                 if (ctxObject != null)
-                    Marshal.ReleaseComObject(ctxObject);
+                    Globals.ReleaseComObject(ctxObject);
                 if (control != null)
-                    Marshal.ReleaseComObject(control);
+                    Globals.ReleaseComObject(control);
             }
             return false;
 		}
@@ -288,9 +288,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return String.Empty;
 		}
@@ -319,9 +319,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return String.Empty;
 		}
@@ -345,9 +345,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 		}
 		/// <summary>
@@ -382,9 +382,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 		}
 
@@ -408,9 +408,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 		}
 		/// <summary>
@@ -440,9 +440,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 		}
 
@@ -467,9 +467,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 		}
 
@@ -493,9 +493,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 		}
 
@@ -525,9 +525,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			// An unresolved control shows its label by default.
 			return true;
@@ -559,9 +559,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			// An unresolved control gets the regular size.
 			return ADXRibbonXControlSize.Regular;
@@ -591,9 +591,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return String.Empty;
 		}
@@ -622,9 +622,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return String.Empty;
 		}
@@ -656,9 +656,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return 0;
 		}
@@ -688,9 +688,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return String.Empty;
 		}
@@ -720,9 +720,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return String.Empty;
 		}
@@ -752,9 +752,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return String.Empty;
 		}
@@ -784,9 +784,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return String.Empty;
 		}
@@ -816,9 +816,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			// -1 is returned when the control cannot be resolved, meaning no item is selected.
 			return -1;
@@ -848,9 +848,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return String.Empty;
 		}
@@ -883,9 +883,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return 0;
 		}
@@ -918,9 +918,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return 0;
 		}
@@ -953,9 +953,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return String.Empty;
 		}
@@ -984,9 +984,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return String.Empty;
 		}
@@ -1015,9 +1015,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return String.Empty;
 		}
@@ -1046,9 +1046,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return String.Empty;
 		}
@@ -1077,9 +1077,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return String.Empty;
 		}
@@ -1110,9 +1110,9 @@ namespace ObroVik.MSO
 			finally
 			{
 				if(ctxObject != null)
-					Marshal.ReleaseComObject(ctxObject);
+					Globals.ReleaseComObject(ctxObject);
 				if(control != null)
-					Marshal.ReleaseComObject(control);
+					Globals.ReleaseComObject(control);
 			}
 			return 0;
 		}
