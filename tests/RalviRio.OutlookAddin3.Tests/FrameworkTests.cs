@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Runtime.InteropServices.ComTypes;
 using System.Xml;
 using ObroVik.MSO;
 using Xunit;
@@ -170,6 +171,72 @@ namespace RalviRio.OutlookAddin3.Tests
 
             Assert.IsType<ADXExternalException>(reported);
             Assert.Same(thrown, reported.InnerException);
+        }
+        /// <summary>A host object that takes one sink for one event interface, as Outlook's objects do.</summary>
+        public class HostEventSource : IConnectionPointContainer, IConnectionPoint
+        {
+            private readonly Guid events;
+            public object Sink;
+
+            public HostEventSource(string events) { this.events = new Guid(events); }
+
+            public void FindConnectionPoint(ref Guid riid, out IConnectionPoint ppCP) { ppCP = riid == events ? this : null; }
+            public void EnumConnectionPoints(out IEnumConnectionPoints ppEnum) { ppEnum = null; }
+            public void GetConnectionInterface(out Guid pIID) { pIID = events; }
+            public void GetConnectionPointContainer(out IConnectionPointContainer ppCPC) { ppCPC = this; }
+            public void Advise(object pUnkSink, out int pdwCookie) { Sink = pUnkSink; pdwCookie = 1; }
+            public void Unadvise(int dwCookie) { Sink = null; }
+            public void EnumConnections(out IEnumConnections ppEnum) { ppEnum = null; }
+        }
+
+        /// <summary>Outlook with one explorer, reached by late binding like the real one.</summary>
+        public class HostOutlook : HostEventSource
+        {
+            public HostOutlook() : base("0006302C-0000-0000-C000-000000000046") { }
+            public string Name { get { return "Outlook"; } }
+            public string Version { get { return "16.0.0.4266"; } }
+            public HostExplorers Explorers { get; } = new HostExplorers();
+            public object ActiveExplorer { get { return Explorers.Explorer; } }
+        }
+
+        public class HostExplorers : HostEventSource
+        {
+            public readonly HostEventSource Explorer = new HostEventSource("0006300F-0000-0000-C000-000000000046");
+            public HostExplorers() : base("00063078-0000-0000-C000-000000000046") { }
+            public int Count { get { return 1; } }
+            public object Item(object index) { return Explorer; }
+        }
+
+        private sealed class EventsModule : ADXAddinModule
+        {
+            private readonly IContainer components = new Container();
+            internal readonly ADXOutlookAppEvents OutlookEvents;
+
+            public EventsModule() { OutlookEvents = new ADXOutlookAppEvents(components); }
+
+            public override IContainer GetContainer() { return components; }
+        }
+
+        [Fact]
+        public void AnExplorerFolderSwitchReachesTheOutlookEventsComponent()
+        {
+            EventsModule module = new EventsModule();
+            HostOutlook outlook = new HostOutlook();
+            List<string> heard = new List<string>();
+            module.OnError += e => heard.Add("error " + e.ADXError.Message);
+            module.AddinInitialize += (s, e) => heard.Add("initialize");
+            module.AddinFinalize += (s, e) => heard.Add("finalize");
+            Extensibility.IDTExtensibility2 addin = module;
+            Array custom = new object[0];
+            addin.OnConnection(outlook, Extensibility.ext_ConnectMode.ext_cm_Startup, null, ref custom);
+            addin.OnStartupComplete(ref custom);
+            module.OutlookEvents.ExplorerFolderSwitch += (s, explorer) => heard.Add("folder switch");
+
+            ((IExplorerEvents_10)outlook.Explorers.Explorer.Sink).FolderSwitch();
+            addin.OnBeginShutdown(ref custom);
+            addin.OnDisconnection(Extensibility.ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
+
+            Assert.Equal(new[] { "initialize", "folder switch", "finalize" }, heard);
         }
     }
 }

@@ -348,7 +348,7 @@ namespace ObroVik.MSO {
 				if (!this.disposed) {
 					this.disposed = true;
 					if (m_oConnectionPoint != null)
-						System.Runtime.InteropServices.Marshal.ReleaseComObject(m_oConnectionPoint);
+						Globals.ReleaseComObject(m_oConnectionPoint);
 				}
 				GC.SuppressFinalize(this);
 			}
@@ -403,7 +403,7 @@ namespace ObroVik.MSO {
 					try {
 						if ((m_Cookie != 0) && (m_oConnectionPoint != null)) {
 							m_oConnectionPoint.Unadvise(m_Cookie);
-							System.Runtime.InteropServices.Marshal.ReleaseComObject(m_oConnectionPoint);
+							Globals.ReleaseComObject(m_oConnectionPoint);
 						}
 					} catch {
 					} finally {
@@ -496,9 +496,9 @@ namespace ObroVik.MSO {
 				if (!this.disposed) {
 					this.disposed = true;
 					if (remindersObj != null)
-						System.Runtime.InteropServices.Marshal.ReleaseComObject(remindersObj);
+						Globals.ReleaseComObject(remindersObj);
 					if (m_oConnectionPoint != null)
-						System.Runtime.InteropServices.Marshal.ReleaseComObject(m_oConnectionPoint);
+						Globals.ReleaseComObject(m_oConnectionPoint);
 				}
 				GC.SuppressFinalize(this);
 			}
@@ -546,12 +546,12 @@ namespace ObroVik.MSO {
 					try {
 						if ((m_Cookie != 0) && (m_oConnectionPoint != null)) {
 							m_oConnectionPoint.Unadvise(m_Cookie);
-							System.Runtime.InteropServices.Marshal.ReleaseComObject(m_oConnectionPoint);
+							Globals.ReleaseComObject(m_oConnectionPoint);
 						}
 						// The reminders object is released whether or not Advise succeeded
 						// earlier.
 						if (remindersObj != null) {
-							Marshal.ReleaseComObject(remindersObj);
+							Globals.ReleaseComObject(remindersObj);
 						}
 					} catch {
 					} finally {
@@ -654,7 +654,7 @@ namespace ObroVik.MSO {
 					this.disposed = true;
 					this.remindersCollection.Dispose();
 					if (m_oConnectionPoint != null)
-						System.Runtime.InteropServices.Marshal.ReleaseComObject(m_oConnectionPoint);
+						Globals.ReleaseComObject(m_oConnectionPoint);
 				}
 				GC.SuppressFinalize(this);
 			}
@@ -696,7 +696,7 @@ namespace ObroVik.MSO {
 					try {
 						if ((m_Cookie != 0) && (m_oConnectionPoint != null)) {
 							m_oConnectionPoint.Unadvise(m_Cookie);
-							System.Runtime.InteropServices.Marshal.ReleaseComObject(m_oConnectionPoint);
+							Globals.ReleaseComObject(m_oConnectionPoint);
 						}
 					} catch {
 					} finally {

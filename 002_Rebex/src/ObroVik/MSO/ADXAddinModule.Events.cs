@@ -201,10 +201,10 @@ namespace ObroVik.MSO
                     // nothing twice.
                     this.disposed = true;
                     if (explorersObj != null)
-                        Marshal.ReleaseComObject(explorersObj);
+                        Globals.ReleaseComObject(explorersObj);
 
                     if (m_oConnectionPoint != null)
-                        Marshal.ReleaseComObject(m_oConnectionPoint);
+                        Globals.ReleaseComObject(m_oConnectionPoint);
                 }
                 // Called outside the guard, so every call stops finalization, not just the first.
                 GC.SuppressFinalize(this);
@@ -269,10 +269,10 @@ namespace ObroVik.MSO
                                 baseLogic.Dispose();
                             }
                             m_oConnectionPoint.Unadvise(this.m_Cookie);
-                            Marshal.ReleaseComObject(m_oConnectionPoint);
+                            Globals.ReleaseComObject(m_oConnectionPoint);
                         }
                         if (explorersObj != null)
-                            Marshal.ReleaseComObject(explorersObj);
+                            Globals.ReleaseComObject(explorersObj);
                     }
                     catch
                     {/*nop*/}
@@ -419,10 +419,10 @@ namespace ObroVik.MSO
                     this.commandBarsUpdate.Dispose();
 
                     if (explorerObj != null)
-                        Marshal.ReleaseComObject(explorerObj);
+                        Globals.ReleaseComObject(explorerObj);
 
                     if (m_oConnectionPoint != null)
-                        Marshal.ReleaseComObject(m_oConnectionPoint);
+                        Globals.ReleaseComObject(m_oConnectionPoint);
 
                 }
 
@@ -473,7 +473,7 @@ namespace ObroVik.MSO
                                         // straight away, whether or not hooking the watcher
                                         // worked.
                                         if (objCmdBars != null)
-                                            Marshal.ReleaseComObject(objCmdBars);
+                                            Globals.ReleaseComObject(objCmdBars);
                                     }
                                     // Marks the sink as new, so that the first Activate or
                                     // FolderSwitch runs the other handler as well.
@@ -504,10 +504,10 @@ namespace ObroVik.MSO
                         if ((this.m_Cookie != 0) && (this.m_oConnectionPoint != null))
                         {
                             m_oConnectionPoint.Unadvise(this.m_Cookie);
-                            Marshal.ReleaseComObject(m_oConnectionPoint);
+                            Globals.ReleaseComObject(m_oConnectionPoint);
                         }
                         if (explorerObj != null)
-                            Marshal.ReleaseComObject(explorerObj);
+                            Globals.ReleaseComObject(explorerObj);
                     }
                     catch
                     {/*nop*/}
@@ -679,9 +679,9 @@ namespace ObroVik.MSO
                         // The active explorer and folder fetched for this check are released even
                         // if a lookup threw.
                         if (objCurFolder != null)
-                            Marshal.ReleaseComObject(objCurFolder);
+                            Globals.ReleaseComObject(objCurFolder);
                         if (objActExpl != null)
-                            Marshal.ReleaseComObject(objActExpl);
+                            Globals.ReleaseComObject(objActExpl);
                     }
 
                     foreach (IComponent component in module.GetCommandBarList().GetValueList())
@@ -1119,9 +1119,9 @@ namespace ObroVik.MSO
                 {
                     this.disposed = true;
                     if (inspectorsObj != null)
-                        Marshal.ReleaseComObject(inspectorsObj);
+                        Globals.ReleaseComObject(inspectorsObj);
                     if (m_oConnectionPoint != null)
-                        Marshal.ReleaseComObject(m_oConnectionPoint);
+                        Globals.ReleaseComObject(m_oConnectionPoint);
                 }
 
                 // Use SupressFinalize in case a subclass
@@ -1188,10 +1188,10 @@ namespace ObroVik.MSO
                                 baseLogic.Dispose();
                             }
                             m_oConnectionPoint.Unadvise(this.m_Cookie);
-                            Marshal.ReleaseComObject(m_oConnectionPoint);
+                            Globals.ReleaseComObject(m_oConnectionPoint);
                         }
                         if (inspectorsObj != null)
-                            Marshal.ReleaseComObject(inspectorsObj);
+                            Globals.ReleaseComObject(inspectorsObj);
                     }
                     catch
                     {/*nop*/}

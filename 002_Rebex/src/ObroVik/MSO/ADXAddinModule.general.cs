@@ -670,9 +670,9 @@ namespace ObroVik.MSO
 					// Only the explorer and folder objects are released here. The interim COM
 					// objects obtained during the lookup are not.
 					if (currentFolder != null)
-						Marshal.ReleaseComObject(currentFolder);
+						Globals.ReleaseComObject(currentFolder);
 					if (excelExplorer != null)
-						Marshal.ReleaseComObject(excelExplorer);
+						Globals.ReleaseComObject(excelExplorer);
 				}
 			}
 		}

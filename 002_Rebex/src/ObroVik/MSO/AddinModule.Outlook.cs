@@ -46,7 +46,7 @@ public partial class OlInspectorsEvents_SinkHelper : IInspectorsEvents, IDisposa
 			finally {
 				// Only the item is released. The inspector itself is still needed below.
 				if (currentItem != null)
-					Marshal.ReleaseComObject(currentItem);
+					Globals.ReleaseComObject(currentItem);
 			}
 
 			if (nItemClass == -1)
@@ -73,7 +73,7 @@ public partial class OlInspectorsEvents_SinkHelper : IInspectorsEvents, IDisposa
 			catch {}
 
 			if (commandBars != null) {
-				Marshal.ReleaseComObject(commandBars);
+				Globals.ReleaseComObject(commandBars);
 
 				OlInspectorEvents_BaseLogic helper;
 				// Host major version 9 gets the older InspectorEvents sink. Every other version
@@ -168,9 +168,9 @@ public abstract class OlInspectorEvents_BaseLogic : IDisposable {
 			m_Cookie = 0;
 			installedCommandBars.Clear();
 			if (inspectorObj != null)
-				Marshal.ReleaseComObject(inspectorObj);
+				Globals.ReleaseComObject(inspectorObj);
 			if (m_oConnectionPoint != null)
-				Marshal.ReleaseComObject(m_oConnectionPoint);
+				Globals.ReleaseComObject(m_oConnectionPoint);
 		}
 		// This is called even on a repeated Dispose, which is harmless.
 		GC.SuppressFinalize(this);
@@ -214,7 +214,7 @@ public abstract class OlInspectorEvents_BaseLogic : IDisposable {
 						}
 						finally {
 							if (activeExplorer != null)
-								Marshal.ReleaseComObject(activeExplorer);
+								Globals.ReleaseComObject(activeExplorer);
 						}
 					}
 				}
@@ -237,11 +237,11 @@ public abstract class OlInspectorEvents_BaseLogic : IDisposable {
 				if (m_Cookie != 0) {
 					if (m_oConnectionPoint != null) {
 						m_oConnectionPoint.Unadvise(m_Cookie);
-						Marshal.ReleaseComObject(m_oConnectionPoint);
+						Globals.ReleaseComObject(m_oConnectionPoint);
 					}
 				}
 				if (inspectorObj != null)
-					Marshal.ReleaseComObject(inspectorObj);
+					Globals.ReleaseComObject(inspectorObj);
 			}
 			catch {}
 			finally {
@@ -432,7 +432,7 @@ public abstract class OlInspectorEvents_BaseLogic : IDisposable {
 		catch {}
 		finally {
 			if (X != null)
-				Marshal.ReleaseComObject(X);
+				Globals.ReleaseComObject(X);
 		}
 
 		int pos = module.GetInspectorList().IndexOf(this);
@@ -554,9 +554,9 @@ public sealed class ADXSyncObjectEvents_SinkHelper : ISyncObjectEvents, IDisposa
 		if (!this.disposed) {
 			this.disposed = true;
 			if (m_oConnectionPoint != null)
-				Marshal.ReleaseComObject(m_oConnectionPoint);
+				Globals.ReleaseComObject(m_oConnectionPoint);
 			if (syncObject != null)
-				Marshal.ReleaseComObject(syncObject);
+				Globals.ReleaseComObject(syncObject);
 		}
 		GC.SuppressFinalize(this);
 	}
@@ -588,11 +588,11 @@ public sealed class ADXSyncObjectEvents_SinkHelper : ISyncObjectEvents, IDisposa
 				if (m_Cookie != 0) {
 					if (m_oConnectionPoint != null) {
 						m_oConnectionPoint.Unadvise(m_Cookie);
-						Marshal.ReleaseComObject(m_oConnectionPoint);
+						Globals.ReleaseComObject(m_oConnectionPoint);
 					}
 				}
 				if (syncObject != null)
-					Marshal.ReleaseComObject(syncObject);
+					Globals.ReleaseComObject(syncObject);
 			}
 			catch {}
 			finally {
@@ -648,9 +648,9 @@ public class OlNameSpaceEvents_SinkHelper : INameSpaceEvents, IDisposable {
 				syncObjects.Clear();
 			}
 			if (_namespace != null)
-				Marshal.ReleaseComObject(_namespace);
+				Globals.ReleaseComObject(_namespace);
 			if (m_oConnectionPoint != null)
-				Marshal.ReleaseComObject(m_oConnectionPoint);
+				Globals.ReleaseComObject(m_oConnectionPoint);
 		}
 		GC.SuppressFinalize(this);
 	}
@@ -707,7 +707,7 @@ public class OlNameSpaceEvents_SinkHelper : INameSpaceEvents, IDisposable {
 							}
 							catch {}
 							finally {
-								if (syncObjs != null) Marshal.ReleaseComObject(syncObjs);
+								if (syncObjs != null) Globals.ReleaseComObject(syncObjs);
 							}
 						}
 					}
@@ -732,11 +732,11 @@ public class OlNameSpaceEvents_SinkHelper : INameSpaceEvents, IDisposable {
 				if (m_Cookie != 0) {
 					if (m_oConnectionPoint != null) {
 						m_oConnectionPoint.Unadvise(m_Cookie);
-						Marshal.ReleaseComObject(m_oConnectionPoint);
+						Globals.ReleaseComObject(m_oConnectionPoint);
 					}
 				}
 				if (_namespace != null)
-					Marshal.ReleaseComObject(_namespace);
+					Globals.ReleaseComObject(_namespace);
 			}
 			catch {}
 			finally {
@@ -829,7 +829,7 @@ public partial class ExcelApplicationEvents_SinkHelper : IExcelApplicationEvents
 		if (!this.disposed) {
 			this.disposed = true;
 			if (m_oConnectionPoint != null)
-				Marshal.ReleaseComObject(m_oConnectionPoint);
+				Globals.ReleaseComObject(m_oConnectionPoint);
 		}
 		GC.SuppressFinalize(this);
 	}
@@ -867,7 +867,7 @@ public partial class ExcelApplicationEvents_SinkHelper : IExcelApplicationEvents
 				if (m_Cookie != 0) {
 					if (m_oConnectionPoint != null) {
 						m_oConnectionPoint.Unadvise(m_Cookie);
-						Marshal.ReleaseComObject(m_oConnectionPoint);
+						Globals.ReleaseComObject(m_oConnectionPoint);
 					}
 				}
 			}
