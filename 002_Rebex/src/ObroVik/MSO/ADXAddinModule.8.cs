@@ -505,8 +505,7 @@ namespace ObroVik.MSO {
 
 
       // Every host bit is visited regardless of SupportedApps, so stale keys for hosts no longer
-      // supported are also removed. The second argument to DeleteSubKey controls whether an absent
-      // subkey raises an error.
+      // supported are also removed. DeleteSubKey skips a host where the add-in has no key.
       for (int num = 1; num <= 1024; num *= 2) {
         using (ADXRegistry hkcu_ = hkcu.OpenSubKey(ComposeRegKey((ADXOfficeHostApp)num, ""), true)) {
           if (hkcu_ != null) {

@@ -82,10 +82,14 @@ namespace ObroVik.Projects.Common
             return CreateSubKey(name);
         }
 
-        /// <summary>Opens a key below this one in the same view.</summary>
+        /// <summary>Opens a key below this one in the same view; null when it does not exist.</summary>
         public ADXRegistry OpenSubKey(string name, bool writable)
         {
-            return OpenKey(name, writable);
+            ADXRegistry key = OpenKey(name, writable);
+            if (key.CurrentKey != null)
+                return key;
+            key.Dispose();
+            return null;
         }
 
         /// <summary>Opens or creates a writable key below this one in the same view.</summary>
@@ -117,10 +121,15 @@ namespace ObroVik.Projects.Common
             return this.currentKey == null ? null : this.currentKey.GetValue(name);
         }
 
-        public void DeleteSubKey(string name, bool throwOnMissingSubKey)
+        /// <summary>Deletes a key below this one (with everything below it when subTree); a missing key is skipped.</summary>
+        public void DeleteSubKey(string name, bool subTree)
         {
-            if (this.currentKey != null)
-                this.currentKey.DeleteSubKey(name, throwOnMissingSubKey);
+            if (this.currentKey == null)
+                return;
+            if (subTree)
+                this.currentKey.DeleteSubKeyTree(name, false);
+            else
+                this.currentKey.DeleteSubKey(name, false);
         }
 
         /// <summary>Reopens the same path in the other view.</summary>
