@@ -31,6 +31,7 @@ namespace ObroVik.MSO
 		private bool visible = true;
 		private bool temporary;
 		private bool useForRibbon;
+		private int updateCounter;
 		/// <summary>Set by the bars that may stay visible next to a ribbon (the Outlook Explorer bars).</summary>
 		protected bool ribbonSupport;
 
@@ -267,13 +268,47 @@ namespace ObroVik.MSO
 		}
 
 		/// <summary>
-		/// Pushes the stored properties to the connected bar when forced or when the bar is
-		/// temporary (a permanent bar keeps what the user changed); returns whether it did.
+		/// A change marker: raising it makes the module push the bar's properties to the host
+		/// again on the next start, over what the user changed.
+		/// </summary>
+		[DefaultValue(0)]
+		public int UpdateCounter
+		{
+			get { return this.updateCounter; }
+			set { this.updateCounter = value; }
+		}
+
+		/// <summary>
+		/// Pushes the stored properties to the connected bar when forced, when the bar is temporary,
+		/// or when the UpdateCounter recorded under "regKey\CommandBars\tag" differs (a permanent
+		/// bar otherwise keeps what the user changed); records the counter and returns whether it
+		/// pushed.
 		/// </summary>
 		internal bool SetProperties(string regKey, bool forceUpdate)
 		{
-			if (!IsConnected || !(forceUpdate || this.temporary))
+			if (!IsConnected)
 				return false;
+			string key = regKey + "\\CommandBars\\" + this.commandBarTag;
+			bool update = forceUpdate || this.temporary;
+			if (!update)
+			{
+				update = true;
+				Try(() =>
+				{
+					using (ObroVik.Projects.Common.ADXRegistry reg = ObroVik.Projects.Common.ADXRegistry.CurrentUser.CreateKey(key))
+						if (reg.CurrentKey != null && reg.CurrentKey.GetValue("UpdateCounter") != null)
+							update = Convert.ToInt32(reg.CurrentKey.GetValue("UpdateCounter")) != this.updateCounter;
+				});
+			}
+			if (!update)
+				return false;
+			if (!this.temporary)
+				Try(() =>
+				{
+					using (ObroVik.Projects.Common.ADXRegistry reg = ObroVik.Projects.Common.ADXRegistry.CurrentUser.CreateKey(key))
+						if (reg.CurrentKey != null)
+							reg.CurrentKey.SetValue("UpdateCounter", this.updateCounter);
+				});
 			Try(() => this.commandBar.Position = this.position);
 			if (this.left >= 0) Try(() => this.commandBar.Left = this.left);
 			if (this.top >= 0) Try(() => this.commandBar.Top = this.top);

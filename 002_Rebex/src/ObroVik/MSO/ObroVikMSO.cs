@@ -658,6 +658,17 @@ namespace ObroVik.MSO {
 		olNoteItem = 32,
 		olPostItem = 64,
 		olDistributionListItem = 128,
+		// The designer's names for the same folder kinds; a public folder holds post items.
+		oetMail = olMailItem,
+		oetCalendar = olAppointmentItem,
+		oetContacts = olContactItem,
+		oetTasks = olTaskItem,
+		oetJournal = olJournalItem,
+		oetNotes = olNoteItem,
+		oetPublicFolder = olPostItem,
+		// A folder shown in the mail view; no item type stands for it, so the item type checks
+		// neither need nor test it.
+		oetFolderInMailView = 256,
 	}
 
 	[ComVisible(false)]
