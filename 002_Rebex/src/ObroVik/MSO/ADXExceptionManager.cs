@@ -27,9 +27,17 @@ namespace ObroVik.MSO
 	{
 		private PictureConverter() : base(string.Empty) { }
 
+		/// <summary>The OLE picture of the image; null where the runtime has no OLE pictures (Mono), so the host shows no image.</summary>
 		internal static IPictureDisp ImageToPictureDisp(System.Drawing.Image image)
 		{
-			return (IPictureDisp)GetIPictureDispFromPicture(image);
+			try
+			{
+				return (IPictureDisp)GetIPictureDispFromPicture(image);
+			}
+			catch (NotImplementedException)
+			{
+				return null;
+			}
 		}
 	}
 }
