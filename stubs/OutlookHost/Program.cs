@@ -5,6 +5,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -135,6 +136,13 @@ namespace OutlookHost
 			Explorer explorer = outlook.Explorer;
 			Text = explorer.Caption;
 			view.Text = explorer.IsOutlookToday ? "Outlook Today" : explorer.CurrentFolder.Name;
+			foreach (TreeNode node in folders.Nodes[0].Nodes.Cast<TreeNode>().Concat(new[] { folders.Nodes[0] }))
+			{
+				if (node.Tag == explorer.CurrentFolder)
+				{
+					folders.SelectedNode = node;
+				}
+			}
 		}
 
 		private void Guarded(Action action)
