@@ -9,6 +9,7 @@ using Rebex.Net;
 using Rebex.Mail;
 using RalviRio.Common;
 using RalviRio.Common.Interfaces;
+using SR = RalviRio.Common.SR;
 
 /// <summary>
 /// This class takes an exception and generates formatted text that explains the problem.

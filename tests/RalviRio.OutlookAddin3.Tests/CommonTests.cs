@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using RalviRio.Common.WorkerFramework;
 using RalviRio.Core;
 using Xunit;
 
@@ -68,6 +71,103 @@ namespace RalviRio.OutlookAddin3.Tests
 			Assert.Equal(id.ToArray(), BinaryReadHelper.MSReadBinaryString(new BinaryReader(buffer), 3).ToArray());
 			buffer.Position = 0;
 			Assert.Throws<InvalidDataException>(() => BinaryReadHelper.MSReadBinaryString(new BinaryReader(buffer), 2));
+		}
+	
+
+		[Fact]
+		public void WorkerReportKeepsTaggedEnumsThroughStorageAndJson()
+		{
+			var report = new WorkerReport
+			{
+				ProfileName = "Nightly",
+				ResultType = WorkerResultStatus.CompletedWithWarnings,
+				Messages = new List<ReportMessage> { new ReportMessage(new MessageItem(MessageSeverity.Warning, "2 items skipped", true)) }
+			};
+
+			string json = JsonConvert.SerializeObject(report);
+			Assert.Contains("\"resultType\":\"completedWithWarnings\"", json);
+			Assert.Contains("\"type\":\"warning\"", json);
+
+			var read = WorkerReport.StorageDeserialize(report.StorageSerialize());
+			Assert.Equal("Nightly", read.ProfileName);
+			Assert.Equal(WorkerResultStatus.CompletedWithWarnings, read.ResultType);
+			Assert.Equal(MessageSeverity.Warning, read.Messages[0].Type);
+			Assert.True(read.Messages[0].IsSubItem);
+			Assert.Throws<Exception>(() => WorkerReport.StorageDeserialize(new byte[] { 1 }));
+			Assert.Throws<JsonSerializationException>(() => JsonConvert.DeserializeObject<WorkerReport>("{\"resultType\":\"nonsense\"}"));
+		}
+
+		[Fact]
+		public void PropertyBagReadsBackTypedValuesAndDropsNulls()
+		{
+			var inner = new PropertyBag();
+			inner["host"] = "mail.example.org";
+			var bag = new PropertyBag();
+			bag.Write("useTls", (bool?)true);
+			bag.Write("size", (long?)5000000000L);
+			bag.Write("since", (DateTime?)new DateTime(2021, 2, 3, 4, 5, 6, DateTimeKind.Utc));
+			bag.WritePassword("secret", "p\u00e4ss: word\nline");
+			bag.Write("custom", inner);
+
+			var read = PropertyBag.Deserialize(bag.Serialize());
+			Assert.True(read.ReadBoolean("useTls"));
+			Assert.Equal(5000000000L, read.ReadInt64("size"));
+			Assert.Equal(new DateTime(2021, 2, 3, 4, 5, 6, DateTimeKind.Utc), read.ReadDateTime("since"));
+			Assert.Equal("p\u00e4ss: word\nline", read.ReadPassword("secret"));
+			Assert.Equal("mail.example.org", read.ReadPropertySet("custom")["host"]);
+			Assert.Null(read.ReadInt32("missing"));
+			Assert.Null(read.ReadBoolean("missing"));
+
+			read.Write("useTls", (bool?)null);
+			Assert.Null(read["useTls"]);
+			read.Write("useTls", (bool?)false);
+			Assert.False(read.ReadBoolean("useTls"));
+		}
+
+		[Fact]
+		public void UserListRoundTripsAndMapsExternalNamesToEveryUser()
+		{
+			var alice = new RalviRio.Common.Types.UserInfo { UserName = "Alice", IsAdmin = true, Rights = UserRights.Login };
+			alice.Mappings["smtp"] = new[] { "a@example.org", "team@example.org" };
+			var bob = new RalviRio.Common.Types.UserInfo { UserName = "Bob" };
+			bob.Mappings["smtp"] = new[] { "team@example.org" };
+			var list = new UserInfoList { alice, bob };
+
+			var buffer = new MemoryStream();
+			using (var writer = new BinaryWriter(buffer, Encoding.UTF8, true))
+				list.Serialize(writer);
+			buffer.Position = 0;
+			var read = UserInfoList.Deserialize(new BinaryReader(buffer, Encoding.UTF8));
+
+			Assert.True(read.FindByUserName("ALICE").IsAdmin);
+			Assert.Equal(UserRights.Login, read.FindByUserName("alice").Rights);
+			Assert.Null(read.FindByUserName("carol"));
+			var map = read.BuildMappingDictionary("smtp");
+			Assert.Equal(new[] { "Alice", "Bob" }, Array.ConvertAll(map["team@example.org"], u => u.UserName));
+			Assert.Single(map["a@example.org"]);
+			Assert.Empty(read.BuildMappingDictionary("ldap"));
+		}
+
+		private sealed class CancelledTask : IBackgroundTask
+		{
+			public void SafeToCancel()
+			{
+				throw new OperationCanceledException();
+			}
+		}
+
+		[Fact]
+		public void OperationContextCancelsOnlyWhileTheTaskIsAttached()
+		{
+			OperationContext.SafeToCancel();
+			using (OperationContext.Attach(new CancelledTask()))
+			{
+				Assert.Throws<OperationCanceledException>(() => OperationContext.SafeToCancel());
+				using (OperationContext.Attach(null))
+					OperationContext.SafeToCancel();
+				Assert.Throws<OperationCanceledException>(() => OperationContext.SafeToCancel());
+			}
+			OperationContext.SafeToCancel();
 		}
 	}
 }
