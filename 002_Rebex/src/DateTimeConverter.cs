@@ -30,6 +30,22 @@ internal sealed class DateTimeConverter : JsonConverter {
 		return DateTime.SpecifyKind(time, DateTimeKind.Utc).ToString("o", CultureInfo.InvariantCulture);
 	}
 
+	/// <summary>
+	/// The UTC time of a mail header date ("Tue, 1 Jul 2003 10:52:37 +0200"), or null when the
+	/// text is none.
+	/// </summary>
+	public static DateTime? SafeParseInetDate(string text) {
+		try {
+			return RalviRio.Common.Text.RfcDateParser.ParseUtc(text);
+		}
+		catch (FormatException) {
+			return null;
+		}
+		catch (ArgumentException) {
+			return null;
+		}
+	}
+
 	public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer) {
 		if (reader.TokenType == JsonToken.Null) {
 			if (objectType == typeof(DateTime?)) {

@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using RalviRio.Common.Interfaces;
+using SerializationHelper = global::BinaryStreamHelper;
+using MsReadHelper = global::BinaryReadHelper;
+using MsWriteHelper = global::BinaryWriteHelper;
 
 namespace RalviRio.Common.Types
 {

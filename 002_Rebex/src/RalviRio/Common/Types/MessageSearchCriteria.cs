@@ -3,6 +3,10 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
+using SerializationHelper = global::BinaryStreamHelper;
+using MsReadHelper = global::BinaryReadHelper;
+using MsWriteHelper = global::BinaryWriteHelper;
+using ExceptionHelper = global::ExceptionFormatter;
 
 namespace RalviRio.Common.Types
 {
