@@ -31,7 +31,7 @@ namespace RalviRio.Common {
 					if (debugLogOutputs.FindIndex(output => (output is OutputDebugStringOutput)) == -1) {
 						var outputDebugStringOutput = new OutputDebugStringOutput();
 						// The new output is passed to RunOnce before being added to the list.
-						ThreadProcessConfiguration.Process.RunOnce(outputDebugStringOutput.OutputLine);
+						ExceptionReport.WriteEnvironmentInfo(outputDebugStringOutput.OutputLine);
 						debugLogOutputs.Add(outputDebugStringOutput);
 					}
 				}
@@ -242,7 +242,7 @@ namespace RalviRio.Common {
 		/// <param name="message">A message describing where or under which circumstances the exception was thrown.</param>
 		/// <param name="ex">The exception.</param>
 		public static void WriteException(string message, Exception ex) {
-			WriteLine("EXC", message + ": " + ErrorControl.StringifyException(ex));
+			WriteLine("EXC", message + ": " + ExceptionFormatter.SafeFormatExceptionInfo(ex));
 		}
 
 		/// <summary>
@@ -275,7 +275,7 @@ namespace RalviRio.Common {
 		/// </summary>
 		/// <param name="ex">The exception.</param>
 		public static void WriteException(Exception ex) {
-			WriteLine("EXC", ErrorControl.StringifyException(ex));
+			WriteLine("EXC", ExceptionFormatter.SafeFormatExceptionInfo(ex));
 		}
 
 		//--------------------------------------------------------------------------
@@ -408,7 +408,7 @@ namespace RalviRio.Common {
 		/// <param name="ex">The exception.</param>
 		[Conditional("DEBUG")]
 		public static void WriteExceptionDebug(string message, Exception ex) {
-			WriteLine("EXC", message + ": " + ErrorControl.StringifyException(ex));
+			WriteLine("EXC", message + ": " + ExceptionFormatter.SafeFormatExceptionInfo(ex));
 		}
 
 		/// <summary>
@@ -417,7 +417,7 @@ namespace RalviRio.Common {
 		/// <param name="ex">The exception.</param>
 		[Conditional("DEBUG")]
 		public static void WriteExceptionDebug(Exception ex) {
-			WriteLine("EXC", ErrorControl.StringifyException(ex));
+			WriteLine("EXC", ExceptionFormatter.SafeFormatExceptionInfo(ex));
 		}
 
 		//--------------------------------------------------------------------------

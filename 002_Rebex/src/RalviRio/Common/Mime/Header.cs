@@ -237,11 +237,11 @@ namespace RalviRio.Common.Mime
 
 					// The stored value is treated as ASCII bytes of UTF-7 text and decoded, then
 					// any MIME encoded words in it are decoded.
-					return MimeText.DecodeMimeHeaders(Encoding.UTF7.GetString(Encoding.ASCII.GetBytes(enc)));
+					return DecodeMimeHeader(Encoding.UTF7.GetString(Encoding.ASCII.GetBytes(enc)));
 				}
 				catch (Exception ex)
 				{
-					DebugLog.Warning("Error while parsing message header field 'X-RalviRio-Folder'", ex);
+					DebugLog.WriteException("Error while parsing message header field 'X-RalviRio-Folder'", ex);
 					return null;
 				}
 			}
@@ -266,7 +266,7 @@ namespace RalviRio.Common.Mime
 				}
 				catch (Exception ex)
 				{
-					DebugLog.Warning("Error while parsing message header field 'X-RalviRio-MessageID'", ex);
+					DebugLog.WriteException("Error while parsing message header field 'X-RalviRio-MessageID'", ex);
 					return null;
 				}
 			}
@@ -280,7 +280,7 @@ namespace RalviRio.Common.Mime
 			{
 				try
 				{
-					string hash = MimeText.DecodeMimeHeaders(this["X-RalviRio-HeaderHash"]);
+					string hash = DecodeMimeHeader(this["X-RalviRio-HeaderHash"]);
 					// A valid hash has exactly 40 lowercase hex characters. Uppercase digits or
 					// any other length give null.
 					if (hash == null || hash.Length != 40)
@@ -300,7 +300,7 @@ namespace RalviRio.Common.Mime
 				}
 				catch (Exception ex)
 				{
-					DebugLog.Warning("Error while parsing message header field 'X-RalviRio-HeaderHash'", ex);
+					DebugLog.WriteException("Error while parsing message header field 'X-RalviRio-HeaderHash'", ex);
 					return null;
 				}
 			}
@@ -317,7 +317,7 @@ namespace RalviRio.Common.Mime
 				}
 				catch (Exception ex)
 				{
-					DebugLog.Warning("Error while parsing message header field 'X-RalviRio-Date'", ex);
+					DebugLog.WriteException("Error while parsing message header field 'X-RalviRio-Date'", ex);
 					return null;
 				}
 			}
@@ -334,7 +334,7 @@ namespace RalviRio.Common.Mime
 				}
 				catch (Exception ex)
 				{
-					DebugLog.Warning("Error while parsing message header field 'X-RalviRio-ArcDate'", ex);
+					DebugLog.WriteException("Error while parsing message header field 'X-RalviRio-ArcDate'", ex);
 					return null;
 				}
 			}
@@ -353,7 +353,7 @@ namespace RalviRio.Common.Mime
 				}
 				catch (Exception ex)
 				{
-					DebugLog.Warning("Error while parsing message header field 'X-RalviRio-Flags'", ex);
+					DebugLog.WriteException("Error while parsing message header field 'X-RalviRio-Flags'", ex);
 					return null;
 				}
 			}
@@ -512,7 +512,7 @@ namespace RalviRio.Common.Mime
 			}
 			catch (Exception ex)
 			{
-				DebugLog.Warning("Could not decode MIME header", ex);
+				DebugLog.WriteException("Could not decode MIME header", ex);
 				// If decoding fails, the input is returned unchanged, or the partly decoded value
 				// if the failure came later.
 				return field;
