@@ -169,5 +169,39 @@ namespace RalviRio.OutlookAddin3.Tests
 			}
 			OperationContext.SafeToCancel();
 		}
+	
+
+		[Fact]
+		public void WorkerOutcomeTextsComeFromTheCommonResources()
+		{
+			Assert.Equal("The operation failed.", OutcomeText.Format(WorkerResultStatus.Failed));
+			Assert.Equal("Completed with warnings", OutcomeText.FormatShort(WorkerResultStatus.CompletedWithWarnings));
+			Assert.Null(OutcomeText.Format(WorkerResultStatus.None));
+			Assert.Equal("The new password must be at least " + PasswordPolicy.MinimumLength + " characters long.",
+				PasswordPolicy.GetTextForCheckPasswordError(PasswordPolicy.CheckPassword("Ab1!xY", "user")));
+		}
+
+		[Fact]
+		public void TransferCodecsRoundTripAndCountEncodedLength()
+		{
+			var data = new byte[1000];
+			new Random(3).NextBytes(data);
+			TransferEncoding2 base64 = new Base64Encoder();
+			var encoded = new MemoryStream();
+			base64.Encode(new MemoryStream(data), encoded);
+			string text = Encoding.ASCII.GetString(encoded.ToArray());
+			Assert.All(text.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries), line => Assert.True(line.Length <= 76));
+			Assert.Equal(data, base64.Decode(encoded.ToArray(), true));
+			Assert.Equal(encoded.Length, base64.GetEncodedLength(new MemoryStream(data)));
+			Assert.Throws<FormatException>(() => base64.Decode(Encoding.ASCII.GetBytes("QUJD*RA=="), true));
+			Assert.Equal(Encoding.ASCII.GetBytes("ABCD"), base64.Decode(Encoding.ASCII.GetBytes("QUJD*RA=="), false));
+
+			TransferEncoding2 quoted = new QuotedPrintableCodec();
+			var plain = Encoding.UTF8.GetBytes("Gr\u00fc\u00dfe = 100%\r\n");
+			var qp = new MemoryStream();
+			quoted.Encode(new MemoryStream(plain), qp);
+			Assert.Equal(qp.Length, quoted.GetEncodedLength(new MemoryStream(plain)));
+			Assert.Equal(plain, quoted.Decode(qp.ToArray(), true));
+		}
 	}
 }
