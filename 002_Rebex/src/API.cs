@@ -543,7 +543,7 @@ internal sealed class AuditEventAttribute : Attribute
     /// </summary>
     public bool IsUsed(RalviRio.Common.Types.ProductType productType)
     {
-        if (productType == RalviRio.Common.Types.ProductType.RalviRioServer)
+        if (productType == RalviRio.Common.Types.ProductType.Server)
         {
             if (EnumExtensions.IsSet<EditionFlags>(this.Usage, EditionFlags.RalviRioServer))
             {

@@ -4,7 +4,7 @@ using System.Text;
 
 /// <summary>
 /// A store of named text values with typed reads and writes on top. Booleans are kept as "1" or
-/// "0", numbers and times in the invariant culture (times as ISO 8601 UTC), nested sets in the
+/// "0", numbers, times and time spans in the invariant culture (times as ISO 8601 UTC), nested sets in the
 /// text form of PropertyBag and passwords as Base64 of their UTF-8 bytes. Writing null removes
 /// the value; typed reads return null when the value is missing.
 /// </summary>
@@ -53,6 +53,12 @@ internal abstract class PersistentSettings : IPropertyReader, IPropertyWriter
 		return value == null ? (long?)null : long.Parse(value, NumberStyles.Integer, CultureInfo.InvariantCulture);
 	}
 
+	public TimeSpan? ReadTimeSpan(string name)
+	{
+		string value = this[name];
+		return value == null ? (TimeSpan?)null : TimeSpan.Parse(value, CultureInfo.InvariantCulture);
+	}
+
 	public PropertyBag ReadPropertySet(string name)
 	{
 		string value = this[name];
@@ -83,6 +89,11 @@ internal abstract class PersistentSettings : IPropertyReader, IPropertyWriter
 	public void Write(string name, DateTime? value)
 	{
 		this[name] = value == null ? null : DateTimeConverter.SerializeDateISO(value.Value);
+	}
+
+	public void Write(string name, TimeSpan? value)
+	{
+		this[name] = value == null ? null : value.Value.ToString("c", CultureInfo.InvariantCulture);
 	}
 
 	public void Write(string name, PropertyBag value)
