@@ -84,9 +84,9 @@ internal sealed class FileGroup : IComparable<FileGroup>
     /// </summary>
     public bool IsOpen
     {
-        // A group counts as open only when a load was requested and no error text is set; a
+        // A group counts as open only when it is not disabled and no error text is set; a
         // non-null but empty Error still makes it closed.
-        get { return this.RequestedState != FileGroupState.NotLoaded && this.Error == null; }
+        get { return this.RequestedState != FileGroupState.Disabled && this.Error == null; }
     }
 
     public void Serialize(BinaryWriter writer)
