@@ -1445,7 +1445,7 @@ internal sealed class MimeWriter
             "Content-Transfer-Encoding: base64" + "\r\n" +
             "Content-Disposition: attachment;" + "\r\n" +
             "    filename=\"{0}\"" + "\r\n" +
-            "\r\n", "\r\n");
+            "\r\n");
 
     private void WriteCRLF(Stream stream)
     {
