@@ -131,5 +131,22 @@ namespace RalviRio.Core
         {
             get { return Environment.OSVersion.VersionString + (Environment.Is64BitOperatingSystem ? " (64-bit)" : " (32-bit)"); }
         }
+
+        public static bool Is64BitOperatingSystem
+        {
+            get { return Environment.Is64BitOperatingSystem; }
+        }
+
+        /// <summary>
+        /// The "Release" value of the installed .NET Framework 4.x, or 0 when none is recorded.
+        /// </summary>
+        public static int GetDotNet4ReleaseKey()
+        {
+            using (var key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full"))
+            {
+                object value = key != null ? key.GetValue("Release") : null;
+                return value is int ? (int)value : 0;
+            }
+        }
     }
 }
