@@ -534,6 +534,12 @@ internal static class ExceptionFormatter
 
 	private static List<AnalyzerCallback> analyzeMethods = new List<AnalyzerCallback>();
 
+	// Nothing else registers the basic analyzers, so every user of Format gets them.
+	static ExceptionFormatter()
+	{
+		RegisterBasicAnalyzers();
+	}
+
 
 	#endregion
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using System.Collections.Generic;
 using Newtonsoft.Json;
+using RalviRio.Common.Interfaces;
 using RalviRio.Common.WorkerFramework;
 using RalviRio.Core;
 using Xunit;
@@ -202,6 +203,49 @@ namespace RalviRio.OutlookAddin3.Tests
 			quoted.Encode(new MemoryStream(plain), qp);
 			Assert.Equal(qp.Length, quoted.GetEncodedLength(new MemoryStream(plain)));
 			Assert.Equal(plain, quoted.Decode(qp.ToArray(), true));
+		}
+
+		[Fact]
+		public void LoginAnswersBindFromServerJson()
+		{
+			var session = JsonConvert.DeserializeObject<MfaSessionInfo>("{\"SessionID\":\"s-1\",\"MfaCodeRequired\":true,\"MFASecret\":\"12345678901234567890\"}");
+			Assert.Equal("s-1", session.SessionID);
+			Assert.True(session.MfaCodeRequired);
+			Assert.Equal("GEZDGNBVGY3TQOJQGEZDGNBVGY3TQOJQ", MfaQrCodeGenerator.ToDisplayString(session.MFASecret));
+
+			var device = JsonConvert.DeserializeObject<TrustedDeviceResult>("{\"Success\":false,\"TrustedDeviceToken\":null}");
+			Assert.False(device.Success);
+			Assert.Null(device.TrustedDeviceToken);
+		}
+
+		[Fact]
+		public void TempFileCacheReservesFreeNamesAndDeletesThem()
+		{
+			var cache = new TempFileCache();
+			string name = "cache-test-" + Guid.NewGuid().ToString("N") + ".msg";
+			string first = cache.CreateFile(name);
+			string second = cache.CreateFile(name);
+			Assert.Equal(Path.GetFileNameWithoutExtension(name) + " (1).msg", Path.GetFileName(second));
+			Assert.True(File.Exists(first) && File.Exists(second));
+
+			cache.DeleteAll();
+			Assert.False(File.Exists(first) || File.Exists(second));
+			Assert.Throws<ArgumentNullException>(() => cache.CreateFile(null));
+		}
+
+		[Fact]
+		public void ExceptionFormatterGivesUserTextsForKnownFailures()
+		{
+			Assert.Equal("The server did not answer in time.",
+				ExceptionFormatter.Format(new System.Reflection.TargetInvocationException(new ServerTimeoutException("late"))));
+			Assert.Equal("The server certificate is not trusted.",
+				ExceptionFormatter.Format(new System.Net.WebException("x", System.Net.WebExceptionStatus.TrustFailure)));
+
+			string text;
+			bool possiblyBug;
+			ExceptionFormatter.Analyze(new InvalidOperationException("odd"), out text, out possiblyBug);
+			Assert.Equal("odd", text);
+			Assert.True(possiblyBug);
 		}
 	}
 }
