@@ -154,10 +154,9 @@ namespace RalviRio.OutlookAddin3
                 AddinImageLists images = new AddinImageLists();
                 ImageList imageList16x16 = images.imageList16x16;
                 ImageList imageList32x32 = images.imageList32x32;
-                // A managed host under Mono has the runtime as main module, whose file version is
-                // null; the host program is then the entry assembly.
-                int outlookVersion = new Version(Process.GetCurrentProcess().MainModule.FileVersionInfo.FileVersion
-                    ?? FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetEntryAssembly().Location).FileVersion).Major;
+                // Under Mono the main module is the runtime, whose file version is null; such a
+                // host gets the ribbon of current Outlook versions.
+                int outlookVersion = new Version(Process.GetCurrentProcess().MainModule.FileVersionInfo.FileVersion ?? "16.0").Major;
 
                 //
                 // _IMPORTANT_
