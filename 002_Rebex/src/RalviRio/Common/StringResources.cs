@@ -328,6 +328,12 @@ namespace RalviRio.Common {
             }
         }
         
+        public static string Details_Title {
+            get {
+                return ResourceLookup.GetString("Details_Title");
+            }
+        }
+        
         /// <summary>
         /// Each property performs a fresh lookup on every read, using the culture in effect at that
         /// moment. A result kept by a caller does not follow later culture changes.

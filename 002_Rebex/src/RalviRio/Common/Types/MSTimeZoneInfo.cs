@@ -81,7 +81,7 @@ namespace RalviRio.Common.Types
         {
             // Deserialize must read the fields in exactly this order, after the same type marker.
             // BinaryWriter throws on a null ID or DisplayName.
-            writer.WriteTypeMarker("MSTimeZoneInfo");
+            BinaryStreamHelper.WriteSignature(writer, "MSTimeZoneInfo");
 
             writer.Write(this.ID);
             writer.Write(this.DisplayName);
@@ -98,7 +98,7 @@ namespace RalviRio.Common.Types
         {
             var record = new MSTimeZoneInfo();
 
-            reader.ReadAndCheckTypeMarker("MSTimeZoneInfo");
+            BinaryStreamHelper.RequireSignature(reader, "MSTimeZoneInfo");
 
             record.ID = reader.ReadString();
             record.DisplayName = reader.ReadString();
