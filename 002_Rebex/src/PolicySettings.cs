@@ -21,11 +21,11 @@ internal sealed class PolicySettings : IServerInfo
             if (key != null)
             {
                 this.ServerName = StringUtil.Normalize(key.GetValue(MSConstants.RegistryRalviRioClientPoliciesServerName) as string);
-                // Only 2 means Strict. A missing or unreadable value, or any other number, gives
+                // Only 2 means Windows. A missing or unreadable value, or any other number, gives
                 // Standard.
                 var authNumber = StringUtil.ToInt32(key.GetValue(MSConstants.RegistryRalviRioClientPoliciesAuthentication) as string);
                 Auth = authNumber == 2
-                    ? AuthenticationKind.Strict
+                    ? AuthenticationKind.Windows
                     : AuthenticationKind.Standard;
                 // Only exactly "0" or "1" sets a policy. Anything else means no policy.
                 switch (StringUtil.Normalize(key.GetValue(MSConstants.RegistryRalviRioClientPoliciesRememberPassword) as string))
