@@ -91,6 +91,6 @@ internal sealed class ConnectionDebugLog : Rebex.ILogWriter, IDisposable
     public Stream GetStream()
     {
         if (this.stream != null) return this.stream;
-        return new NullStream();
+        return Stream.Null;
     }
 }

@@ -30,6 +30,15 @@ internal static class MessageIdAndCryptoUtil
 	}
 
 	/// <summary>
+	/// Throws a FormatException for a header hash that IsHeaderHashNormalized refuses.
+	/// </summary>
+	public static void RequireHeaderHashNormalized(string headerHash)
+	{
+		if (!IsHeaderHashNormalized(headerHash))
+			throw new FormatException("The header hash is not 40 lowercase hex digits.");
+	}
+
+	/// <summary>
 	/// True for the ID of a cloud instance: a GUID in its hyphenated form.
 	/// </summary>
 	public static bool IsCloudInstanceID(string instanceID)
