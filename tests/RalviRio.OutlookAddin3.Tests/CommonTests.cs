@@ -247,5 +247,35 @@ namespace RalviRio.OutlookAddin3.Tests
 			Assert.Equal("odd", text);
 			Assert.True(possiblyBug);
 		}
+
+		[Fact]
+		public void ContainerFileKeepsEntriesApartAcrossReopen()
+		{
+			string path = Path.Combine(Path.GetTempPath(), "container-" + Guid.NewGuid().ToString("N") + ".bin");
+			File.WriteAllBytes(path, new byte[0]);
+			try
+			{
+				using (var container = new ContainerFile(path, true))
+				{
+					Assert.Equal(0, container.WriteEntry(s => s.Write(new byte[] { 1, 2, 3 }, 0, 3)));
+					Assert.Equal(1, container.WriteEntry(s => s.Write(new byte[] { 9, 8 }, 0, 2)));
+				}
+				using (var container = new ContainerFile(path, false))
+				{
+					Assert.Equal(3, container.GetLength(0));
+					Assert.Equal(-1, container.GetLength(2));
+					byte[] read = null;
+					container.ReadEntry(0, s => { var all = new MemoryStream(); s.CopyTo(all); read = all.ToArray(); });
+					Assert.Equal(new byte[] { 1, 2, 3 }, read);
+					container.ReadEntry(1, s => { var all = new MemoryStream(); s.CopyTo(all); read = all.ToArray(); });
+					Assert.Equal(new byte[] { 9, 8 }, read);
+					Assert.Throws<ArgumentOutOfRangeException>(() => container.ReadEntry(2, s => { }));
+				}
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
 	}
 }
