@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using System.Collections.Generic;
 using Newtonsoft.Json;
+using RalviRio.Common.Interfaces;
 using RalviRio.Common.WorkerFramework;
 using RalviRio.Core;
 using Xunit;
@@ -202,6 +203,79 @@ namespace RalviRio.OutlookAddin3.Tests
 			quoted.Encode(new MemoryStream(plain), qp);
 			Assert.Equal(qp.Length, quoted.GetEncodedLength(new MemoryStream(plain)));
 			Assert.Equal(plain, quoted.Decode(qp.ToArray(), true));
+		}
+
+		[Fact]
+		public void LoginAnswersBindFromServerJson()
+		{
+			var session = JsonConvert.DeserializeObject<MfaSessionInfo>("{\"SessionID\":\"s-1\",\"MfaCodeRequired\":true,\"MFASecret\":\"12345678901234567890\"}");
+			Assert.Equal("s-1", session.SessionID);
+			Assert.True(session.MfaCodeRequired);
+			Assert.Equal("GEZDGNBVGY3TQOJQGEZDGNBVGY3TQOJQ", MfaQrCodeGenerator.ToDisplayString(session.MFASecret));
+
+			var device = JsonConvert.DeserializeObject<TrustedDeviceResult>("{\"Success\":false,\"TrustedDeviceToken\":null}");
+			Assert.False(device.Success);
+			Assert.Null(device.TrustedDeviceToken);
+		}
+
+		[Fact]
+		public void TempFileCacheReservesFreeNamesAndDeletesThem()
+		{
+			var cache = new TempFileCache();
+			string name = "cache-test-" + Guid.NewGuid().ToString("N") + ".msg";
+			string first = cache.CreateFile(name);
+			string second = cache.CreateFile(name);
+			Assert.Equal(Path.GetFileNameWithoutExtension(name) + " (1).msg", Path.GetFileName(second));
+			Assert.True(File.Exists(first) && File.Exists(second));
+
+			cache.DeleteAll();
+			Assert.False(File.Exists(first) || File.Exists(second));
+			Assert.Throws<ArgumentNullException>(() => cache.CreateFile(null));
+		}
+
+		[Fact]
+		public void ExceptionFormatterGivesUserTextsForKnownFailures()
+		{
+			Assert.Equal("The server did not answer in time.",
+				ExceptionFormatter.Format(new System.Reflection.TargetInvocationException(new ServerTimeoutException("late"))));
+			Assert.Equal("The server certificate is not trusted.",
+				ExceptionFormatter.Format(new System.Net.WebException("x", System.Net.WebExceptionStatus.TrustFailure)));
+
+			string text;
+			bool possiblyBug;
+			ExceptionFormatter.Analyze(new InvalidOperationException("odd"), out text, out possiblyBug);
+			Assert.Equal("odd", text);
+			Assert.True(possiblyBug);
+		}
+
+		[Fact]
+		public void ContainerFileKeepsEntriesApartAcrossReopen()
+		{
+			string path = Path.Combine(Path.GetTempPath(), "container-" + Guid.NewGuid().ToString("N") + ".bin");
+			File.WriteAllBytes(path, new byte[0]);
+			try
+			{
+				using (var container = new ContainerFile(path, true))
+				{
+					Assert.Equal(0, container.WriteEntry(s => s.Write(new byte[] { 1, 2, 3 }, 0, 3)));
+					Assert.Equal(1, container.WriteEntry(s => s.Write(new byte[] { 9, 8 }, 0, 2)));
+				}
+				using (var container = new ContainerFile(path, false))
+				{
+					Assert.Equal(3, container.GetLength(0));
+					Assert.Equal(-1, container.GetLength(2));
+					byte[] read = null;
+					container.ReadEntry(0, s => { var all = new MemoryStream(); s.CopyTo(all); read = all.ToArray(); });
+					Assert.Equal(new byte[] { 1, 2, 3 }, read);
+					container.ReadEntry(1, s => { var all = new MemoryStream(); s.CopyTo(all); read = all.ToArray(); });
+					Assert.Equal(new byte[] { 9, 8 }, read);
+					Assert.Throws<ArgumentOutOfRangeException>(() => container.ReadEntry(2, s => { }));
+				}
+			}
+			finally
+			{
+				File.Delete(path);
+			}
 		}
 	}
 }
