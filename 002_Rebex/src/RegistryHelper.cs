@@ -7,6 +7,12 @@ using RalviRio.Core;
 
 internal static class RegistryHelper
 {
+	/// <summary>
+	/// Mono on Linux has no advapi32: there the same keys are reached through the framework's
+	/// registry, which Mono keeps on its own.
+	/// </summary>
+	private static readonly bool NoAdvapi32 = Environment.OSVersion.Platform == PlatformID.Unix;
+
 	[DllImport( "advapi32.dll", CharSet = CharSet.Unicode )]
 	private static extern int RegOpenKeyEx( IntPtr keyBase, string keyName, IntPtr reserved, int access, out IntPtr keyHandle );
 
@@ -166,6 +172,12 @@ internal static class RegistryHelper
 
 	public static string GetStringValue( RegistryHive hive, string keyName, string valName, RegistryView view )
 	{
+		if ( NoAdvapi32 )
+		{
+			using ( RegistryKey key = RegistryKey.OpenBaseKey( hive, view ).OpenSubKey( keyName ) )
+				return key?.GetValue( valName ) as string;
+		}
+
 		IntPtr handle = IntPtr.Zero;
 
 		int desiredAccess = OpenRegKeyRead;
@@ -201,6 +213,18 @@ internal static class RegistryHelper
 		// A value that is null after StringUtil.Normalize deletes the named value instead of
 		// writing it.
 		value = StringUtil.Normalize( value );
+
+		if ( NoAdvapi32 )
+		{
+			using ( RegistryKey key = RegistryKey.OpenBaseKey( hive, view ).CreateSubKey( keyName ) )
+			{
+				if ( value != null )
+					key.SetValue( valueName, value );
+				else
+					key.DeleteValue( valueName, false );
+			}
+			return;
+		}
 
 		int desiredAccess = KEY_ALL_ACCESS;
 		if ( MSEnv.Is64BitOperatingSystem )

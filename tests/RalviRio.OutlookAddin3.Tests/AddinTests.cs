@@ -160,13 +160,6 @@ namespace RalviRio.OutlookAddin3.Tests
             }
         }
 
-        /// <summary>
-        /// Creating AddinModule runs AddinMain, whose DebugLogSettings.Initialize_NoCloudServer reads
-        /// the registry through advapi32 (RegistryHelper), which Mono lacks; the module's error
-        /// dialog then waits for a click. These tests are skipped until that read works here.
-        /// </summary>
-        private const string NeedsAddinModule = "AddinModule cannot be created under Mono yet: RegistryHelper reads through advapi32.";
-
         private static Addin CreateLoggedInAddin(LoopbackServer server)
         {
             var addin = new Addin(new AddinModule(), "outlook", new Version(16, 0));
@@ -204,7 +197,7 @@ namespace RalviRio.OutlookAddin3.Tests
             Assert.Equal("quick_2D_search$_3F_q_3D_M_25_c3_25_bcller_2B__25_26_2B_Co", EncodeHashParameter(relativeUrl));
         }
 
-        [Theory(Skip = NeedsAddinModule)]
+        [Theory]
         [InlineData(401, 2)]
         [InlineData(440, 2)]
         [InlineData(-1, 1)]
@@ -231,7 +224,7 @@ namespace RalviRio.OutlookAddin3.Tests
             }
         }
 
-        [Theory(Skip = NeedsAddinModule)]
+        [Theory]
         [InlineData("http://127.0.0.1/help/", true)]
         [InlineData("https://help.example/", true)]
         [InlineData("file:///etc/passwd", false)]
