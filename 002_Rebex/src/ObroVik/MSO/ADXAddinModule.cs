@@ -191,7 +191,7 @@ namespace ObroVik.MSO
 						break;
 				}
 
-				if (icmdBars != null) Marshal.ReleaseComObject(icmdBars);
+				if (icmdBars != null) Globals.ReleaseComObject(icmdBars);
 				
 				this.cmdByIndex.Clear();
 				this.shortcutByIndex.Clear();
@@ -230,7 +230,7 @@ namespace ObroVik.MSO
 
 				if (this.ribbonUI != null)
 				{
-					Marshal.ReleaseComObject(this.ribbonUI);
+					Globals.ReleaseComObject(this.ribbonUI);
 				}
 
 				// Components are taken from index 0 and removed before Dispose so the loop always
