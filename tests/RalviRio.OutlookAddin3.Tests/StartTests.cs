@@ -26,6 +26,9 @@ namespace RalviRio.OutlookAddin3.Tests
 			Assert.Single(controls.Select(c => c.Tab).Distinct());
 			Assert.Equal(9, controls.Count);
 			Assert.Single(controls, c => c.Kind == "editBox");
+			// Each control carries its localized caption, in the order the tab shows them.
+			Assert.Equal(new[] { SR.BtnLogo, SR.EdtQuickSearch, SR.BtnSearch, SR.BtnBrowse, SR.BtnOpen, SR.BtnRestore, SR.BtnPrint, SR.BtnSettings, SR.BtnHelp },
+				controls.Select(c => c.Label));
 		}
 
 		[Fact]
