@@ -61,7 +61,21 @@ internal sealed class DateTimeConverter : JsonConverter {
 		if (reader.TokenType != JsonToken.String) {
 			throw new JsonSerializationException("Unexpected token " + reader.TokenType + " for a date.");
 		}
-		return DateTime.Parse((string)reader.Value, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal);
+		return Deserialize((string)reader.Value);
+	}
+
+	/// <summary>
+	/// The stored text of a time, as SerializeDateISO writes it.
+	/// </summary>
+	public static string Serialize(DateTime time) {
+		return SerializeDateISO(time);
+	}
+
+	/// <summary>
+	/// The UTC time of a stored text; text without a zone is taken as UTC.
+	/// </summary>
+	public static DateTime Deserialize(string text) {
+		return DateTime.Parse(text, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal);
 	}
 
 }

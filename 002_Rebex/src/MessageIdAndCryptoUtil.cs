@@ -46,4 +46,22 @@ internal static class MessageIdAndCryptoUtil
 		Guid guid;
 		return Guid.TryParseExact(instanceID, "D", out guid);
 	}
+
+	/// <summary>
+	/// The default port of a mail-sending protocol: 25 for "SMTP" and "SMTP-TLS" (STARTTLS on the
+	/// plain port), 465 for "SMTP-SSL"; case is ignored.
+	/// </summary>
+	public static int GetDefaultPortFromProtocol(string protocol)
+	{
+		switch (protocol?.ToUpperInvariant())
+		{
+			case "SMTP":
+			case "SMTP-TLS":
+				return 25;
+			case "SMTP-SSL":
+				return 465;
+			default:
+				throw new ArgumentOutOfRangeException(nameof(protocol), protocol, "Unknown protocol.");
+		}
+	}
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Security.Cryptography;
 
@@ -52,5 +54,16 @@ internal static class StreamUtil
 		{
 			stream.Position = position;
 		}
+	}
+
+	/// <summary>
+	/// A new stream, at position 0, holding the image saved in the given format.
+	/// </summary>
+	public static Stream GetAsStream(Image image, ImageFormat format)
+	{
+		var stream = new MemoryStream();
+		image.Save(stream, format);
+		stream.Position = 0;
+		return stream;
 	}
 }
