@@ -66,7 +66,7 @@ internal sealed class ActiveObjectTable<TKey, TObject> where TObject : class, oy
                 TObject instance = this.table[ i ];
                 // Objects are matched by owner reference first, so equal keys from different
                 // owners stay separate entries.
-                if( instance.Owner != owner ) {
+                if( instance.Owner != owner || instance.IsDisposed ) {
                     continue;
                 }
                 if( instance.Key.Equals( key ) ) {
