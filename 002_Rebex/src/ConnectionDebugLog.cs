@@ -77,10 +77,12 @@ internal sealed class ConnectionDebugLog : Rebex.ILogWriter, IDisposable
     }
     public void Write(byte[] buffer, int offset, int length)
     {
+        if (this.stream == null) return;
         this.stream.Write(buffer, offset, length);
     }
     public void WriteCRLF()
     {
+        if (this.stream == null) return;
         this.stream.Write(crlf, 0, 2);
     }
     public void WriteLine(string line)
