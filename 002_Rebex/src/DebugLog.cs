@@ -51,6 +51,7 @@ internal static class DebugLog // Is used by MSO Add-in, make changes to 'DebugL
                     var liveDebugLogOutput = new OutputDebugStringWriter();
                     ExceptionReport.WriteEnvironmentInfo(s => liveDebugLogOutput.WriteLine(s));
                     _outputList.Add(liveDebugLogOutput);
+                    _outputListHasEntries = true;
                 }
             }
             else
