@@ -517,55 +517,63 @@ internal abstract class ManagedWorker : IDisposable, IBackgroundTask {
 	}
 
 	protected virtual void OnCompleting(WorkerResultEventArgs e) {
-		if (completing == null) {
+		EventHandler<WorkerResultEventArgs> handler = completing;
+
+		if (handler == null) {
 			return;
 		}
 
 		if (eventSynchronizationContext == null && eventTarget == null) {
-			completing(this, e);
+			handler(this, e);
 			return;
 		}
 
-		EventTargetInvoke(() => completing(this, e));
+		EventTargetInvoke(() => handler(this, e));
 	}
 
 	protected virtual void OnCompleted(WorkerResultEventArgs e) {
-		if (completed == null) {
+		EventHandler<WorkerResultEventArgs> handler = completed;
+
+		if (handler == null) {
 			return;
 		}
 
 		if (eventSynchronizationContext == null && eventTarget == null) {
-			completed(this, e);
+			handler(this, e);
 			return;
 		}
 
-		EventTargetInvoke(() => completed(this, e));
+		EventTargetInvoke(() => handler(this, e));
 	}
 
 	protected virtual void OnProgressChanged(ProgressChangedEventArgs e) {
-		if (progressChanged == null) {
+		ProgressChangedEventHandler handler = progressChanged;
+
+		if (handler == null) {
 			return;
 		}
 
 		if (eventSynchronizationContext == null && eventTarget == null) {
-			progressChanged(this, e);
+			handler(this, e);
 			return;
 		}
 
-		EventTargetInvoke(() => progressChanged(this, e));
+		EventTargetInvoke(() => handler(this, e));
 	}
 
 	protected virtual void OnStatusTextChanged(StatusTextEventArgs e) {
-		if (StatusTextChanged == null) {
+		EventHandler<StatusTextEventArgs> handler = StatusTextChanged;
+
+		if (handler == null) {
 			return;
 		}
 
 		if (eventSynchronizationContext == null && eventTarget == null) {
-			StatusTextChanged(this, e);
+			handler(this, e);
 			return;
 		}
 
-		EventTargetInvoke(() => StatusTextChanged(this, e));
+		EventTargetInvoke(() => handler(this, e));
 	}
 
 	/// <summary>
