@@ -47,7 +47,11 @@ internal sealed class OAuthRedirectListener
                     {
                         Thread.CurrentThread.CurrentCulture = culture;
                         Thread.CurrentThread.CurrentUICulture = uiCulture;
-                        ProcessRequest(httpListenerContext as HttpListenerContext);
+                        try
+                        {
+                            ProcessRequest(httpListenerContext as HttpListenerContext);
+                        }
+                        catch { }
                     }, listener.GetContext());
                 }
             }
