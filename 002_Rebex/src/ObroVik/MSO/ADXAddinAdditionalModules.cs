@@ -145,10 +145,10 @@ namespace ObroVik.MSO {
     }
 
     public ObroVik.MSO.ADXCommandBar CommandBars(int index){
-      // Only indexes below Count are accepted, but keys can be higher when components other than
-      // bars come first. In that case a valid bar may come back as null.
+      // The index is the bar's position in the sorted table, from 0 to Count-1, so gaps in the
+      // keys do not matter.
       if ((this.adxComponents != null) && (index >= 0) && (index < this.cmdByIndex.Count)) {
-        return this.cmdByIndex[index] as ObroVik.MSO.ADXCommandBar;
+        return this.cmdByIndex.GetByIndex(index) as ObroVik.MSO.ADXCommandBar;
       }
       return null;
     }
@@ -171,9 +171,8 @@ namespace ObroVik.MSO {
     public int CommandBarIndexOf(ObroVik.MSO.ADXCommandBar commandBar) {
       if ((this.adxComponents != null) && (commandBar != null)) {
         for (int i = 0; i < this.cmdByIndex.Count; ++i ){
-          // This walks the keys 0..Count-1 through the indexer. A key that is missing returns
-          // null, and calling Equals on it throws.
-          if (this.cmdByIndex[i].Equals(commandBar)) {
+          // This walks the positions 0..Count-1 of the sorted table, matching CommandBars(index).
+          if (this.cmdByIndex.GetByIndex(i).Equals(commandBar)) {
             return i;
           }
         }
