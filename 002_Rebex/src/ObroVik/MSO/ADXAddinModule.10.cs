@@ -795,10 +795,10 @@ namespace ObroVik.MSO {
 						foreach (System.ComponentModel.IComponent comp in owner.GetCommandBarList().GetValueList()) {
 							if (comp is ADXContextMenu) {
 								ADXContextMenu contextMenu = comp as ADXContextMenu;
-								// Once a ribbon is present, the first context menu that is not
-								// marked UseForRibbon ends the whole method. Menus after it are
-								// not reconnected, and neither are the built-in controls.
-								if (owner.isRibbonPresent && !contextMenu.UseForRibbon) return;
+								// Once a ribbon is present, a context menu that is not marked
+								// UseForRibbon is skipped. Menus after it are still reconnected,
+								// and the built-in controls are still added.
+								if (owner.isRibbonPresent && !contextMenu.UseForRibbon) continue;
 								if (contextMenu.SupportedApp == ADXOfficeHostApp.ohaOutlook) {
 									if (Utilities.CompareADXStrings(contextMenu.CommandBarName, commandBarName)) {
 										contextMenu.AddinModule = owner;
