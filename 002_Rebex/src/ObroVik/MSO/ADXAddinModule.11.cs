@@ -105,10 +105,8 @@ namespace ObroVik.MSO
 							if (isHostAppVisible)
 							{
 								fName = Convert.ToString(workbook.GetType().InvokeMember("FullName", BindingFlags.GetProperty, null, workbook, null, CultureInfo.CurrentUICulture));
-								// Only the first connected sheet module whose parent workbook has
-								// the same FullName is cleared and disconnected, because of the
-								// break. Other modules bound to the same workbook are left as they
-								// are.
+								// Every connected sheet module whose parent workbook has the same
+								// FullName is cleared and disconnected.
 								foreach (ADXAddinAdditionalModuleItem item in owner.Modules)
 								{
 									if (item.Module is ADXExcelSheetModule)
@@ -127,7 +125,7 @@ namespace ObroVik.MSO
 												// worksheet.
 												currentModule.ClearControls();
 												currentModule.RemoveConnection();
-												break;
+												continue;
 											}
 										}
 									}
