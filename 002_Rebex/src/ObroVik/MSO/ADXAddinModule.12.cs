@@ -709,7 +709,9 @@ namespace ObroVik.MSO
             private void timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
             {
                 this.timer.Enabled = false;
-                DoWindowActivated(this.timer.window);
+                object window = this.timer.window;
+                this.timer.window = null;
+                DoWindowActivated(window);
             }
             /// <summary>
             /// Re-binds every command bar and built-in control meant for this host to the current
@@ -870,6 +872,9 @@ namespace ObroVik.MSO
             /// </summary>
             void IVisioApplicationEvents.WindowActivated(object window)
             {
+                if (this.timer.window != null && this.timer.window != window)
+                    Globals.ReleaseComObject(this.timer.window);
+                this.timer.window = window;
                 this.timer.Enabled = true;
             }
             void IVisioApplicationEvents.BeforeWindowSelDelete(object window)
