@@ -1168,15 +1168,16 @@ namespace ObroVik.MSO
 		/// <summary>
 		/// Fills up to celt slots from the current cursor and reports the count through
 		/// pceltFetched, which is reset to 0 first and incremented before each store, so slot n
-		/// receives the entry at cursor+n+1. The loop never checks connPoints.Count, so asking for
-		/// more entries than remain indexes past the collection, and the method returns 0 (S_OK)
-		/// even when fewer than celt were wanted.
+		/// receives the entry at cursor+n+1. The loop stops when no entries remain and the method
+		/// then returns 1 (S_FALSE); it returns 0 (S_OK) only when all celt slots were filled.
 		/// </summary>
 		int IEnumConnectionPoints.Next(int celt, IConnectionPoint[] rgelt, IntPtr pceltFetched)
 		{
 			Marshal.WriteInt32(pceltFetched, 0);
 			for(int x = 0; x < celt; x++)
 			{
+				if(currentConnection + 1 >= connPoints.Count)
+					return 1;
 				// The running count lives in unmanaged memory, so it is read back and written
 				// again on every pass instead of being kept in a local; its value minus one is the
 				// rgelt slot for this pass.
