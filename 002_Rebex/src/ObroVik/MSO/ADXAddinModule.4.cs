@@ -553,7 +553,7 @@ namespace ObroVik.MSO
 															Process[] procs = null;
 															// Polls for adxlauncher up to 20 times at 500 ms
 															// intervals, so about 10 seconds at most.
-															while(procs == null && counter < 20)
+															while((procs == null || procs.Length == 0) && counter < 20)
 															{
 																++counter;
 																Thread.Sleep(500);
@@ -603,7 +603,7 @@ namespace ObroVik.MSO
 															procUpdC.Start();
 															int counter = 0;
 															Process[] procs = null;
-															while(procs == null && counter < 20)
+															while((procs == null || procs.Length == 0) && counter < 20)
 															{
 																++counter;
 																Thread.Sleep(500);
@@ -1046,7 +1046,9 @@ namespace ObroVik.MSO
 							this.sendAsyncProc = new Win32.SendAsyncProc(this.SendAsyncProcHandler);
 							// The keyboard hook covers only the thread that sets this property, so
 							// it should be set on the host's UI thread.
-							this.hostWndHook = Win32.SetWindowsHookEx(Win32.WH_KEYBOARD, keyboardProc, IntPtr.Zero, Thread.CurrentThread.ManagedThreadId);
+#pragma warning disable CS0618
+							this.hostWndHook = Win32.SetWindowsHookEx(Win32.WH_KEYBOARD, keyboardProc, IntPtr.Zero, AppDomain.GetCurrentThreadId());
+#pragma warning restore CS0618
 						}
 					}
 				}
