@@ -935,10 +935,10 @@ namespace ObroVik.MSO
 		{
 			if (this.GetContainer() != null && this.CommandBarByName(cmdBar.CommandBarName) == null)
 			{
-				// The next key is the current key count, so indexes stay dense: with three bars at
+				// The next key is one past the last key, so indexes stay dense: with three bars at
 				// keys 0..2 the new bar goes in at key 3. The name check above keeps the same bar
 				// name from being registered twice.
-				this.cmdByIndex[this.cmdByIndex.GetKeyList().Count] = cmdBar;
+				this.cmdByIndex[this.cmdByIndex.Count == 0 ? 0 : (int)this.cmdByIndex.GetKey(this.cmdByIndex.Count - 1) + 1] = cmdBar;
 				this.GetContainer().Add(cmdBar);
 				return cmdBar;
 			}
@@ -971,12 +971,19 @@ namespace ObroVik.MSO
 			// Nothing is removed when the connect mode is adx_cm_External.
 			if (this.GetContainer() != null && (this.connectMode != ADXConnectMode.adx_cm_External))
 			{
-				// The list is searched by value and then removed by key. Keys are not renumbered
-				// afterwards, so removing a bar from the middle leaves a gap, and a later add at
-				// key Count can land on a key that is still in use.
+				// The list is searched by value and then removed by position. Keys after it are
+				// renumbered, so removing a bar from the middle leaves no gap.
 				int i = this.cmdByIndex.IndexOfValue(cmdBar);
 				if (i >= 0)
-					this.cmdByIndex.Remove(i);
+				{
+					this.cmdByIndex.RemoveAt(i);
+					for (int j = i; j < this.cmdByIndex.Count; j++)
+					{
+						object bar = this.cmdByIndex.GetByIndex(j);
+						this.cmdByIndex.RemoveAt(j);
+						this.cmdByIndex[j] = bar;
+					}
+				}
 				this.GetContainer().Remove(cmdBar);
 			}
 		}
