@@ -250,7 +250,7 @@ namespace ObroVik.MSO {
               string manifestPath = string.Empty;
               if (createInprocServer32Key) {
                 Uri localUri = new Uri(t.Assembly.CodeBase);
-                manifestPath = Path.Combine(localUri.LocalPath, "adxloader.dll.manifest");
+                manifestPath = Path.Combine(Path.GetDirectoryName(localUri.LocalPath), "adxloader.dll.manifest");
                 xmlManifestMode = IsInstallInfoExists(manifestPath);
               }
 
@@ -588,7 +588,7 @@ namespace ObroVik.MSO {
         // The manifest's existence is tested once before the loop, and both WOW64 passes use the
         // result.
         Uri localUri = new Uri(t.Assembly.CodeBase);
-        string manifestPath = Path.Combine(localUri.LocalPath, "adxloader.dll.manifest");
+        string manifestPath = Path.Combine(Path.GetDirectoryName(localUri.LocalPath), "adxloader.dll.manifest");
         bool manifestExists = File.Exists(manifestPath);
 
         string progID = string.Empty;
@@ -834,10 +834,11 @@ namespace ObroVik.MSO {
                   }
                   // Only the first assemblyIdentity element with a container is processed.
                   break;
-                } finally {
+                } catch {
                   if (moduleInstance != null) {
                     moduleInstance.Dispose();
                   }
+                  throw;
                 }
               }
             }
@@ -845,9 +846,15 @@ namespace ObroVik.MSO {
 
           // Removal runs only if at least one component was created from the manifest. The host
           // set comes from the last supportedApps value parsed.
-          if (mainContainer != null && mainContainer.Components.Count > 0) {
-            moduleInstance.SupportedApps = app;
-            moduleInstance.UninstallControls();
+          try {
+            if (mainContainer != null && mainContainer.Components.Count > 0) {
+              moduleInstance.SupportedApps = app;
+              moduleInstance.UninstallControls();
+            }
+          } finally {
+            if (moduleInstance != null) {
+              moduleInstance.Dispose();
+            }
           }
           return;
         } catch {
