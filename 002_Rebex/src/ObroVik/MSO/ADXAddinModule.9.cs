@@ -949,8 +949,7 @@ namespace ObroVik.MSO
 
 			void IWordApplicationEvents2.DocumentChange()
 			{
-				if (events != null)
-					events.DoDocumentChange();
+				DoDocumentChange();
 			}
 
 			void IWordApplicationEvents2.DocumentOpen(object doc)
@@ -1045,8 +1044,7 @@ namespace ObroVik.MSO
 
 			void IWordApplicationEvents3.DocumentChange()
 			{
-				if (events != null)
-					events.DoDocumentChange();
+				DoDocumentChange();
 			}
 
 			void IWordApplicationEvents3.DocumentOpen(object doc)
