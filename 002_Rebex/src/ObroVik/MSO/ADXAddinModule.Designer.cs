@@ -940,7 +940,7 @@ namespace ObroVik.MSO
 					disposed = true;
 					if (m_oConnectionPoint != null)
 						Marshal.ReleaseComObject(m_oConnectionPoint);
-					if (events != null)
+					if (events != null && Marshal.IsComObject(events))
 						Marshal.ReleaseComObject(events);
 				}
 				GC.SuppressFinalize(this);
