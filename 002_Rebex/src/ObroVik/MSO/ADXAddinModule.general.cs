@@ -572,10 +572,10 @@ namespace ObroVik.MSO
 							{
 								try
 								{
-									ConstructorInfo ci = this.ControlAdapterClass.GetConstructor(new Type[]{this.GetType(), typeof(Int32)});
-									// The adapter is created with this module's type as the first
-									// constructor parameter type, but the advanced control itself
-									// is passed as the argument. If the constructor is missing or
+									ConstructorInfo ci = this.ControlAdapterClass.GetConstructor(new Type[]{obj.GetType(), typeof(Int32)});
+									// The adapter is created with the advanced control's type as the
+									// first constructor parameter type, and the control itself is
+									// passed as the argument. If the constructor is missing or
 									// fails, the control is left without an adapter.
 									obj.SetControlAdapter(ci.Invoke(new object[]{obj, 0}));
 								}
