@@ -824,11 +824,12 @@ namespace ObroVik.MSO
 				// Zero is ignored, and the previous value is kept.
 				if (value != 0)
 				{
-					// A value holding both Large and Small is ignored. For example, Large | Small
-					// and Large | Medium | Small are both ignored, while Large | Medium, Medium |
-					// Small or Small alone are stored.
+					// A value holding both Large and Small without Medium is ignored. For example,
+					// Large | Small is ignored, while Large | Medium | Small, Large | Medium,
+					// Medium | Small or Small alone are stored.
 					if (((value & ADXBackstageAllowedTaskSizes.Large) != ADXBackstageAllowedTaskSizes.Large) ||
-					    ((value & ADXBackstageAllowedTaskSizes.Small) != ADXBackstageAllowedTaskSizes.Small))
+					    ((value & ADXBackstageAllowedTaskSizes.Small) != ADXBackstageAllowedTaskSizes.Small) ||
+					    ((value & ADXBackstageAllowedTaskSizes.Medium) == ADXBackstageAllowedTaskSizes.Medium))
 					{
 						this.allowedTaskSizes = value;
 					}
