@@ -324,14 +324,15 @@ namespace ObroVik.MSO {
     }
     #endregion
     /// <summary>
-    /// The copy is a shallow copy. It shares the same control instances, and inserting each one
-    /// re-links it to the new collection.
+    /// The copy is a shallow copy. It shares the same control instances, leaves them linked to
+    /// this collection, and does not dispose them when finalized.
     /// </summary>
     public ADXCommandBarControlCollection Copy()
     {
       ADXCommandBarControlCollection newControlCollection = new ADXCommandBarControlCollection(owner);
+      System.GC.SuppressFinalize(newControlCollection);
       foreach (ADXCommandBarControl control in this.List) {
-        newControlCollection.Add(control);
+        newControlCollection.InnerList.Add(control);
       }
       return newControlCollection;
     }
