@@ -179,7 +179,7 @@ namespace ObroVik.MSO
 			if(this.adxComponents != null)
 			{
 				if(index >= 0 && index < this.ctrlByIndex.Count)
-					return this.ctrlByIndex[index] as ADXMSFormsControl;
+					return this.ctrlByIndex.GetByIndex(index) as ADXMSFormsControl;
 			}
 			return null;
 		}
@@ -226,7 +226,7 @@ namespace ObroVik.MSO
 				{
 					for(int i = 0; i < this.ctrlByIndex.Count; i++)
 					{
-						if(this.ctrlByIndex[i].Equals(control))
+						if(control.Equals(this.ctrlByIndex.GetByIndex(i)))
 							return i;
 					}
 				}
