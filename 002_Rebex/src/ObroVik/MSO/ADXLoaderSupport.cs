@@ -365,8 +365,11 @@ namespace ObroVik.MSO
 
         public static System.Reflection.Assembly AssemblyResolveEventHandler(object sender, System.ResolveEventArgs args)
         {
-            // Every failed resolve gets this assembly back, whatever name was requested.
-            return typeof(ADXLoaderSupport).Assembly;
+            // A failed resolve gets this assembly back only when its simple name was requested.
+            Assembly loaderAssembly = typeof(ADXLoaderSupport).Assembly;
+            if (string.Equals(new AssemblyName(args.Name).Name, loaderAssembly.GetName().Name, StringComparison.OrdinalIgnoreCase))
+                return loaderAssembly;
+            return null;
         }
     }
 }
