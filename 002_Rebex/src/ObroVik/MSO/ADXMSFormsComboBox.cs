@@ -968,10 +968,10 @@ namespace ObroVik.MSO
 							}
 
 							// Each call builds a new Font from the control's current font object,
-							// and the caller owns it. The size is read as pixels, so a reported
-							// Size of 8.25 gives an 8.25-pixel Font, not 8.25 points. CharSet is
+							// and the caller owns it. The size is read as points, so a reported
+							// Size of 8.25 gives an 8.25-point Font. CharSet is
 							// cut to a byte, so only values 0 to 255 pass through unchanged.
-							return new Font(name, (float)size, fs, GraphicsUnit.Pixel, (byte)charSet);
+							return new Font(name, (float)size, fs, GraphicsUnit.Point, (byte)charSet);
 						}
 					}
 				}
@@ -995,18 +995,18 @@ namespace ObroVik.MSO
                         if (iFont != null)
                         {
                             // Size is passed as the Font's float Size in its own unit. The getter
-                            // reads the value back as pixels, so a round trip keeps the number
-                            // only when the Font was made in pixels.
+                            // reads the value back as points, so a round trip keeps the number
+                            // only when the Font was made in points.
                             iFont.GetType().InvokeMember("Name", System.Reflection.BindingFlags.SetProperty, null, iFont, new object[] { value.Name });
                             iFont.GetType().InvokeMember("Size", System.Reflection.BindingFlags.SetProperty, null, iFont, new object[] { value.Size });
+                            // Weight is written before Bold, so the Bold write that follows
+                            // decides the final weight.
+                            iFont.GetType().InvokeMember("Weight", System.Reflection.BindingFlags.SetProperty, null, iFont, new object[] { 0 });
                             iFont.GetType().InvokeMember("Bold", System.Reflection.BindingFlags.SetProperty, null, iFont, new object[] { value.Bold });
                             iFont.GetType().InvokeMember("CharSet", System.Reflection.BindingFlags.SetProperty, null, iFont, new object[] { (short) value.GdiCharSet });
 							iFont.GetType().InvokeMember("Italic", System.Reflection.BindingFlags.SetProperty, null, iFont, new object[] { value.Italic });
                             iFont.GetType().InvokeMember("Strikethrough", System.Reflection.BindingFlags.SetProperty, null, iFont, new object[] { value.Strikeout });
                             iFont.GetType().InvokeMember("Underline", System.Reflection.BindingFlags.SetProperty, null, iFont, new object[] { value.Underline });
-                            // Weight is written after Bold, so the last write to the font object
-                            // is this fixed 0.
-                            iFont.GetType().InvokeMember("Weight", System.Reflection.BindingFlags.SetProperty, null, iFont, new object[] { 0 });
 							// The changed font object is assigned back to the control as the final
 							// step, so that the control takes up all the attribute writes above in
 							// one go.
