@@ -482,11 +482,11 @@ namespace ObroVik.MSO
 							{
 								style = style | FontStyle.Underline;
 							}
-							// The Font is built with GraphicsUnit.Pixel, and the charset is
+							// The Font is built with GraphicsUnit.Point, and the charset is
 							// narrowed from short to byte. The returned Font is a new managed
 							// object that is not linked to the control, so changing it does not
 							// change the form.
-							return new Font(Name, (float)Size, style, GraphicsUnit.Pixel, (byte)CharSet);
+							return new Font(Name, (float)Size, style, GraphicsUnit.Point, (byte)CharSet);
 						}
 					}
 				}
@@ -516,6 +516,9 @@ namespace ObroVik.MSO
 							// value passed in.
 							objFont.GetType().InvokeMember("Name", BindingFlags.SetProperty, null, objFont, new object[] {value.Name});
 							objFont.GetType().InvokeMember("Size", BindingFlags.SetProperty, null, objFont, new object[] {value.Size});
+							// Weight is set before Bold, so the Bold write decides the final
+							// weight.
+							objFont.GetType().InvokeMember("Weight", BindingFlags.SetProperty, null, objFont, new object[] {0});
 							objFont.GetType().InvokeMember("Bold", BindingFlags.SetProperty, null, objFont, new object[] {value.Bold});
 							// GdiCharSet is a byte in System.Drawing. It is widened to short
 							// because the COM CharSet property is read back with Convert.ToInt16
@@ -524,9 +527,6 @@ namespace ObroVik.MSO
 							objFont.GetType().InvokeMember("Italic", BindingFlags.SetProperty, null, objFont, new object[] {value.Italic});
 							objFont.GetType().InvokeMember("Strikethrough", BindingFlags.SetProperty, null, objFont, new object[] {value.Strikeout});
 							objFont.GetType().InvokeMember("Underline", BindingFlags.SetProperty, null, objFont, new object[] {value.Underline});
-							// Weight is set after Bold, so the last write is the fixed value 0
-							// shown here, whatever Bold was.
-							objFont.GetType().InvokeMember("Weight", BindingFlags.SetProperty, null, objFont, new object[] {0});
 							// The edited font object is assigned back to the control's Font
 							// property. Without this step the control might not pick up the
 							// changes made to the object it returned.
