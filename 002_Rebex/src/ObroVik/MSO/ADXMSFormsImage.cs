@@ -331,9 +331,9 @@ namespace ObroVik.MSO
 						pictdesc.handle1 = pic.ToInt64();
 						pictdesc.handle2 = 0;
 						Guid IID_IPicture = typeof(StdPicture).GUID;
-						// Ownership is not handed over, so the created picture does not free the
-						// GDI bitmap handle.
-						Win32.OleCreatePictureIndirect(ref pictdesc, ref IID_IPicture, false, ref ipic);
+						// Ownership is handed over, so the created picture frees the GDI bitmap
+						// handle when it is released.
+						Win32.OleCreatePictureIndirect(ref pictdesc, ref IID_IPicture, true, ref ipic);
 						// If picture creation fails, the control's current Picture is left
 						// unchanged.
 						if (ipic != null)
