@@ -130,8 +130,8 @@ namespace ObroVik.MSO
 		#endregion
 
 		/// <summary>
-		/// This is the fixed class identifier of the Forms Label control, which the base class uses
-		/// to match native controls.
+		/// This is the fixed identifier of the Forms Label control's event interface, which the base
+		/// class connects to.
 		/// </summary>
 		internal override string GetGUID()
 		{
@@ -360,10 +360,10 @@ namespace ObroVik.MSO
 							if (italic) fontStyle |= FontStyle.Italic;
 							if (strikethrough) fontStyle |= FontStyle.Strikeout;
 							if (underline) fontStyle |= FontStyle.Underline;
-							// The size is passed in GraphicsUnit.Pixel, so a COM size of 8.25
-							// becomes an 8.25-pixel font. The stored character set is narrowed to
+							// The size is passed in GraphicsUnit.Point, so a COM size of 8.25
+							// becomes an 8.25-point font. The stored character set is narrowed to
 							// a byte.
-							return new Font(fontName, (float)(float)fontSize, fontStyle, GraphicsUnit.Pixel, (byte)charSet);
+							return new Font(fontName, (float)(float)fontSize, fontStyle, GraphicsUnit.Point, (byte)charSet);
 						}
 					}
 				}
@@ -387,17 +387,17 @@ namespace ObroVik.MSO
 							// below.
 							font.GetType().InvokeMember("Name", BindingFlags.SetProperty, null, font, new object[] { value.Name });
 							// Font.Size is in the Font's own unit, and the getter builds fonts in
-							// pixels. Round trips are therefore exact only when the unit matches
+							// points. Round trips are therefore exact only when the unit matches
 							// what the COM side expects.
 							font.GetType().InvokeMember("Size", BindingFlags.SetProperty, null, font, new object[] { value.Size });
+							// Weight is cleared before Bold is set. This leaves Bold as the only
+							// setting for how heavy the text is.
+							font.GetType().InvokeMember("Weight", BindingFlags.SetProperty, null, font, new object[] { 0 });
 							font.GetType().InvokeMember("Bold", BindingFlags.SetProperty, null, font, new object[] { value.Bold });
 							font.GetType().InvokeMember("CharSet", BindingFlags.SetProperty, null, font, new object[] { Convert.ToInt16(value.GdiCharSet) });
 							font.GetType().InvokeMember("Italic", BindingFlags.SetProperty, null, font, new object[] { value.Italic });
 							font.GetType().InvokeMember("Strikethrough", BindingFlags.SetProperty, null, font, new object[] { value.Strikeout });
 							font.GetType().InvokeMember("Underline", BindingFlags.SetProperty, null, font, new object[] { value.Underline });
-							// Weight is cleared after Bold is set. This leaves Bold as the only
-							// setting for how heavy the text is.
-							font.GetType().InvokeMember("Weight", BindingFlags.SetProperty, null, font, new object[] { 0 });
 							// Assigning the font back makes the control pick up the changed
 							// attributes.
 							this.msfControl.GetType().InvokeMember("Font", BindingFlags.SetProperty, null, this.msfControl, new object[] { font });
