@@ -454,9 +454,9 @@ namespace ObroVik.MSO {
 							if(bItalic){ffStyle = ffStyle | System.Drawing.FontStyle.Italic;}
 							if(bStrikethrough){ffStyle |= System.Drawing.FontStyle.Strikeout;}
 							if(bUnderline){ffStyle |= System.Drawing.FontStyle.Underline;}
-							// The Font is built in GraphicsUnit.Pixel, so a size of 10 becomes 10
-							// pixels, not 10 points; CharSet is narrowed from Int16 to Byte.
-							return new System.Drawing.Font(sName,(Single) dSize,ffStyle,System.Drawing.GraphicsUnit.Pixel,(Byte)nCharSet);
+							// The Font is built in GraphicsUnit.Point, so a size of 10 stays 10
+							// points; CharSet is narrowed from Int16 to Byte.
+							return new System.Drawing.Font(sName,(Single) dSize,ffStyle,System.Drawing.GraphicsUnit.Point,(Byte)nCharSet);
 						}
 					}
 				}
@@ -478,14 +478,14 @@ namespace ObroVik.MSO {
 							// reported, leaving earlier attributes unchanged.
 							oFont.GetType().InvokeMember("Name",System.Reflection.BindingFlags.SetProperty,null,oFont,new object[]{value.Name});
 							oFont.GetType().InvokeMember("Size",System.Reflection.BindingFlags.SetProperty,null,oFont,new object[]{value.Size});
+							// Weight is reset to 0 before Bold is set; this order lets the Bold
+							// flag decide boldness instead of a leftover explicit weight.
+							oFont.GetType().InvokeMember("Weight",System.Reflection.BindingFlags.SetProperty,null,oFont,new object[]{0});
 							oFont.GetType().InvokeMember("Bold",System.Reflection.BindingFlags.SetProperty,null,oFont,new object[]{value.Bold});
 							oFont.GetType().InvokeMember("CharSet",System.Reflection.BindingFlags.SetProperty,null,oFont,new object[]{(short) value.GdiCharSet});
 							oFont.GetType().InvokeMember("Italic",System.Reflection.BindingFlags.SetProperty,null,oFont,new object[]{value.Italic});
 							oFont.GetType().InvokeMember("Strikethrough",System.Reflection.BindingFlags.SetProperty,null,oFont,new object[]{value.Strikeout});
 							oFont.GetType().InvokeMember("Underline",System.Reflection.BindingFlags.SetProperty,null,oFont,new object[]{value.Underline});
-							// Weight is reset to 0 after Bold is set; this order lets the Bold
-							// flag decide boldness instead of a leftover explicit weight.
-							oFont.GetType().InvokeMember("Weight",System.Reflection.BindingFlags.SetProperty,null,oFont,new object[]{0});
 							// The edited font object is assigned back so the control picks up the
 							// changes.
 							this.msfControl.GetType().InvokeMember("Font",System.Reflection.BindingFlags.SetProperty,null,this.msfControl,new object[]{oFont});
