@@ -343,7 +343,7 @@ namespace ObroVik.MSO {
                             }
                             // The CharSet that was read as a short is narrowed to a byte, the type
                             // GdiCharSet expects.
-                            return new System.Drawing.Font(fontName, (float)fontSize, fontStyle, System.Drawing.GraphicsUnit.Pixel, (byte)fontCharSet);
+                            return new System.Drawing.Font(fontName, (float)fontSize, fontStyle, System.Drawing.GraphicsUnit.Point, (byte)fontCharSet);
                         }
 					}
 				}
@@ -364,6 +364,9 @@ namespace ObroVik.MSO {
                             // The Size of the managed Font is written unchanged, in whatever unit
                             // that Font was created with.
                             font.GetType().InvokeMember("Size", System.Reflection.BindingFlags.SetProperty, null, font, new object[] { value.Size });
+                            // Weight is set before Bold, so the last value the host receives for
+                            // the weight comes from Bold.
+                            font.GetType().InvokeMember("Weight", System.Reflection.BindingFlags.SetProperty, null, font, new object[] { 0 });
                             font.GetType().InvokeMember("Bold", System.Reflection.BindingFlags.SetProperty, null, font, new object[] { value.Bold });
                             // GdiCharSet is a byte; it is widened to a short so it matches the
                             // type the getter reads back.
@@ -371,9 +374,6 @@ namespace ObroVik.MSO {
                             font.GetType().InvokeMember("Italic", System.Reflection.BindingFlags.SetProperty, null, font, new object[] { value.Italic });
                             font.GetType().InvokeMember("Strikethrough", System.Reflection.BindingFlags.SetProperty, null, font, new object[] { value.Strikeout });
                             font.GetType().InvokeMember("Underline", System.Reflection.BindingFlags.SetProperty, null, font, new object[] { value.Underline });
-                            // Weight is set after Bold, so the last value the host receives for
-                            // the weight is this one.
-                            font.GetType().InvokeMember("Weight", System.Reflection.BindingFlags.SetProperty, null, font, new object[] { 0 });
                             // Assigns the changed font object back to the control so that the host
                             // applies all the attributes set above.
                             this.msfControl.GetType().InvokeMember("Font", System.Reflection.BindingFlags.SetProperty, null, this.msfControl, new object[] { font });
