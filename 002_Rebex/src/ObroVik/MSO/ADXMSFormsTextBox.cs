@@ -904,11 +904,11 @@ namespace ObroVik.MSO
 							if (underline)
 								fontStyle = fontStyle | FontStyle.Underline;
 
-							// The COM Size value is taken as a pixel count, not points, so a Size
-							// of 12 yields a Font whose Size is 12 with Unit Pixel. The short
+							// The COM Size value is taken as points, so a Size of 12 yields a
+							// Font whose Size is 12 with Unit Point. The short
 							// CharSet is cast to byte, which in the default unchecked context
 							// keeps only its low 8 bits.
-							return new Font(name, (float)size, fontStyle, GraphicsUnit.Pixel, (byte)charSet);
+							return new Font(name, (float)size, fontStyle, GraphicsUnit.Point, (byte)charSet);
 						}
 					}
 				}
@@ -938,6 +938,9 @@ namespace ObroVik.MSO
 							// applied, the rest are skipped, and the font is not assigned back.
 							msoFont.GetType().InvokeMember("Name", System.Reflection.BindingFlags.SetProperty, null, msoFont, new object[]{value.Name});
 							msoFont.GetType().InvokeMember("Size", System.Reflection.BindingFlags.SetProperty, null, msoFont, new object[]{value.Size});
+							// Weight is set to 0 before Bold is written, so Bold decides the
+							// final weight.
+							msoFont.GetType().InvokeMember("Weight", System.Reflection.BindingFlags.SetProperty, null, msoFont, new object[]{0});
 							msoFont.GetType().InvokeMember("Bold", System.Reflection.BindingFlags.SetProperty, null, msoFont, new object[]{value.Bold});
 							// GdiCharSet is a byte and is widened to short because the COM CharSet
 							// property is read back as a 16-bit value in the getter.
@@ -945,9 +948,6 @@ namespace ObroVik.MSO
 							msoFont.GetType().InvokeMember("Italic", System.Reflection.BindingFlags.SetProperty, null, msoFont, new object[]{value.Italic});
 							msoFont.GetType().InvokeMember("Strikethrough", System.Reflection.BindingFlags.SetProperty, null, msoFont, new object[]{value.Strikeout});
 							msoFont.GetType().InvokeMember("Underline", System.Reflection.BindingFlags.SetProperty, null, msoFont, new object[]{value.Underline});
-							// Weight is set to 0 after Bold has been written, and this is the last
-							// attribute written.
-							msoFont.GetType().InvokeMember("Weight", System.Reflection.BindingFlags.SetProperty, null, msoFont, new object[]{0});
 							
 							// The changed font object is assigned back to the control's Font
 							// property as the final step.
