@@ -260,7 +260,7 @@ namespace ObroVik.MSO
 
       /// <summary>
       /// Wraps a row owned by MAPI and copies each 16-byte property value out of its buffer. Free
-      /// later hands this row back to MAPIFreeBuffer.
+      /// leaves this row to MAPI, which releases it together with its row set.
       /// </summary>
       public SRow(IntPtr lpRow)
       {
@@ -308,7 +308,7 @@ namespace ObroVik.MSO
         if (lpsRowPtr != IntPtr.Zero)
         {
           if (fromMapi)
-            ADXMapi.MAPIFreeBuffer(lpsRowPtr);
+            return;
           else
           {
             for (int i = 0; i < columns.Length; i++)
