@@ -350,15 +350,14 @@ public sealed class ADXOlBarGroup : Component
 							{
 								retVal = subFolder;
 							}
-							else if(Utilities.IndexOfADXString(target, targetName) == 0)
+							else if(Utilities.IndexOfADXString(target, targetName) == 0 && target.Length > targetName.Length && target[targetName.Length] == '\\')
 							{
-								// Target is changed in place. If a prefix match fails deeper down,
-								// later siblings are compared against the shortened path, not
-								// against the original one.
-								target = target.Remove(0, targetName.Length);
+								// The shortened path is kept in a local, so later siblings are
+								// still compared against the original target.
+								string rest = target.Remove(0, targetName.Length);
 								// A path that ends with a separator right after this folder's
 								// name, such as "Inbox\", resolves to this folder itself.
-								if(target == "\\")
+								if(rest == "\\")
 								{
 									retVal = subFolder;
 								}
@@ -366,13 +365,11 @@ public sealed class ADXOlBarGroup : Component
 								{
 									try
 									{
-										target = target.Remove(0, 1);
-										// subFolders is replaced by the child collection. The
-										// recursive call releases that child collection, and the
-										// outer finally then releases the same reference again
-										// rather than the original collection.
-										subFolders = subFolder.GetType().InvokeMember("Folders", BindingFlags.GetProperty, null, subFolder, null);
-										retVal = this.ScanNestedFolders(subFolders, target);
+										rest = rest.Remove(0, 1);
+										// The recursive call releases the child collection, and the
+										// outer finally releases the original collection.
+										object childFolders = subFolder.GetType().InvokeMember("Folders", BindingFlags.GetProperty, null, subFolder, null);
+										retVal = this.ScanNestedFolders(childFolders, rest);
 									}
 									finally
 									{
@@ -464,13 +461,12 @@ public sealed class ADXOlBarGroup : Component
 								{
 									target = folder;
 								}
-								else if(Utilities.IndexOfADXString(targetStr, nameStr) == 0)
+								else if(Utilities.IndexOfADXString(targetStr, nameStr) == 0 && targetStr.Length > nameStr.Length && targetStr[nameStr.Length] == '\\')
 								{
-									// This mutates targetStr in the same way as ScanNestedFolders.
-									// A failed prefix match leaves the shortened string for the
-									// next store to compare against.
-									targetStr = targetStr.Remove(0, nameStr.Length);
-									if(targetStr == "\\")
+									// The shortened path is kept in a local, so the next store is
+									// still compared against the original string.
+									string restStr = targetStr.Remove(0, nameStr.Length);
+									if(restStr == "\\")
 									{
 										target = folder;
 									}
@@ -478,9 +474,9 @@ public sealed class ADXOlBarGroup : Component
 									{
 										try
 										{
-											targetStr = targetStr.Remove(0, 1);
+											restStr = restStr.Remove(0, 1);
 											subFolders = folder.GetType().InvokeMember("Folders", BindingFlags.GetProperty, null, folder, null);
-											target = this.ScanNestedFolders(subFolders, targetStr);
+											target = this.ScanNestedFolders(subFolders, restStr);
 										}
 										finally
 										{
