@@ -47,9 +47,9 @@ namespace ObroVik.MSO
 		{
 			try
 			{
-				// A fresh argument object is used, so the wrapper never sees the incoming cancel
-				// value.
+				// A fresh argument object is used, seeded with the incoming cancel value.
 				ADXCancelEventArgs e = new ADXCancelEventArgs();
+				e.Cancel = cancel;
 				wrapper.ProcessBeforeFolderMove(moveTo, e);				
 				cancel = e.Cancel;
 			}
@@ -70,6 +70,7 @@ namespace ObroVik.MSO
 			try
 			{
 				ADXCancelEventArgs e = new ADXCancelEventArgs();
+				e.Cancel = cancel;
 				wrapper.ProcessBeforeItemMove(item, moveTo, e);				
 				cancel = e.Cancel;
 			}
