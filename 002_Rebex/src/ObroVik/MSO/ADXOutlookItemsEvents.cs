@@ -58,14 +58,15 @@ public abstract class ADXOutlookItemsEvents : IDisposable
 		if(!disposed)
 		{
 			disposed = true;
-			if (subEvents.Count > 0)
+			if (subEvents != null && subEvents.Count > 0)
 			{
 				foreach(ADXOlItemsEvents_SinkHelper subEvent in subEvents)
 				{
 					subEvent.Dispose();
 				}	
 			}
-			sinkHelper.Dispose();
+			if (sinkHelper != null)
+				sinkHelper.Dispose();
 		}
     }
 
