@@ -885,7 +885,7 @@ namespace ObroVik.MSO
 					try
 					{
 						innerFolders = owner.GetType().InvokeMember("Folders", System.Reflection.BindingFlags.GetProperty|System.Reflection.BindingFlags.Public|System.Reflection.BindingFlags.Instance, null, owner, null);
-						this.mapiFolderInterface = innerFolders.GetType().InvokeMember("Add", System.Reflection.BindingFlags.GetProperty|System.Reflection.BindingFlags.Public|System.Reflection.BindingFlags.Instance, null, innerFolders, new object[] { this.folderName, (int)FolderType });	
+						this.mapiFolderInterface = innerFolders.GetType().InvokeMember("Add", System.Reflection.BindingFlags.InvokeMethod|System.Reflection.BindingFlags.Public|System.Reflection.BindingFlags.Instance, null, innerFolders, new object[] { this.folderName, (int)FolderType });	
 					}
 					catch
 					{
