@@ -407,9 +407,6 @@ namespace ObroVik.MSO
                     catch
                     {
                     }
-                    // Key 0 means no window ID was obtained, so there is no pointer to release.
-                    if (key != 0)
-                        Marshal.Release(new System.IntPtr(key));
                 }
         }
         finally
@@ -496,8 +493,7 @@ namespace ObroVik.MSO
                     {
                     }
                     // The inner catch has already deleted and released the pane. The outer catch
-                    // deletes and releases it a second time, and its exceptions are not caught, so
-                    // the failure can surface from there rather than as this message.
+                    // tries again and ignores any failure, so Connect returns null.
                     throw new Exception("Invalid type.", ex);
                 }
                 this.instances[wnd] = inst;
@@ -513,8 +509,14 @@ namespace ObroVik.MSO
             }
             catch
             {
-                pane.Delete();
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(pane);
+                try
+                {
+                    pane.Delete();
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(pane);
+                }
+                catch
+                {
+                }
                 inst = null;
             }
         }
@@ -598,13 +600,6 @@ namespace ObroVik.MSO
                     {
                     }
                     this.instances.Remove(key);
-                    // The key came from GetWindowID with its reference already released, so this
-                    // Release drops one more reference from the window's IUnknown.
-                    if (key != 0)
-                    {
-                        Marshal.Release(new System.IntPtr(key));
-                        key = 0;
-                    }
                 }
                 result = !removed;
             }
