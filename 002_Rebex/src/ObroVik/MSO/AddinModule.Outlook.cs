@@ -417,6 +417,8 @@ public abstract class OlInspectorEvents_BaseLogic : IDisposable {
 	/// while CommandBars is still reachable, and only then are references released.
 	/// </summary>
 	internal void DoInspectorClose() {
+		if (!CanHandleInspectorClose())
+			return;
 		object X = null;
 		if (events != null)
 			events.DoInspectorClose(inspectorObj, this.FolderName, this.itemClass);
