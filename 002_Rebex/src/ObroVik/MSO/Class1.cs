@@ -459,6 +459,7 @@ namespace ObroVik.MSO
 
     public void EnumConnections(out IEnumConnections cl)
     {
+      enumIndex = -1;
       cl = this;
     }
 
@@ -497,9 +498,8 @@ namespace ObroVik.MSO
     public int Next(int celt, System.Runtime.InteropServices.ComTypes.CONNECTDATA[] rgelt, IntPtr pceltFetched)
     {
       System.Runtime.InteropServices.Marshal.WriteInt32(pceltFetched, 0);
-      if (enumIndex + celt < connections.Count)
       {
-        for (int x = 0; x < celt; ++x)
+        for (int x = 0; x < celt && enumIndex + 1 < connections.Count; ++x)
         {
           ++enumIndex;
           rgelt.SetValue((connections[enumIndex] as Connection).data,
@@ -508,7 +508,7 @@ namespace ObroVik.MSO
             System.Runtime.InteropServices.Marshal.ReadInt32(pceltFetched) + 1);
         }
       }
-      return 0;
+      return System.Runtime.InteropServices.Marshal.ReadInt32(pceltFetched) == celt ? 0 : 1;
     }
 
     public void Reset()
