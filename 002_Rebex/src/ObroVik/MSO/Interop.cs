@@ -22,13 +22,13 @@ namespace ObroVik.MSO {
     [PreserveSig()]
     int Finalize();
     [PreserveSig()]
-    int GetDisplayName([MarshalAs(UnmanagedType.LPWStr)] out string szDisplayName, ref uint pccDisplayName, uint dwDisplayFlags);
+    int GetDisplayName([MarshalAs(UnmanagedType.LPWStr)] System.Text.StringBuilder szDisplayName, ref uint pccDisplayName, uint dwDisplayFlags);
     [PreserveSig()]
     int BindToObject(ref System.Guid refIID, System.IntPtr pUnkSink, System.IntPtr pUnkContext, 
                      [MarshalAs(UnmanagedType.LPWStr)] string szCodeBase, long llFlags, System.IntPtr pvReserved, 
                      uint cbReserved, out System.IntPtr ppv);
     [PreserveSig()]
-    int GetName(ref uint lpcwBuffer, [MarshalAs(UnmanagedType.LPWStr)] out string pwzName);
+    int GetName(ref uint lpcwBuffer, [MarshalAs(UnmanagedType.LPWStr)] System.Text.StringBuilder pwzName);
     [PreserveSig()]
     int GetVersion(out uint pdwVersionHi, out uint pdwVersionLow);
     [PreserveSig()]
