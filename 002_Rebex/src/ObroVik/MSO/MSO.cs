@@ -338,6 +338,7 @@ namespace ObroVik.MSO
     /// The custom marshaler wraps the server's enumerator so foreach can walk the collection as an
     /// IEnumerator.
     /// </summary>
+    [DispId(-4)]
     [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
     IEnumerator GetEnumerator();
 
