@@ -372,7 +372,7 @@ namespace ObroVik.MSO
                 // The row count follows the pointer-sized array field and is 16 bits before
                 // version 12. The column count is right after it, at +2 before version 12 and at
                 // +4 after.
-                return Marshal.ReadInt16((System.IntPtr)(((System.IntPtr)pNative).ToInt32() + sizeofintptr));
+                return (ushort)Marshal.ReadInt16((System.IntPtr)(((System.IntPtr)pNative).ToInt32() + sizeofintptr));
             }
             return Marshal.ReadInt32((System.IntPtr)(((System.IntPtr)pNative).ToInt64() + sizeofintptr));
         }
@@ -423,7 +423,7 @@ namespace ObroVik.MSO
         {
             if (ADXXLLModule._Version < 12.0)
             {
-                return Marshal.ReadInt16((System.IntPtr)pNative);
+                return (ushort)Marshal.ReadInt16((System.IntPtr)pNative);
             }
 
             return Marshal.ReadInt32((System.IntPtr)pNative);
