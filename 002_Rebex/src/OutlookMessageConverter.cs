@@ -265,7 +265,7 @@ internal static class OutlookMessageConverter
                 message.RemoveSignature();
             }
 
-            // The save position is left at the end; the parser reads from the stream as given.
+            // The stream is rewound before it is returned, so the parser reads from the start.
             message.Save(simplifiedMessageStream);
         }
         catch (Exception ex)
@@ -281,6 +281,7 @@ internal static class OutlookMessageConverter
             StreamUtil.CopyToEnd(inputMimeStream, simplifiedMessageStream);
         }
 
+        simplifiedMessageStream.Seek(0L, SeekOrigin.Begin);
         return simplifiedMessageStream;
     }
 }
