@@ -36,7 +36,7 @@ internal static class PasswordGenerator
             }
             value = stringBuilder.ToString();
         }
-        while (PasswordPolicy.CheckPassword(value, userName) != PasswordValidationResult.Valid);
+        while (PasswordPolicy.CheckPassword(value, userName) != PasswordPolicy.PasswordCheckResult.None);
         return value;
     }
 
