@@ -18,7 +18,7 @@ internal static class PlainTextHtml
     private static readonly string htmlFooter = @"</body></html>";
 
     private static Regex regexReplaceEmail = new Regex(@"\b(?:mailto:)?([A-Z0-9._%+-]+@(?:[A-Z0-9-]+\.)+[A-Z]{2,4})\b", RegexOptions.IgnoreCase | RegexOptions.Compiled);
-    private static Regex regexReplaceUrl = new Regex(@"\b(https?|ftp|file)://[-A-Z0-9+&@#/%?=~_|!:,.;]*[-A-Z0-9+&@#/%=~_|]", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+    private static Regex regexReplaceUrl = new Regex(@"\b(https?|ftp|file)://(?:(?!&(?:lt|gt|quot|#39|nbsp);)[-A-Z0-9+&@#/%?=~_|!:,.;])*(?!&(?:lt|gt|quot|#39|nbsp);)[-A-Z0-9+&@#/%=~_|]", RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
     /// <summary>
     /// Takes a string containing plain text and converts it to a complete html page, i.e. it wraps html and
