@@ -18,6 +18,8 @@ using Rebex.Utils; namespace Rebex.Security.Cryptography
         /// </summary>
         private static readonly FixedInt RClamp = new FixedInt(new ulong[] { 0x0FFFFFFC0FFFFFFFUL, 0x0FFFFFFC0FFFFFFCUL });
         private bool _finalized;
+        private readonly byte[] _pending = new byte[16];
+        private int _pendingCount;
 
 
         public Poly1305Managed(byte[] key)
@@ -50,6 +52,7 @@ using Rebex.Utils; namespace Rebex.Security.Cryptography
 
         public override void Initialize()
         {
+            Reset();
         }
 
         public override int InputBlockSize => 16;
@@ -65,6 +68,7 @@ using Rebex.Utils; namespace Rebex.Security.Cryptography
             // 2^128) never overflows before the reduction.
             _a = FixedInt.CreateZero(384);
             _finalized = false;
+            _pendingCount = 0;
         }
 
         public void WriteHash(byte[] buf, int offset)
@@ -80,12 +84,19 @@ using Rebex.Utils; namespace Rebex.Security.Cryptography
             if (_finalized)
                 throw new InvalidOperationException("HashFinal has already been called");
 
-            // Every block except possibly the last is 16 bytes; a short final block is padded
-            // through the marker bit rather than with zeros.
-            for (int i = offset; i < (offset + count); i += InputBlockSize)
+            // Input is gathered into 16-byte blocks; a short final block is hashed at finalization
+            // and padded through the marker bit rather than with zeros.
+            for (int i = offset; i < (offset + count); )
             {
-                var blockSize = Math.Min(InputBlockSize, offset + count - i);
-                HashBlock(array, i, blockSize);
+                var take = Math.Min(InputBlockSize - _pendingCount, offset + count - i);
+                Buffer.BlockCopy(array, i, _pending, _pendingCount, take);
+                _pendingCount += take;
+                i += take;
+                if (_pendingCount == InputBlockSize)
+                {
+                    HashBlock(_pending, 0, InputBlockSize);
+                    _pendingCount = 0;
+                }
             }
         }
 
@@ -104,6 +115,11 @@ using Rebex.Utils; namespace Rebex.Security.Cryptography
         {
             if (!_finalized)
             {
+                if (_pendingCount > 0)
+                {
+                    HashBlock(_pending, 0, _pendingCount);
+                    _pendingCount = 0;
+                }
                 _a.SelfAdd(_s);
                 _finalized = true;
             }
