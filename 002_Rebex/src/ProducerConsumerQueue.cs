@@ -64,7 +64,12 @@ internal sealed class ProducerConsumerQueue<T> : System.IDisposable where T : cl
                     return;
                 }
 
-                _callback( item );
+                try {
+                    _callback( item );
+                }
+                catch( System.Exception ex ) {
+                    DebugLog.Exception( "ProducerConsumerQueue.Consume", ex );
+                }
             }
         }
         catch( System.Exception ex ) {
