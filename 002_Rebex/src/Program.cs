@@ -741,17 +741,17 @@ internal static class ServiceRunner
       Log(ServiceRunnerSR.Stopping(_service.DisplayName), System.Diagnostics.EventLogEntryType.Information);
 
       var success = true;
-      // Kept in this order: when the stop arrives while paused, Pause runs again on the service
+      // Kept in this order: when the stop arrives while paused, Continue runs on the service
       // before Stop. A failure here is logged and Stop still runs.
       if (previousStatus == ServiceControllerStatus.Paused)
       {
         try
         {
-          Execute(((IPausableService)_service).Pause, withStatusUpdates);
+          Execute(((IPausableService)_service).Continue, withStatusUpdates);
         }
         catch (Exception ex)
         {
-          DebugLog.Exception("ServiceRunnerInternal.Stop:Pause", ex);
+          DebugLog.Exception("ServiceRunnerInternal.Stop:Continue", ex);
 
           success = false;
           LogError(ServiceRunnerSR.StopError(_service.DisplayName), ex);
@@ -770,7 +770,7 @@ internal static class ServiceRunner
         LogError(ServiceRunnerSR.StopError(_service.DisplayName), ex);
       }
 
-      // Any failure in pause or stop sets the exit code. Stopped is always reported at the end, so
+      // Any failure in continue or stop sets the exit code. Stopped is always reported at the end, so
       // the SCM never stays in StopPending.
       if (!success)
       {
