@@ -33,6 +33,7 @@ namespace RalviRio.Common {
 						// The new output is passed to RunOnce before being added to the list.
 						ExceptionReport.WriteEnvironmentInfo(outputDebugStringOutput.OutputLine);
 						debugLogOutputs.Add(outputDebugStringOutput);
+						debugLogOutputsSet = true;
 					}
 				}
 				else {
