@@ -212,12 +212,17 @@ namespace RalviRio.Common.Mime
 		public void RemoveXRalviRioHeaders()
 		{
 			// Walks backwards so that removing a line does not shift the lines still to be
-			// checked. Only lines that start with the prefix are removed; continuation lines of
-			// those fields stay.
+			// checked. Lines that start with the prefix are removed together with the
+			// continuation lines of those fields.
 			for (int i = this._lines.Count - 1; i >= 0; i--)
 			{
 				if (this._lines[i].StartsWith("X-RalviRio-", StringComparison.OrdinalIgnoreCase))
 				{
+					while (i + 1 < this._lines.Count && (this._lines[i + 1][0] == ' ' || this._lines[i + 1][0] == '\t'))
+					{
+						this._lines.RemoveAt(i + 1);
+					}
+
 					this._lines.RemoveAt(i);
 				}
 			}
