@@ -48,6 +48,9 @@ namespace RalviRio.Common.Progress
         public ProgressDialog()
         {
             InitializeComponent();
+            // Setting CancelButton gives the button DialogResult.Cancel, which would close the
+            // modal dialog on a click past the FormClosing guard while the method still runs.
+            btnCancel.DialogResult = DialogResult.None;
             // No close box; together with FormClosing, the user cannot dismiss the dialog while
             // the method runs.
             ControlBox = false;
