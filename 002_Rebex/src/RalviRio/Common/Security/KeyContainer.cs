@@ -418,7 +418,7 @@ namespace RalviRio.Common.Security
             // If this move fails, false is returned and the old container stays at the backup
             // path, where HasNoTemporaryFiles still finds it.
             if (!Retry(
-                () => File.Move(temporaryLocation, filePath),
+                () => { if (File.Exists(temporaryLocation)) { File.Move(temporaryLocation, filePath); } },
                 () => File.ReadAllText(filePath) == keyContainer))
             {
                 Log.Default.Error("The new key container validity could NOT be established. Reason: Failed to move the written key container to final location! (from '" + temporaryLocation + "' to '" + filePath + "')");
