@@ -193,8 +193,7 @@ namespace RalviRio.Common.Types
 			string[] array = folderPath;
 			foreach (string name in array)
 			{
-				// A node with no children keeps the current node instead of failing, so extra path
-				// parts past a leaf are ignored.
+				// A node with no children cannot match further path parts, so the lookup fails.
 				if (folderTreeNode._hasChildFolders)
 				{
 					// Children declared but not loaded cannot be searched.
@@ -203,6 +202,10 @@ namespace RalviRio.Common.Types
 						throw new InvalidOperationException();
 					}
 					folderTreeNode = folderTreeNode._childFolders.Find((FolderTreeNode match) => match.Name == name);
+				}
+				else
+				{
+					folderTreeNode = null;
 				}
 				if (folderTreeNode == null)
 				{
