@@ -26,8 +26,8 @@ namespace RalviRio.Common.Types
 				try
 				{
 					// Host may include a port, e.g. "mail.example.com:2525" gives port 2525;
-					// without one the smtp default port is used.
-					hostBuilder = SimpleUriBuilder.Parse(host, "smtp".DefaultPort(), SimpleUriBuilder.Relaxation.AllowAnyPath | SimpleUriBuilder.Relaxation.AllowAnyPortNumber);
+					// without one the chosen protocol's default port is used.
+					hostBuilder = SimpleUriBuilder.Parse(host, (StringExtensions.SafeTrim(request.GetStringValue("protocol")) ?? "smtp").DefaultPort(), SimpleUriBuilder.Relaxation.AllowAnyPath | SimpleUriBuilder.Relaxation.AllowAnyPortNumber);
 				}
 				catch (FormatException)
 				{
