@@ -51,7 +51,7 @@ namespace RalviRio.Common.Utils
             StringBuilder	result = new StringBuilder();
             Regex	controlChars = new Regex( "[\x01-\x1F]" );
             Regex	specialChars = new Regex( "[ \t\"]" );
-            Regex	backSlashes = new Regex( @"(\\+)$|((\\+)("")(.*))|(\\+)($)" );
+            Regex	backSlashes = new Regex( @"(\\*)(""|$)" );
 
             // A null array yields an empty string.
             for( int i = 0; strings != null && i < strings.Length; ++i ) {
