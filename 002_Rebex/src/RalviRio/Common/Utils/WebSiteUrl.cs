@@ -75,9 +75,10 @@ namespace RalviRio.Common.Utils {
 		}
 
 		public static WebSiteUrl LaunchExternalLink(string linkName, string linkAnchor) {
-			// Values are concatenated unescaped into the path part; the query is later replaced by
-			// ComposeUrl from urlParameters.
-			return BuildUrlFromWebsiteId(RalviRioWebsite.GoRalviRio, "?linkName=" + linkName + "&anchor=" + linkAnchor);
+			// Values are stored in urlParameters, from which ComposeUrl builds the query.
+			return BuildUrlFromWebsiteId(RalviRioWebsite.GoRalviRio, null)
+				.WithParameter(RalviRioWebsiteParameter.LinkName, linkName)
+				.WithParameter(RalviRioWebsiteParameter.Anchor, linkAnchor);
 		}
 
 		internal WebSiteUrl SetParameter(string name, string value) {
