@@ -69,7 +69,7 @@ namespace RalviRio.Controls
 				// read.
 				if (this.children == null)
 				{
-					this.children = new List<ITreeNodeInfo>();
+					var list = new List<ITreeNodeInfo>();
 
 					if (!this.folderTreeNode.ChildFoldersAvailable)
 					{
@@ -86,12 +86,14 @@ namespace RalviRio.Controls
 					{
 						foreach (var childNode in this.folderTreeNode.ChildFolders)
 						{
-							this.children.Add(new TreeNodeInfoOnFolderTreeNode(this.mailService, childNode, this.imageKey));
+							list.Add(new TreeNodeInfoOnFolderTreeNode(this.mailService, childNode, this.imageKey));
 						}
 						// Case-insensitive sort in the current culture; the casts hold because
 						// every child is created just above.
-						this.children.Sort((a, b) => string.Compare(((TreeNodeInfoOnFolderTreeNode)a).Text, ((TreeNodeInfoOnFolderTreeNode)b).Text, StringComparison.CurrentCultureIgnoreCase));
+						list.Sort((a, b) => string.Compare(((TreeNodeInfoOnFolderTreeNode)a).Text, ((TreeNodeInfoOnFolderTreeNode)b).Text, StringComparison.CurrentCultureIgnoreCase));
 					}
+
+					this.children = list;
 				}
 
 				return this.children;
