@@ -257,6 +257,7 @@ namespace RalviRio.Controls
                     if (_selectedIndices.Count > 1)
                     {
                         SelectedIndex = -1;
+                        SetSelectedIndices(new int[0]);
                     }
                     _multiSelect = value;
                 }
@@ -369,6 +370,7 @@ namespace RalviRio.Controls
                                 _selectedIndices = new HashSet<int>();
                                 _selectedIndices.Add(_focusedIndex);
                                 InvalidateItem(_focusedIndex);
+                                OnSelectedIndicesChanged(EventArgs.Empty);
                             }
                         }
                         else
@@ -621,7 +623,7 @@ namespace RalviRio.Controls
                         e.Handled = true;
                         break;
                     case Keys.A:
-                        if (ModifierKeys == Keys.Control)
+                        if (_multiSelect && (ModifierKeys == Keys.Control))
                         {
                             SelectAll();
                             e.Handled = true;
