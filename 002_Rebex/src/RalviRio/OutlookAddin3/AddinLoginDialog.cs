@@ -714,7 +714,7 @@ namespace RalviRio.OutlookAddin3
 			catch (Exception ex)
 			{
 				DebugLog.ExceptionInContext(nameof(AddinLoginDialog), ex, nameof(UnlockSessionWithMfaCode));
-				return false;
+				throw;
 			}
 		}
 
