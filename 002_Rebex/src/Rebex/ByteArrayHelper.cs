@@ -75,9 +75,9 @@ namespace Rebex
             if (BitConverter.IsLittleEndian)
                 return BitConverter.ToInt64(a, offset);
 
-            // This value is sign-extended when the int becomes a long, but the OR with the high
-            // word shifted by 32 replaces those upper bits.
-            Int64 lower = (a[offset + 0] | (a[offset + 1] << 8) | (a[offset + 2] << 16) | (a[offset + 3] << 24));
+            // The low word is cast to uint before it becomes a long, so no sign extension
+            // reaches the upper bits.
+            Int64 lower = (uint)(a[offset + 0] | (a[offset + 1] << 8) | (a[offset + 2] << 16) | (a[offset + 3] << 24));
             // The high word is cast to uint before the shift so that sign extension of the int
             // does not spill into the upper bits.
             return ((Int64)((uint)(a[offset + 4] | (a[offset + 5] << 8) | (a[offset + 6] << 16) | (a[offset + 7] << 24))) << 32) | lower;
