@@ -54,8 +54,9 @@ namespace Rebex.Helpers
                     // first check create only one generator.
                     if (_rng == null)
                     {
-                        _rng = CryptoHelper.CreateRandomNumberGenerator();
                         _randomBuffer = new byte[RandomBufferLength];
+                        System.Threading.Thread.MemoryBarrier();
+                        _rng = CryptoHelper.CreateRandomNumberGenerator();
                     }
                 }
             }
