@@ -140,6 +140,7 @@ namespace Rebex.IO
 		public override void Write(byte[] buffer, int offset, int count)
 		{
 			_innerStream.Write(buffer, offset, count);
+			_currentPosition = _innerStream.Position;
 			checkPositionInvariants();
 		}
 
