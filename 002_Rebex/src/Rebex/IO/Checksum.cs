@@ -42,8 +42,8 @@ namespace Rebex.IO
 			Algorithms.CheckSupported(algorithm, nameof(algorithm));
 
 			_algorithm = algorithm;
-			// The caller's array is kept as passed; GetBytes always hands out a copy.
-			_checksum = checksum;
+			// The caller's array is copied here; GetBytes always hands out a copy.
+			_checksum = (byte[])checksum?.Clone();
 			_value = null;
 		}
 
