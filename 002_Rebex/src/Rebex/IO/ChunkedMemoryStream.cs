@@ -55,7 +55,7 @@ namespace Rebex.IO
 		/// <summary>
 		/// Returns total capacity of the stream in bytes. This is correlated with the chunk size.
 		/// </summary>
-		public long Capacity => _chunks.Count * _chunkSize;
+		public long Capacity => (long)_chunks.Count * _chunkSize;
 
 		/// <summary>
 		/// Gets or sets the position within the ChunkedMemoryStream object.
@@ -143,10 +143,10 @@ namespace Rebex.IO
 
 			_length = value;
 
-			// Position is clamped to the last byte, or to 0 when the stream is empty.
-			if (Position > Length - 1)
+			// Position is clamped to the new end of the stream.
+			if (Position > Length)
 			{
-				Position = (Length == 0) ? 0 : Length - 1;
+				Position = Length;
 			}
 		}
 
