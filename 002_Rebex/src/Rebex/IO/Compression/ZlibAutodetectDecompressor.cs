@@ -42,14 +42,14 @@ namespace Rebex.IO.Compression
 					return;
 				}
 
-				if (!IsZlib(input[0], input[1]))
+				if (!IsZlib(input[offset], input[offset + 1]))
 				{
 					// Raw deflate has no zlib header or Adler-32 trailer, so neither is checked.
 					_deflateFallback?.Invoke();
 					CheckHeader = false;
 					CheckFooter = false;
 				}
-				else if (!IsSupported(input[0]))
+				else if (!IsSupported(input[offset]))
 				{
 					_cmFallback?.Invoke();
 					CheckHeader = false;
