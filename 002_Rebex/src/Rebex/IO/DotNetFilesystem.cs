@@ -478,22 +478,26 @@ namespace Rebex.IO
 				// FileInfo/DirectoryInfo uses open handles to the file/dir (see its state property).
 				// So, it is better to return first name and initialize ItemInfo on next call...
 				string name = null;
-				try
+				do
 				{
-					name = ReadNext();
-				}
-				catch(Exception error)
-				{
-					throw ProcessError(error);
-				}
+					try
+					{
+						name = ReadNext();
+					}
+					catch(Exception error)
+					{
+						throw ProcessError(error);
+					}
 
-				if (name == null)
-					return null;
+					if (name == null)
+						return null;
 
-				// The enumerated names are full paths, and the returned item carries only the last
-				// segment as its name. An entry that vanished after listing returns null, the same
-				// value that marks the end.
-				result = GetItemInfoInternal(name);
+					// The enumerated names are full paths, and the returned item carries only the last
+					// segment as its name. An entry that vanished after listing is skipped, and the
+					// next entry is read instead.
+					result = GetItemInfoInternal(name);
+				}
+				while (result == null);
 				return result;
 			}
 
