@@ -37,7 +37,10 @@ namespace Rebex.IO
 		public void Clear()
 		{
 			// Only the indexes are reset; old bytes stay in the array until overwritten.
-			_start = _used = 0;
+			lock (_sync)
+			{
+				_start = _used = 0;
+			}
 		}
 
 		/// <summary>
