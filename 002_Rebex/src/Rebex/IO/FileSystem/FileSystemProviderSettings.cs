@@ -302,7 +302,7 @@ namespace Rebex.IO.FileSystem
 		{
 			get
 			{
-				return _default;
+				return _default.Value;
 			}
 
 			set
