@@ -415,9 +415,8 @@ namespace Rebex.IO.FileSystem
 		/// <inheritdoc />
 		public override int GetHashCode()
 		{
-			// The hash uses case-sensitive string hashing while Equals ignores case, so paths that
-			// differ only in letter case compare equal but may hash differently.
-			return NormalizedStringPath.GetHashCode();
+			// The hash ignores letter case, as Equals does.
+			return StringComparer.OrdinalIgnoreCase.GetHashCode(NormalizedStringPath);
 		}
 
 		internal VfsPath ToVfsPath()
@@ -461,7 +460,7 @@ namespace Rebex.IO.FileSystem
 
 			public int GetHashCode(NodePath obj)
 			{
-				return obj.NormalizedStringPath.GetHashCode();
+				return StringComparer.OrdinalIgnoreCase.GetHashCode(obj.NormalizedStringPath);
 			}
 		}
 	}
