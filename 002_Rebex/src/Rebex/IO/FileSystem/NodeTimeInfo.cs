@@ -70,10 +70,10 @@ namespace Rebex.IO.FileSystem
 
 		private DateTime ToUtc(DateTime originalTime)
 		{
-			// Unspecified times are taken to be UTC already, not converted; the rebuild keeps only
-			// whole seconds, so 10:15:30.750 becomes 10:15:30.
+			// Unspecified times are taken to be UTC already, not converted; the full tick value
+			// is kept, so 10:15:30.750 stays 10:15:30.750.
 			if (originalTime.Kind == DateTimeKind.Unspecified)
-				return new DateTime(originalTime.Year,  originalTime.Month, originalTime.Day, originalTime.Hour, originalTime.Minute, originalTime.Second, DateTimeKind.Utc);
+				return DateTime.SpecifyKind(originalTime, DateTimeKind.Utc);
 			else if (originalTime.Kind == DateTimeKind.Local)
 				return originalTime.ToUniversalTime();
 			else
