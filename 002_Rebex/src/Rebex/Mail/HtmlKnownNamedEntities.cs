@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Rebex.Mail
 {
@@ -288,6 +289,10 @@ namespace Rebex.Mail
 			}
 
 			int code;
+			if (name[0] == '#' && name.Length > 2 && (name[1] == 'x' || name[1] == 'X') && int.TryParse(name.Substring(2), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out code))
+			{
+				return ((char)code).ToString();
+			}
 			// The Length check keeps a bare "#" out of the numeric branch; it then misses the
 			// table and comes back as "&#;".
 			if (name[0] == '#' && name.Length > 1 && StringUtil.TryParseInt32(name.Remove(0, 1), out code))
