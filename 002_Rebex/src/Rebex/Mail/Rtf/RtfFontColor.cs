@@ -67,7 +67,7 @@ namespace Rebex.Mail.Rtf
 
         public override int GetHashCode()
         {
-            return FontColor.GetHashCode();
+            return FontColor == null ? 0 : FontColor.GetHashCode();
         }
     }
 }
