@@ -66,7 +66,7 @@ namespace Rebex.Mail.Rtf
 
         public override int GetHashCode()
         {
-            return FontType.GetHashCode();
+            return FontType == null ? 0 : FontType.GetHashCode();
         }
     }
 }
