@@ -107,7 +107,6 @@ namespace Rebex.Mime
 
 		public override void Write(char c)
 		{
-			WriteSpaces();
 			Write(c.ToString());
 		}
 
