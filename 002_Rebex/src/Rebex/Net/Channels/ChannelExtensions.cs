@@ -32,6 +32,8 @@ namespace Rebex.Net.Channels
 				// Each call fills the unfilled tail. With Count 10 and a first read of 4, residual
 				// becomes 6 and the next slice starts at offset 4.
 				int length = await channel.ReceiveAsync(data.Slice(data.Count - residual)).ConfigureAwait(false);
+				if (length <= 0)
+					throw new System.IO.EndOfStreamException();
 				residual -= length;
 			}
 		}
