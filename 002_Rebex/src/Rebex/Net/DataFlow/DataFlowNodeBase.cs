@@ -210,6 +210,7 @@ namespace Rebex.Net.DataFlow
 				// in finally; on success only TrySetResult takes effect. Either way Started always
 				// completes, so the processing loop never waits forever.
 				_startTcs.TrySetException(exception);
+				throw;
 			}
 			finally
 			{
