@@ -121,6 +121,8 @@ namespace Rebex.Net
 				int minKeySize = session.Parameters.MinimumDiffieHellmanKeySize;
 				int keySize = asymmetricAlgorithm.KeySize;
 				session.Log(LogLevel.Debug, "Using {0}-bit Diffie-Hellman prime (minimum allowed size is {1} bits).", keySize, minKeySize);
+				if (keySize < minKeySize)
+					throw new SshException(SshDisconnectReason.KeyExchangeFailed, "Diffie-Hellman prime is smaller than the minimum allowed size.");
 
 				// The same formatted value is sent and later hashed, so both copies must match.
 				eValue = Format(asymmetricAlgorithm.GetRawPublicKey());
