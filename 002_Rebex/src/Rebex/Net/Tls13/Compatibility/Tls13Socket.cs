@@ -844,6 +844,7 @@ namespace Rebex.Net.Tls13.Compatibility
 
         public IAsyncResult BeginConnect(string serverName, int serverPort, AsyncCallback callback, object state)
         {
+            _serverName = new ServerName(serverName);
             return tryRunSocketExtMethod(socketExt => socketExt.BeginConnect(serverName, serverPort, callback, state));
         }
 
