@@ -47,7 +47,7 @@ namespace Rebex.Net.Tls13.DataFlow.Nodes
 
                     // Secrets are not sent if next state confirms the same secrets as the previous one.
                     var secrets = nodeState.FirstFlightCompleted && secretsChanged(handshakeTransitionResult.NextState.Secrets, nodeState.Secrets)
-                                      ? nodeState.Secrets
+                                      ? handshakeTransitionResult.NextState.Secrets
                                       : Optional<KeyScheduleResultBase>.None;
                     dataFlowChannel.SendAsync(new SendDataInfo(handshakeMessage.RawData.ToArray(), ContentType.Handshake), handshakeTransitionResult.NextState.ReadCipherSecrets, secrets)
                                    .SafeContinueWith(processFailedTask);
