@@ -83,9 +83,9 @@ namespace Rebex.Net.Tls13.DataFlow
             {
                 // Only the last deserialized record supplies Data. Earlier results are not part of
                 // it.
-                DeserializeRecordResult lastRecord = _recordDeserializerResults.Last();
-                return lastRecord.ContentType == ContentType.ApplicationData &&
-                       lastRecord != null && lastRecord.Type != DeserializeResultType.Fragment
+                DeserializeRecordResult lastRecord = _recordDeserializerResults.LastOrDefault();
+                return lastRecord != null && lastRecord.ContentType == ContentType.ApplicationData &&
+                       lastRecord.Type != DeserializeResultType.Fragment
                     ? lastRecord.RecordContent
                     : ArrayView<byte>.Empty;
             }
