@@ -205,14 +205,14 @@ namespace Rebex.Net.Tls13.DataFlow
 			// Exceptions thrown before the request reaches the send node fail sendTcs here.
 			// Otherwise the caller's task would never complete, because ScheduleSelfMessage waits
 			// on sendTcs.
-			return ScheduleSelfMessage(new Func<Task>(() =>
+			return ScheduleSelfMessage(new Func<Task>(async () =>
 			{
 				try
 				{
 					ThrowIfDisposed();
 					ThrowIfSendStopped();
 					Optional<KeyScheduleResultBase> keySchedule = _keyScheduleResult;
-					return InitiateSendAsync(new SendDataInfo(data, ContentType.ApplicationData), keySchedule, sendTcs, CancellationToken.None);
+					await InitiateSendAsync(new SendDataInfo(data, ContentType.ApplicationData), keySchedule, sendTcs, CancellationToken.None).ConfigureAwait(false);
 				}
 				catch (Exception ex)
 				{
