@@ -65,25 +65,25 @@ namespace Rebex.Net.Tls13.HandshakeProtocol.ConnectionStates.Client
 								})
 					.SelectMany(a => StoreMessage(message), (a, storeMessageResult) => new { a, storeMessageResult })
 					.SelectMany(a => getEarlyDataIndicationExtension(), (a, serverEarlyDataExtension) => new { a, serverEarlyDataExtension })
-					.SelectMany(a => createEarlyData(a.a.a.messages, a.serverEarlyDataExtension), (a, endOfEarlyDataResult) => new { a, endOfEarlyDataResult })
 					.SelectMany(a => upgradeHandshakeSecrets(), (a, upgradeHandshakeSecretsResult) => new { a, upgradeHandshakeSecretsResult })
 					.Select(a => new { a, certificateRequest = GetHandshakeMessage<CertificateRequestMessage>() })
 					.Select(a => new { a, certificateService = SelectCertificateService(_certificateService) })
 					.Select(a => new { a, handshakeSecrets = RemoveTlsSecrets(KeyScheduleType.Handshake).UnsafeGetValue() })
 					.SelectMany(a => generateApplicationKeys(), (a, generateApplicationKeysResult) => new { a, generateApplicationKeysResult })
+					.SelectMany(a => createEarlyData(a.a.a.a.a.a.a.a.messages, a.a.a.a.a.a.serverEarlyDataExtension), (a, endOfEarlyDataResult) => new { a, endOfEarlyDataResult })
 					.Select(a => new { a, hashService = HashService.UnsafeGetValue() })
 					.SelectMany(a => AuthMessagesCommonLogic.CreateCertificateResponse(
-						a.a.a.a.a.certificateRequest,
-						a.a.a.handshakeSecrets,
+						a.a.a.a.a.a.certificateRequest,
+						a.a.a.a.handshakeSecrets,
 						a.a.a.a.a.a.a.a.a.a.messages,
-						a.a.a.a.certificateService,
+						a.a.a.a.a.certificateService,
 						a.hashService,
 						this),
 						(a, createCertificateResponseResult) => new { a, createCertificateResponseResult })
 					.SelectMany(a => AuthMessagesCommonLogic.CreateFinished(
 						a.a.a.a.a.a.a.a.a.a.a.messages,
 						_clientVerifyFinishedDataService,
-						a.a.a.a.handshakeSecrets,
+						a.a.a.a.a.handshakeSecrets,
 						true,
 						a.a.hashService,
 						this),
@@ -124,7 +124,7 @@ namespace Rebex.Net.Tls13.HandshakeProtocol.ConnectionStates.Client
 		private Tls13Result<Unit> upgradeHandshakeSecrets()
 		{
 			// The limited handshake secrets are taken out of the store and replaced by their full
-			// form. This runs after EndOfEarlyData has been queued.
+			// form. This runs before EndOfEarlyData is queued.
 			KeyScheduleResultBase tlsSecrets =
 				RemoveTlsSecrets(KeyScheduleType.HandshakeLimited).UnsafeGetValue();
 			KeyScheduleResultBase fullHandshakeSecrets = _keyScheduleService.UpgradeToFullHandshakeSecrets(tlsSecrets);
@@ -158,7 +158,7 @@ namespace Rebex.Net.Tls13.HandshakeProtocol.ConnectionStates.Client
 		private Tls13Result<Unit> generateApplicationKeys()
 		{
 			// Application secrets come from the last secrets and the hash at this step, after the
-			// server Finished and any EndOfEarlyData are stored but before the client's own
+			// server Finished is stored but before any EndOfEarlyData and the client's own
 			// messages.
 			LastTlsSecrets = LastTlsSecrets.SelectMany(
 				lastSecrets => HashService,
