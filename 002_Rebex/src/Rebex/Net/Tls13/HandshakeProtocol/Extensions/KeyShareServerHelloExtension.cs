@@ -72,9 +72,9 @@ namespace Rebex.Net.Tls13.HandshakeProtocol.Extensions
                 throw new InvalidOperationException("Invalid (uninitialized) extension.");
             var serverShare = ServerShare;
             var sizeOfServerShare = serverShare.GetTlsSize();
-            // The outer length adds 2 for the inner length field to the entry size. For example,
-            // 36 becomes 38.
-            ushort extensionSize = (ushort) (sizeOfServerShare + 2);
+            // The outer length is the entry size, as no inner length field follows. For example,
+            // 36 stays 36.
+            ushort extensionSize = (ushort) sizeOfServerShare;
             var extension =
                 new Extension<KeyShareServerHelloExtension>(ExtensionType.KeyShare, this, pstream =>
                 {
