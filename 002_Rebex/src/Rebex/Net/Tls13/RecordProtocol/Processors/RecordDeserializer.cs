@@ -77,16 +77,16 @@ namespace Rebex.Net.Tls13.RecordProtocol.Processors
 				return Tls13Error.CreateRecordOverflowAlert("RecordDeserializer/DecryptRecord - Tls inner plain text max size exceeded. The length MUST NOT exceed  2 ^ 14 + 1  bytes.");
 			}
 			int i;
-			// Scans backwards past the zero padding. The loop stops at index 1, so index 0 is
-			// never checked; if i reaches 0, the record is treated as all padding.
-			for (i = plainData.Count - 1; i > 0; i--)
+			// Scans backwards past the zero padding, down to index 0; if i drops below 0, the
+			// record is treated as all padding.
+			for (i = plainData.Count - 1; i >= 0; i--)
 			{
 				if (plainData[i] != 0)
 				{
 					break;
 				}
 			}
-			if (i <= 0)
+			if (i < 0)
 			{
 				return Tls13Error.CreateUnexpectedMessageAlert("RecordDeserializer/DecryptRecord - Clear text contains only zero bytes (padding).");
 			}
@@ -178,7 +178,7 @@ namespace Rebex.Net.Tls13.RecordProtocol.Processors
 			{
 				previous = a,
 				remainingData = afterHeaderData.Slice((int)recordHeader.Length)
-			}).SelectMany(a => createFullRecordResult(a.previous.checkContentTypeResult, recordHeader, a.remainingData, usedRawData.Slice(0, 5 + a.previous.checkContentTypeResult.ArrayView.Count)), (a, deserializeFullRecordResult) => deserializeFullRecordResult);
+			}).SelectMany(a => createFullRecordResult(a.previous.checkContentTypeResult, recordHeader, a.remainingData, usedRawData.Slice(0, 5 + (int)recordHeader.Length)), (a, deserializeFullRecordResult) => deserializeFullRecordResult);
 			// The counter moves only on success, so a failed record does not shift the nonce for
 			// the next one.
 			if (result.HasValue && result.Value.ContentType != ContentType.ChangeCipherSpec)
