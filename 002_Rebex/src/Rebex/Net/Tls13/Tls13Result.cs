@@ -123,10 +123,11 @@ namespace Rebex.Net.Tls13
 
 		/// <summary>
 		/// When other holds an error, only the errors are compared. When other holds a value, only
-		/// the values are compared, so this side's error state is not checked.
+		/// the values are compared, and an error result never equals a value result.
 		/// </summary>
 		public bool Equals(Tls13Result<TValue> other)
 		{
+			if (_hasError != other._hasError) { return false; }
 			if (!other.HasValue)
 			{
 				return Equals(_error, other._error);
