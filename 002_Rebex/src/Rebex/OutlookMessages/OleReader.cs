@@ -38,7 +38,12 @@ namespace Rebex.OutlookMessages
 						// Read may return fewer bytes than asked, so reading repeats until the
 						// buffer is full.
 						while (position < blob.Length)
-							position += stream.Read(blob, position, blob.Length - position);
+						{
+							int read = stream.Read(blob, position, blob.Length - position);
+							if (read <= 0)
+								throw new CompoundFileException("The 'CONTENTS' stream is shorter than its stated length.");
+							position += read;
+						}
 
 						return new MemoryStream(blob, 0, blob.Length, false, false);
 					}
