@@ -496,10 +496,10 @@ namespace Rebex.Security
 			}
 			else if (mode == CryptingMode.Decrypt)
 			{
-				// The salt must arrive in a single Read call. Fewer than 40 bytes, including an
-				// empty stream, is reported as a bad header.
+				// The salt may arrive over several Read calls. Fewer than 40 bytes before the end
+				// of the stream, including an empty stream, is reported as a bad header.
 				byte[] tmp = new byte[40];
-				if (baseStream.Read(tmp, 0, 40) != 40)
+				if (StreamHelper.ReadFromStream(baseStream, tmp, 0, 40) != 40)
 				{
 					throw new System.Security.Cryptography.CryptographicException("Header of provided stream is not in correct format. It is possible it was not encrypted by this utility.");
 				}
@@ -971,8 +971,8 @@ namespace Rebex.Security
 
 		internal int ReadInt32(Stream stream)
 		{
-			// A single Read call; fewer than 4 bytes is reported as a corrupt header.
-			if (stream.Read(this._buffer, 0, 4) != 4)
+			// Fewer than 4 bytes before the end of the stream is reported as a corrupt header.
+			if (StreamHelper.ReadFromStream(stream, this._buffer, 0, 4) != 4)
 			{
 				throw new InvalidOperationException("The header is corrupt.");
 			}
@@ -987,7 +987,7 @@ namespace Rebex.Security
 
 		internal long ReadInt64(Stream stream)
 		{
-			if (stream.Read(this._buffer, 0, 8) != 8)
+			if (StreamHelper.ReadFromStream(stream, this._buffer, 0, 8) != 8)
 			{
 				throw new InvalidOperationException("The header is corrupt.");
 			}
