@@ -57,9 +57,9 @@ namespace Rebex.Security.Cryptography.Asn1
 				}
 				byte[] data = _buffer.GetBuffer();
 				_outer.Padding = data[0];
-				// Passes the whole segment, including its first octet. The outer GrowNode takes
-				// that octet as padding only while its own buffer is still empty.
-				_outer.GrowNode(data, 0, (int)_buffer.Length);
+				// Appends the segment's bytes that follow its unused-bits octet to the outer
+				// buffer.
+				_outer._buffer.Write(data, 1, (int)_buffer.Length - 1);
 				_buffer.Close();
 			}
 
