@@ -36,7 +36,7 @@ namespace Rebex.Security.Cryptography.Asn1
 
 		public override void Begin(Asn1Type type, bool constructed, int position)
 		{
-			Asn1Decoder.CheckType(Asn1Type.OctetString, type, constructed);
+			Asn1Decoder.CheckType(Asn1Type.Enumerated, type, constructed);
 			base.Begin(type, constructed, position);
 		}
 
