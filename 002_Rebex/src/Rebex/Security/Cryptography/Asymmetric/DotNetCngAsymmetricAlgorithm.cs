@@ -219,7 +219,7 @@ namespace Rebex.Security.Cryptography.Asymmetric
 				// Imported into the same provider as this key so CNG can agree on the two keys.
 				var otherEccKey = CngKey.Import(blob, CngKeyBlobFormat.EccPublicBlob, _key.Provider);
 
-				return new DotNetCngKeyMaterialDeriver(ecdh, otherEccKey);
+				return new DotNetCngKeyMaterialDeriver(new ECDiffieHellmanCng(_key), otherEccKey);
 			}
 
 			throw new CryptographicException("Not supported for this key algorithm.");
