@@ -213,7 +213,7 @@ namespace Rebex.Security.Cryptography.Cng {
 			}
 			// Non-curve algorithms append the size directly after the algorithm id, with no
 			// separator.
-			return bCryptAlgorithmTraits.AlgorithmId.ToString() + bCryptAlgorithmTraits.KeySizeInBits;
+			return bCryptAlgorithmTraits.AlgorithmId.ToString().ToLower() + bCryptAlgorithmTraits.KeySizeInBits;
 		}
 
 		private static void createDynamicAlgDescriptorFactories() {
