@@ -191,8 +191,8 @@ namespace Rebex.Security.Cryptography.Cng
 
 		public static BCryptAsymmetricAlgorithmKeyInfo FromCustomKeyBlobName(BCryptAsymmetricAlgorithmKeySize keySize, string privateKeyBlobName, string publicKeyBlobName, IAsymmetricKeyConverter keyConverter)
 		{
-			// The keyConverter argument is not passed on, so the resulting entry has no converter.
-			return getKeyInfoFor(privateKeyBlobName, publicKeyBlobName, keySize, null, null);
+			// The keyConverter argument is passed on and stored with the resulting entry.
+			return getKeyInfoFor(privateKeyBlobName, publicKeyBlobName, keySize, keyConverter, null);
 		}
 
 		/// <summary>
