@@ -134,7 +134,7 @@ namespace Rebex.Security.Cryptography.Cng
 		public static extern uint BCryptHashData(SafeHashHandle hashHandle, byte[] inputData, int inputDataSize, uint flags);
 
 		[DllImport("Bcrypt.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-		public static extern uint BCryptDuplicateHash(SafeHashHandle hashHandle, SafeHashHandle newHash, SafeUnmanagedMemoryPointerHandle hashObject, int hashObjectSize, uint dwFlags);
+		public static extern uint BCryptDuplicateHash(SafeHashHandle hashHandle, out SafeHashHandle newHash, SafeUnmanagedMemoryPointerHandle hashObject, int hashObjectSize, uint dwFlags);
 
 		/// <summary>
 		/// outputDataSize must equal the hash length of the algorithm, otherwise CNG fails the
