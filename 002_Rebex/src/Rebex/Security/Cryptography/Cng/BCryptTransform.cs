@@ -78,7 +78,7 @@ namespace Rebex.Security.Cryptography.Cng
 				// When a surrogate buffer was used, the result is copied back into the caller's
 				// buffer at the requested offset.
 				if (actualOuputBuffer != outputBuffer)
-					actualOuputBuffer.CopyTo(outputBuffer, outputOffset);
+					Array.Copy(actualOuputBuffer, actualOutputOffset, outputBuffer, outputOffset, outputSize);
 				return outputSize;
 			}
 			finally
