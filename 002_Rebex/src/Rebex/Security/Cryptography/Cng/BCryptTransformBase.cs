@@ -24,6 +24,7 @@ namespace Rebex.Security.Cryptography.Cng
 		private int _inputBlockSize;
 		private byte[] _iv;
 		private BCryptNative.SafeKeyHandle _keyHandle;
+		private BCryptNative.SafeKeyHandle _keyObjectOwner;
 		private int _outputBlockSize;
 		private byte[] _surrogateOutputBuffer;
 
@@ -159,14 +160,14 @@ namespace Rebex.Security.Cryptography.Cng
 		}
 
 		/// <summary>
-		/// Reports reuse as allowed, although the IV field is shared across calls.
+		/// Reports reuse as not allowed, because the IV field is shared across calls.
 		/// </summary>
 		public bool CanReuseTransform
 		{
 			get
 			{
 				ThrowIfDisposed();
-				return true;
+				return false;
 			}
 		}
 
@@ -223,6 +224,8 @@ namespace Rebex.Security.Cryptography.Cng
 			{
 				if (_keyHandle != null)
 					_keyHandle.Dispose();
+				if (_keyObjectOwner != null)
+					_keyObjectOwner.Dispose();
 				if (_algHandle != null)
 					_algHandle.Dispose();
 			}
@@ -264,11 +267,11 @@ namespace Rebex.Security.Cryptography.Cng
 
 		private void createKeyHandle()
 		{
-			_keyHandle = BCryptHelpers.CreateSafeKeyHandle(AlgorithmHandle);
+			_keyObjectOwner = BCryptHelpers.CreateSafeKeyHandle(AlgorithmHandle);
 			// CNG fills the key handle. The key object buffer comes from the handle created just
 			// above and must stay alive with it.
 			BCryptNative.ThrowIfNtStatusError(
-				   BCryptNative.BCryptGenerateSymmetricKey(AlgorithmHandle, out _keyHandle, _keyHandle.KeyObject, _keyHandle.KeyObjectSize, Key, KeySize, 0));
+				   BCryptNative.BCryptGenerateSymmetricKey(AlgorithmHandle, out _keyHandle, _keyObjectOwner.KeyObject, _keyObjectOwner.KeyObjectSize, Key, KeySize, 0));
 		}
 
 		/// <summary>
