@@ -128,6 +128,7 @@ namespace Rebex.Security.Cryptography.Cng
 			var managedNativeInfo = ToNative();
 			// Nothing to patch when no pointer exists and chaining was never enabled.
 			if (!HasNativePtr() && ((managedNativeInfo.dwFlags & 1) == 0)) return;
+			if (!HasNativePtr()) ToPtr();
 			// The struct is read back from native memory so that fields BCrypt updated between
 			// calls are kept.
 			var nativeInfo = NativeInfoFromNativePtr();
