@@ -121,8 +121,9 @@ namespace Rebex.Security.Cryptography.Cng
 			// condition that sized the seed region above.
 			if (dsaParameters.Counter > 0 && dsaParameters.Seed != null)
 			{
-				stream.Write(dsaParameters.Seed.Length);
+				stream.WriteNativeInt32(dsaParameters.Seed.Length);
 				stream.WriteNativeInt32(qSize);
+				stream.Write(dsaParameters.Counter);
 				stream.WriteData(dsaParameters.Seed);
 			}
 			else
@@ -179,7 +180,7 @@ namespace Rebex.Security.Cryptography.Cng
 			byte[] p = s.ReadData(pLength);
 			byte[] g = s.ReadData(pLength);
 			byte[] y = s.ReadData(pLength);
-			byte[] x = isPrivateKey ? s.ReadData(sizeof(int) * 5) : null;
+			byte[] x = isPrivateKey ? s.ReadData(counterOrSeedLenght) : null;
 
 			retVal.Counter = count;
 			retVal.Seed = seed;
