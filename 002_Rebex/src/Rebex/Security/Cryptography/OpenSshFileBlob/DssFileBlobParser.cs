@@ -15,11 +15,11 @@ namespace Rebex.Security.Cryptography.OpenSshFileBlob
 		{
 			return new PrivateKeyInfo(new DSAParameters()
 			{
-				P = ps.ReadBlock(),
-				Q = ps.ReadBlock(),
-				G = ps.ReadBlock(),
-				Y = ps.ReadBlock(),
-				X = ps.ReadBlock()
+				P = ps.ReadBigInt(),
+				Q = ps.ReadBigInt(),
+				G = ps.ReadBigInt(),
+				Y = ps.ReadBigInt(),
+				X = ps.ReadBigInt()
 			});
 		}
 
