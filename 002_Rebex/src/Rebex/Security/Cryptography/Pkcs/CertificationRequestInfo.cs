@@ -19,7 +19,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 
 		internal CertificationRequestInfo()
 		{
-			_version = new IntegerNode(1);
+			_version = new IntegerNode(0);
 		}
 
 		public DistinguishedName Subject
