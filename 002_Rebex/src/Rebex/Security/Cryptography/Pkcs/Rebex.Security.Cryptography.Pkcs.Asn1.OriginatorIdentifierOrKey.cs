@@ -37,7 +37,10 @@ namespace Rebex.Security.Cryptography.Pkcs
 
 		void IAsn1Node.Begin(Asn1Type type, bool constructed, int position)
 		{
-			Asn1Decoder.CheckType(Asn1Type.Tagged, type, constructed);
+			if (position != 0)
+			{
+				Asn1Decoder.CheckType(Asn1Type.Tagged, type, constructed);
+			}
 
 			switch (position)
 			{
