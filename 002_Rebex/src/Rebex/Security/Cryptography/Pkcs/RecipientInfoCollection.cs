@@ -106,7 +106,14 @@ namespace Rebex.Security.Cryptography.Pkcs
 			if (ReferenceEquals(recipientInfo, value))
 				return;
 
-			this[index] = value;
+			if (value == null)
+				throw new ArgumentNullException("value");
+
+			if (value.Parent != null)
+				throw new CryptographicException("The recipient was already associated with another message.");
+
+			base.DoSetItem(index, value);
+			value.SetParent(_envelopedData);
 			recipientInfo.SetParent(null);
 		}
 
