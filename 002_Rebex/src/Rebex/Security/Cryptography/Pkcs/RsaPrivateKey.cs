@@ -57,8 +57,8 @@ namespace Rebex.Security.Cryptography.Pkcs
 				var dp = d % p1;
 				var dq = d % q1;
 
-				_dp = new IntegerNode(dp.ToArray(false));
-				_dq = new IntegerNode(dq.ToArray(false));
+				_dp = new IntegerNode(dp.ToArray(false), false);
+				_dq = new IntegerNode(dq.ToArray(false), false);
 			}
 			else
 			{
