@@ -108,8 +108,14 @@ namespace Rebex.Security.Cryptography.Pkcs
 			if (ReferenceEquals(oldValue, value))
 				return;
 
-			this[index] = value;
+			if (value == null)
+				throw new ArgumentNullException("value");
+			if (value.Parent != null)
+				throw new CryptographicException("The signer was already associated with another message.");
+
+			base.DoSetItem(index, value);
 			oldValue.SetParent(null);
+			value.SetParent(_signedData);
 		}
 	}
 }
