@@ -212,18 +212,17 @@ namespace Rebex.Security.Cryptography
             {
                 var block = Derive();
                 int remainder = cb - offset;
-                // The block size is fixed at 20 bytes, so this only works when the digest is at
-                // least 20 bytes long; a shorter digest makes the copies fail.
-                if (remainder > 20)
+                // The block size is the digest length.
+                if (remainder > block.Length)
                 {
-                    Array.Copy(block, 0, output, offset, 20);
-                    offset += 20;
+                    Array.Copy(block, 0, output, offset, block.Length);
+                    offset += block.Length;
                     continue;
                 }
                 Array.Copy(block, 0, output, offset, remainder);
                 offset += remainder;
-                Array.Copy(block, remainder, _buffer, _start, 20 - remainder);
-                _end += 20 - remainder;
+                Array.Copy(block, remainder, _buffer, _start, block.Length - remainder);
+                _end += block.Length - remainder;
                 return output;
             }
             return output;
