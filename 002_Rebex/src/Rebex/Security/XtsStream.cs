@@ -202,7 +202,7 @@ namespace Rebex.Security
         /// </para>
         /// </remarks>
         public XtsStream(string filePath, string password)
-            : this(FileUtil.OpenFile(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read), password)
+            : this(FileUtil.OpenFile(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read), ToByteArray(password), null, null, true)
         {
         }
 
@@ -224,7 +224,7 @@ namespace Rebex.Security
         /// </para>
         /// </remarks>
         public XtsStream(string filePath, byte[] password)
-            : this(FileUtil.OpenFile(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read), password)
+            : this(FileUtil.OpenFile(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read), password, null, null, true)
         {
         }
 
@@ -247,7 +247,7 @@ namespace Rebex.Security
         /// </para>
         /// </remarks>
         public XtsStream(string filePath, string password, XtsSettings settings)
-            : this(FileUtil.OpenFile(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read), password, settings)
+            : this(FileUtil.OpenFile(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read), ToByteArray(password), settings, null, true)
         {
         }
 
@@ -270,7 +270,7 @@ namespace Rebex.Security
         /// </para>
         /// </remarks>
         public XtsStream(string filePath, byte[] password, XtsSettings settings)
-            : this(FileUtil.OpenFile(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read), password, settings)
+            : this(FileUtil.OpenFile(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read), password, settings, null, true)
         {
         }
 
@@ -281,7 +281,7 @@ namespace Rebex.Security
 		/// <param name="key">The private key used for decryption or public key to use for encryption.</param>
 		/// <param name="settings">The settings used for stream initialization.</param>
 		public XtsStream(string filePath, AsymmetricKeyAlgorithm key, XtsSettings settings)
-            : this(FileUtil.OpenFile(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read), key, settings)
+            : this(FileUtil.OpenFile(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read), null, settings, CheckAlgorithm(key), true)
         {
         }
 
@@ -414,6 +414,11 @@ namespace Rebex.Security
 
 
         private XtsStream(Stream baseStream, byte[] password, XtsSettings settings, AsymmetricKeyAlgorithm key)
+            : this(baseStream, password, settings, key, false)
+        {
+        }
+
+        private XtsStream(Stream baseStream, byte[] password, XtsSettings settings, AsymmetricKeyAlgorithm key, bool ownsStream)
         {
             Common.CheckPlatform();
 
@@ -434,19 +439,30 @@ namespace Rebex.Security
 
             // 2) variable initialization
 
-            AssertBlockSizeValid(settings.BlockSize, "blockSize");
-            _baseStream = baseStream;
-            _blockSize = settings.BlockSize;
-            _salt = new byte[SaltLength];
-            _randomGenerator = CryptoHelper.CreateRandomNumberGenerator();
-            _helper = new BinaryHelper();
-            _tweak = new byte[16];
+            try
+            {
+                AssertBlockSizeValid(settings.BlockSize, "blockSize");
+                _baseStream = baseStream;
+                _blockSize = settings.BlockSize;
+                _salt = new byte[SaltLength];
+                _randomGenerator = CryptoHelper.CreateRandomNumberGenerator();
+                _helper = new BinaryHelper();
+                _tweak = new byte[16];
 
-            InitializeStream(password, settings.Iterations, settings.KeySize, key);
+                InitializeStream(password, settings.Iterations, settings.KeySize, key);
 
-            _currentBlock = new byte[_blockSize];
-            _encryptedBlock = new byte[_blockSize];
-            LoadCurrentBlock(0);
+                _currentBlock = new byte[_blockSize];
+                _encryptedBlock = new byte[_blockSize];
+                LoadCurrentBlock(0);
+            }
+            catch
+            {
+                if (ownsStream)
+                {
+                    baseStream.Dispose();
+                }
+                throw;
+            }
         }
 
 		private static AsymmetricKeyAlgorithm CheckAlgorithm(AsymmetricKeyAlgorithm key)
