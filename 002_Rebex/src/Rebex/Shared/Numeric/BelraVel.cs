@@ -198,7 +198,17 @@ namespace Rebex.Shared.Numeric
 			{
 				return 0;
 			}
-			return _b.GetHashCode();
+			int top = _b.Length - 1;
+			while (top >= 0 && _b[top] == 0)
+			{
+				top--;
+			}
+			int hash = 0;
+			for (int i = 0; i <= top; i++)
+			{
+				hash = unchecked(hash * 31 + _b[i].GetHashCode());
+			}
+			return hash;
 		}
 
 		public byte[] ToByteArrayLE()
