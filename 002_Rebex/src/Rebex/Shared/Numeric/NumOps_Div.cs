@@ -43,15 +43,21 @@ namespace Rebex.Shared.Numeric {
 			ulong[] tmp = new ulong[rem.Length];
 			NumOps_Mul.MulLE(den, quotientApprox, tmp);
 			NumOps_Bit.LShSelfLE(tmp, shift);
-			ulong lastNum = rem[rem.Length - 1];
-			NumOps_Sub.SubAccLE(rem, tmp);
-			// A larger top word than before signals the subtraction wrapped below zero; den is
-			// added back until the remainder is non-negative.
-			while (rem[rem.Length - 1] > lastNum) {
+			// While the product exceeds the remainder the subtraction would wrap below zero; den is
+			// added to the remainder once for each step the guess is lowered.
+			while (LessLE(rem, tmp)) {
 				quotientApprox--;
 				NumOps_Add.AddPow2AccLE(rem, den, shift);
 			}
+			NumOps_Sub.SubAccLE(rem, tmp);
 			NumOps_Add.AddPow2AccLE(quotientAcc, quotientApprox, shift);
+		}
+
+		private static bool LessLE(ulong[] a, ulong[] b) {
+			for (int i = a.Length - 1; i >= 0; i--) {
+				if (a[i] != b[i]) return a[i] < b[i];
+			}
+			return false;
 		}
 
 	}
