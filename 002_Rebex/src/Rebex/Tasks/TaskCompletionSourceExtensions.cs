@@ -282,9 +282,10 @@ namespace Rebex.Tasks
 			}
 			finally
 			{
-				// The data is returned to the pool only after Wait, because the queued callback
-				// still reads it until the task has completed.
-				waitCallbackData.Release();
+				// Queued data is returned to the pool by the callback after it has run, because
+				// the task may be completed by another thread before the callback reads it.
+				if (!isTcsResultSetable)
+					waitCallbackData.Release();
 
 				// Only the caller that added the entry removes it, so the Id can be used again
 				// once this completion is over.
@@ -316,7 +317,15 @@ namespace Rebex.Tasks
 		/// </summary>
 		private static readonly WaitCallback tcsWaitCallback = tcsAction =>
 		{
-			((TcsWaitCallbackData)tcsAction).Execute();
+			var data = (TcsWaitCallbackData)tcsAction;
+			try
+			{
+				data.Execute();
+			}
+			finally
+			{
+				data.Release();
+			}
 		};
 
 		/// <summary>
