@@ -37,7 +37,7 @@ namespace Rebex.Utils
                 // write took place; the replaced value is returned.
                 value = Interlocked.CompareExchange(ref _value, newValue, assumedValue);
             }
-            while (!Equals(value, assumedValue));
+            while (!ReferenceEquals(value, assumedValue));
 
             return value;
         }
@@ -52,7 +52,7 @@ namespace Rebex.Utils
             // was read.
             T actual = Interlocked.CompareExchange(ref _value, newValue, original);
 
-            return Equals(original, actual);
+            return ReferenceEquals(original, actual);
         }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace Rebex.Utils
 
             T actual = Interlocked.CompareExchange(ref _value, newValue, original);
 
-            return Equals(original, actual);
+            return ReferenceEquals(original, actual);
         }
 
         public static implicit operator T(AtomicReference<T> atomic)
