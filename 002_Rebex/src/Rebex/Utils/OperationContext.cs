@@ -98,8 +98,11 @@ namespace Rebex.Utils {
             // context's own thread waits forever, because the posted action cannot run.
             using (var signal = new ManualResetEvent(false)) {
                 _operation.Post(_ => {
-                    action.Invoke(args);
-                    signal.Set();
+                    try {
+                        action.Invoke(args);
+                    } finally {
+                        signal.Set();
+                    }
                 }, null);
 
                 signal.WaitOne();
