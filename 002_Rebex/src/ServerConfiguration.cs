@@ -286,8 +286,9 @@ sealed class ServerConfiguration
         {
             if (ServerConfiguration.instance == null)
             {
-                instance = new ServerConfiguration();
-                instance.ReadFromJsonFile();
+                var configuration = new ServerConfiguration();
+                configuration.ReadFromJsonFile();
+                instance = configuration;
             }
 
             return instance;
@@ -499,7 +500,7 @@ sealed class ServerConfiguration
         }
         model.OutlookAppConfig = new OutlookAppSettings();
         model.OutlookAppConfig.Id = OutlookAppId;
-        model.OutlookAppConfig.Version = OutlookAppVersion?.ToString(3);
+        model.OutlookAppConfig.Version = OutlookAppVersion?.ToString(OutlookAppVersion.Build < 0 ? 2 : 3);
         model.OutlookAppConfig.Host = OutlookAppHost;
         model.OutlookAppConfig.OptionalName = OutlookAppOptionalName;
     }
