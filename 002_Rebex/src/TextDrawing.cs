@@ -9,7 +9,7 @@ using System.Windows.Forms;
 internal static class TextDrawing {
 	/// <summary>
 	/// Puts a backslash before each '*' so that DrawText shows it as a normal character, e.g. "a*b"
-	/// becomes "a\*b". Backslashes are not escaped.
+	/// becomes "a\*b". Backslashes are escaped the same way.
 	/// </summary>
 	public static string EscapeText(string text) {
 		if (text == null) {
@@ -19,7 +19,7 @@ internal static class TextDrawing {
 		int length = text.Length;
 		for (int i = 0; i < length; i++) {
 			char ch = text[i];
-			if (ch == '*') {
+			if (ch == '*' || ch == '\\') {
 				sb.Append('\\');
 			}
 			sb.Append(ch);
@@ -44,9 +44,9 @@ internal static class TextDrawing {
 			char ch = text[pos];
 			bool flush = false;
 			bool toggle = false;
-			if (ch == '\\') {
+			if (ch == '\\' && pos + 1 < length) {
 				pos++;
-				// A backslash as the last character reads past the end of the text.
+				// A backslash as the last character is drawn as it is.
 				ch = text[pos];
 				segment.Append(ch);
 			}
