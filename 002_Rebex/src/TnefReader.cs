@@ -521,8 +521,13 @@ internal sealed class TnefReader
                     int size = reader.ReadInt32();
                     RequireAvailable(reader, size);
                     bytes = reader.ReadBytes(size);
-                    // Each variable-length value adds its byte count to totalSize, and padding is
-                    // applied once after all values, based on the sum.
+                    // Each variable-length value is padded to a 4-byte boundary on its own, and the
+                    // padded byte count is added to totalSize.
+                    while ((size & 3) != 0)
+                    {
+                        reader.ReadByte();
+                        ++size;
+                    }
                     totalSize += size;
                     value = bytes;
                     break;
