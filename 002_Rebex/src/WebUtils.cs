@@ -188,7 +188,7 @@ internal static class WebUtils
     if (ShellUtils.IsUnsafeFile(fragment))
       fragment = fragment + ".unsafe";
     string s = Uri.EscapeUriString(fragment);
-    s = s.Replace("+", "%20");
+    s = s.Replace("+", "%2B");
     return s;
   }
 
