@@ -520,6 +520,12 @@ internal struct DateRange
         var todayLocal = DateTime.SpecifyKind(TimeZoneInfo.ConvertTimeFromUtc(utcNow, timeZoneInfo).Date, DateTimeKind.Unspecified);
         InternalEval(todayLocal, out var fromIncluding, out var toExcluding);
 
+        // Custom bounds already carry Utc or Local kind, so they are converted by their own kind.
+        if (_type == RalviRio.Common.Types.DateRangeType.Custom)
+        {
+            return new DateRange(fromIncluding.ToUniversalTime(), toExcluding.ToUniversalTime());
+        }
+
         // The conversion follows the zone's offset on each bound's own date, so a week range that
         // crosses a daylight-saving change can span 167 or 169 hours in UTC.
         fromIncluding = TimeZoneInfo.ConvertTimeToUtc(fromIncluding, timeZoneInfo);
