@@ -343,9 +343,10 @@ namespace ObroVik.MSO
         public ADXCommandBarPopupControlCollection Copy()
         {
 	        ADXCommandBarPopupControlCollection res = new ADXCommandBarPopupControlCollection(this.owner);
+	        GC.SuppressFinalize(res);
 	        foreach (ADXCommandBarControl item in this.List)
 	        {
-		        res.Add(item);
+		        res.InnerList.Add(item);
 	        }
 	        return res; 
         }
