@@ -247,9 +247,10 @@ namespace ObroVik.MSO
         public ADXRibbonControlCollection Copy()
         {
             ADXRibbonControlCollection res = new ADXRibbonControlCollection(this.owner, this.restrict, this.collectionName);
+            GC.SuppressFinalize(res);
             foreach (ADXRibbonCustomControl item in this.List)
             {
-                res.Add(item);
+                res.InnerList.Add(item);
             }
             return res; 
         }
@@ -502,9 +503,10 @@ namespace ObroVik.MSO
         public ADXExcelFunctionDescriptors Copy()
         {
             ADXExcelFunctionDescriptors res = new ADXExcelFunctionDescriptors(this.owner);
+            GC.SuppressFinalize(res);
             foreach (ADXExcelFunctionDescriptor item in this.List)
             {
-                res.Add(item);
+                res.InnerList.Add(item);
             }
             return res;
         }
