@@ -505,11 +505,11 @@ namespace ObroVik.MSO
                             if (italic) style |= FontStyle.Italic;
                             if (strikethru) style |= FontStyle.Strikeout;
                             if (underline) style |= FontStyle.Underline;
-                            // The unit is given as pixels and the size is passed unchanged, so the
-                            // number the control reports becomes the pixel size of the returned
+                            // The unit is given as points and the size is passed unchanged, so the
+                            // number the control reports becomes the point size of the returned
                             // Font. The charset is narrowed from short to byte; for example 204
                             // stays 204, but values above 255 would wrap.
-                            return new Font(name, (float)size, style, GraphicsUnit.Pixel, (byte)charset);
+                            return new Font(name, (float)size, style, GraphicsUnit.Point, (byte)charset);
                         }
                     }
                 }
@@ -537,6 +537,9 @@ namespace ObroVik.MSO
                             // any attributes written before the failure are not rolled back.
                             stdFont.GetType().InvokeMember("Name", System.Reflection.BindingFlags.SetProperty, null, stdFont, new object[] { value.Name });
                             stdFont.GetType().InvokeMember("Size", System.Reflection.BindingFlags.SetProperty, null, stdFont, new object[] { value.Size });
+                            // Weight is written before Bold, so the Bold write decides the final
+                            // weight.
+                            stdFont.GetType().InvokeMember("Weight", System.Reflection.BindingFlags.SetProperty, null, stdFont, new object[] { 0 });
                             stdFont.GetType().InvokeMember("Bold", System.Reflection.BindingFlags.SetProperty, null, stdFont, new object[] { value.Bold });
                             // GdiCharSet is a byte; widening it to short matches the type the font
                             // object expects for CharSet.
@@ -544,9 +547,6 @@ namespace ObroVik.MSO
                             stdFont.GetType().InvokeMember("Italic", System.Reflection.BindingFlags.SetProperty, null, stdFont, new object[] { value.Italic });
                             stdFont.GetType().InvokeMember("Strikethrough", System.Reflection.BindingFlags.SetProperty, null, stdFont, new object[] { value.Strikeout });
                             stdFont.GetType().InvokeMember("Underline", System.Reflection.BindingFlags.SetProperty, null, stdFont, new object[] { value.Underline });
-                            // Weight is written last, after Bold. Reordering these writes changes
-                            // which of the two the font object sees last.
-                            stdFont.GetType().InvokeMember("Weight", System.Reflection.BindingFlags.SetProperty, null, stdFont, new object[] { 0 });
                             // Assigning the edited font back makes the control pick up the new
                             // attributes, in case its own font was not updated by the in-place
                             // edits.
