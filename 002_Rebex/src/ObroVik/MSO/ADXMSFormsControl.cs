@@ -427,9 +427,9 @@ namespace ObroVik.MSO
 						pictdesc.handle1 = pic.ToInt64();
 						pictdesc.handle2 = 0;
 						Guid IID_IPicture = typeof(StdPicture).GUID;
-						// Passing false for ownership means the created picture does not take
-						// ownership of the GDI bitmap handle.
-						Win32.OleCreatePictureIndirect(ref pictdesc, ref IID_IPicture, false, ref ipic);
+						// Passing true for ownership means the created picture frees the GDI
+						// bitmap handle when it is released.
+						Win32.OleCreatePictureIndirect(ref pictdesc, ref IID_IPicture, true, ref ipic);
 						if (ipic != null)
 							msfControl.GetType().InvokeMember("MouseIcon", System.Reflection.BindingFlags.SetProperty,
 								null, msfControl, new object[]{ipic});
