@@ -705,7 +705,7 @@ namespace ObroVik.MSO {
                         // Takes the interface id from the StdPicture type so the picture object
                         // created by OLE is asked for under that same interface.
                         System.Guid IID_IPictureDisp = typeof(MSO.StdPicture).GUID;
-                        MSO.Win32.OleCreatePictureIndirect(ref pd, ref IID_IPictureDisp, false, ref pictureObj);
+                        MSO.Win32.OleCreatePictureIndirect(ref pd, ref IID_IPictureDisp, true, ref pictureObj);
                         // The Picture property is assigned only when OLE produced an object;
                         // otherwise the host keeps its previous picture.
                         if (pictureObj != null) {
