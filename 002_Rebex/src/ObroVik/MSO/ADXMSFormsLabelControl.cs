@@ -629,8 +629,8 @@ namespace ObroVik.MSO
 						StdPicture stdPicture =  null;
 						// Builds an OLE picture description around the GDI bitmap handle so that
 						// OleCreatePictureIndirect can wrap it in a StdPicture, the type the Forms
-						// Picture property takes. The false argument means the picture object does
-						// not take ownership of the handle.
+						// Picture property takes. The true argument means the picture object takes
+						// ownership of the handle and frees it when released.
 						var pictDesc = new Win32.PICTDESC();
 						// The structure size is passed as a fixed 20 rather than measured from the
 						// struct. Any change to the PICTDESC layout has to keep these two in
@@ -642,7 +642,7 @@ namespace ObroVik.MSO
 						pictDesc.handle1 = pict.ToInt64();
 						pictDesc.handle2 = 0;
 						Guid iidIPicture = typeof(StdPicture).GUID;
-						Win32.OleCreatePictureIndirect(ref pictDesc, ref iidIPicture, false, ref stdPicture);
+						Win32.OleCreatePictureIndirect(ref pictDesc, ref iidIPicture, true, ref stdPicture);
 						// The Forms control is only assigned when the OLE call produced a picture.
 						// If it did not, the old picture stays and no error is reported.
 						if (stdPicture != null)
