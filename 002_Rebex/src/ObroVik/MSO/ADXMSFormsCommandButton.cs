@@ -917,9 +917,9 @@ namespace ObroVik.MSO
 						// StdPicture interop type, so the object it returns can be assigned
 						// straight to the StdPicture reference.
 						Guid gid = typeof(StdPicture).GUID;
-						// The picture is created with ownership set to false, as the third
-						// argument shows.
-						Win32.OleCreatePictureIndirect(ref pictDesc, ref gid, false, ref pict);
+						// The picture is created with ownership set to true, so it frees the GDI
+						// bitmap handle when it is released.
+						Win32.OleCreatePictureIndirect(ref pictDesc, ref gid, true, ref pict);
 						// The control's Picture is assigned only when OleCreatePictureIndirect
 						// filled in the reference. If creation yields null, the control keeps its
 						// previous picture and no error is reported.
