@@ -67,7 +67,7 @@ namespace ObroVik.MSO
             Free();
             // Sub-folder helpers are disposed after the root one; the list is not cleared, so the
             // disposed helpers stay in it.
-            if (this.subEvents.Count > 0)
+            if (this.subEvents != null && this.subEvents.Count > 0)
                 foreach (ADXOlFoldersEvents_SinkHelper oISH in this.subEvents)
                     oISH.Dispose();
             GC.SuppressFinalize(this);
@@ -78,7 +78,8 @@ namespace ObroVik.MSO
             if (!disposed)
             {
                 disposed = true;
-                this.sinkHelper.Dispose();
+                if (this.sinkHelper != null)
+                    this.sinkHelper.Dispose();
             }
         }
 
