@@ -160,7 +160,8 @@ namespace ObroVik.MSO
             if (!disposed)
             {
                 disposed = true;
-                this.sinkHelper.Dispose();
+                if (this.sinkHelper != null)
+                    this.sinkHelper.Dispose();
             }
         }
 
