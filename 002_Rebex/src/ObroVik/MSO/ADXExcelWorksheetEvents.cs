@@ -64,8 +64,10 @@ namespace ObroVik.MSO
         // The flag is set before disposing the helpers, so a repeat call does nothing even if a
         // helper throws.
         this.disposed = true;
-        this.sheetSinkHelper.Dispose();
-        this.chartSinkHelper.Dispose();
+        if (this.sheetSinkHelper != null)
+          this.sheetSinkHelper.Dispose();
+        if (this.chartSinkHelper != null)
+          this.chartSinkHelper.Dispose();
       }
     }
 
