@@ -64,6 +64,8 @@ internal static class MimeEntityParser
             // Header
             using (MSMemoryStream headerStream = new MSMemoryStream())
             {
+                // Continuation lines of a skipped own header are skipped with it.
+                bool skippingOwnHeader = false;
                 // A zero length means an empty line, which ends the header; -1 means end of
                 // stream.
                 while ((lineLength = reader.ReadLine(lineBuffer)) > 0)
@@ -84,8 +86,12 @@ internal static class MimeEntityParser
                     }
 
                     // Skip own headers
-                    if (!LineStartsWith(lineBuffer, lineLength, XRalviRioDash)
-                        && !LineStartsWith(lineBuffer, lineLength, XRalviRioGatewayDash))
+                    if (lineBuffer[0] != (byte)' ' && lineBuffer[0] != (byte)'\t')
+                    {
+                        skippingOwnHeader = LineStartsWith(lineBuffer, lineLength, XRalviRioDash)
+                            || LineStartsWith(lineBuffer, lineLength, XRalviRioGatewayDash);
+                    }
+                    if (!skippingOwnHeader)
                     {
                         // Line breaks are written before each following line, keeping the exact
                         // original break style and leaving no trailing break.
