@@ -2,7 +2,7 @@ using System;
 
 namespace ObroVik.MSO
 {
-  // The rest of Connection (Class1.cs).
+  // The rest of Connection (ADXRemoteObject.cs).
   internal partial class Connection
   {
     /// <summary>
