@@ -492,16 +492,16 @@ internal sealed class HostPort
 			{
 				throw new FormatException("Invalid port.");
 			}
-			int num;
-			if (!int.TryParse(s.Substring(closingBracketIndex + 2).Trim(), out num))
+			int port;
+			if (!int.TryParse(s.Substring(closingBracketIndex + 2).Trim(), out port))
 			{
 				throw new FormatException("Invalid port.");
 			}
-			if (num < 1 || num > 65535)
+			if (port < 1 || port > 65535)
 			{
 				throw new FormatException("Invalid port.");
 			}
-			return new HostPort("[" + serverIP + "]", num);
+			return new HostPort("[" + serverIP + "]", port);
 		}
 		else
 		{
@@ -516,35 +516,35 @@ internal sealed class HostPort
 				{
 					return new HostPort(s, defaultPort);
 				}
-				string text = s.Trim();
+				string host = s.Trim();
 				// Whitespace-only input counts as empty here; only EmptyHostAllowed lets it
 				// through.
-				if (text.Equals(string.Empty) && parseMode != HostPort.ParseMode.EmptyHostAllowed)
+				if (host.Equals(string.Empty) && parseMode != HostPort.ParseMode.EmptyHostAllowed)
 				{
 					throw new FormatException("Invalid host name.");
 				}
-				return new HostPort(text, defaultPort);
+				return new HostPort(host, defaultPort);
 			}
 			else
 			{
-				string text2 = s.Substring(0, colonIndex).Trim();
+				string host = s.Substring(0, colonIndex).Trim();
 				// The empty-host check also applies in Legacy mode once a colon is present, so
 				// ":25" throws unless the mode is EmptyHostAllowed.
-				if (text2.Equals(string.Empty) && parseMode != HostPort.ParseMode.EmptyHostAllowed)
+				if (host.Equals(string.Empty) && parseMode != HostPort.ParseMode.EmptyHostAllowed)
 				{
 					throw new FormatException("Invalid host name.");
 				}
-				int num2;
-				if (!int.TryParse(s.Substring(colonIndex + 1).Trim(), out num2))
+				int port;
+				if (!int.TryParse(s.Substring(colonIndex + 1).Trim(), out port))
 				{
 					throw new FormatException("Invalid port.");
 				}
 				// Ports outside 1 to 65535 are rejected; "mail:0" and "mail:70000" both throw.
-				if (num2 < 1 || num2 > 65535)
+				if (port < 1 || port > 65535)
 				{
 					throw new FormatException("Invalid port.");
 				}
-				return new HostPort(text2, num2);
+				return new HostPort(host, port);
 			}
 		}
 	}
