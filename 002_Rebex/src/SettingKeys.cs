@@ -768,9 +768,9 @@ internal sealed class SearchIndexInfoList : System.Collections.Generic.List<Sear
 	{
 		SearchIndexInfoList indexMetadataList = new SearchIndexInfoList();
 		BinaryStreamHelper.RequireSignature(reader, "IDXL1");
-		int num = reader.ReadInt32();
+		int count = reader.ReadInt32();
 		// A count of zero or less yields an empty list.
-		for (int index = 0; index < num; ++index)
+		for (int index = 0; index < count; ++index)
 		{
 			indexMetadataList.Add(SearchIndexInfo.Deserialize(reader));
 		}
@@ -1100,9 +1100,9 @@ internal sealed class MessageEntryList : System.Collections.Generic.List<Message
 		BinaryStreamHelper.RequireSignature(reader, "MLST4");
 		// Read before the count because it fixes the layout of every entry that follows.
 		messageList._isComplete = reader.ReadBoolean();
-		int num = reader.ReadInt32();
+		int count = reader.ReadInt32();
 		// A count of zero or less yields an empty list.
-		for (int index = 0; index < num; ++index)
+		for (int index = 0; index < count; ++index)
 		{
 			MessageEntry entry = new MessageEntry();
 			entry.Gid = reader.ReadInt32();
