@@ -857,21 +857,21 @@ internal sealed class AccountName
 		{
 			return user;
 		}
-		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
-		string text = str;
+		int atCount = 0;
+		int slashCount = 0;
+		int backslashCount = 0;
+		string input = str;
 		// Counts '@', '/' and '\' in one pass; the counts alone choose the format.
-		for (int i = 0; i < text.Length; i++)
+		for (int i = 0; i < input.Length; i++)
 		{
-			char c = text[i];
+			char c = input[i];
 			switch (c)
 			{
 			case '@':
-				num++;
+				atCount++;
 				continue;
 			case '/':
-				num2++;
+				slashCount++;
 				continue;
 			default:
 				if (c != '\\')
@@ -881,48 +881,48 @@ internal sealed class AccountName
 				break;
 			}
 			// Reached only for '\', because the other cases continue the loop before this line.
-			num3++;
+			backslashCount++;
 		}
-		if (num == 0 && num2 == 0 && num3 == 0)
+		if (atCount == 0 && slashCount == 0 && backslashCount == 0)
 		{
 			// No separator at all, so the whole string is the user name.
 			user.type = AccountNameFormat.UserNameOnly;
 			user.userName = str;
 		}
-		else if (num == 0 && num2 == 0 && num3 == 1)
+		else if (atCount == 0 && slashCount == 0 && backslashCount == 1)
 		{
 			// One backslash: "CORP\alice" gives domain "CORP" and user "alice". Either side may be
 			// empty.
-			int num4 = str.IndexOf('\\');
+			int separatorIndex = str.IndexOf('\\');
 			user.type = AccountNameFormat.NT4Account;
-			user.domain = str.Substring(0, num4);
-			user.userName = str.Substring(num4 + 1);
+			user.domain = str.Substring(0, separatorIndex);
+			user.userName = str.Substring(separatorIndex + 1);
 		}
-		else if (num == 1 && num2 == 0 && num3 == 0)
+		else if (atCount == 1 && slashCount == 0 && backslashCount == 0)
 		{
-			int num5 = str.IndexOf('@');
+			int separatorIndex = str.IndexOf('@');
 			user.type = AccountNameFormat.UserPrincipalName;
-			user.userName = str.Substring(0, num5);
-			user.domain = str.Substring(num5 + 1);
+			user.userName = str.Substring(0, separatorIndex);
+			user.domain = str.Substring(separatorIndex + 1);
 		}
-		else if (num == 0 && num2 == 1 && num3 == 0)
+		else if (atCount == 0 && slashCount == 1 && backslashCount == 0)
 		{
 			// One '/': "corp/alice" gives domain "corp" and user "alice".
-			int num6 = str.IndexOf('/');
+			int separatorIndex = str.IndexOf('/');
 			user.type = AccountNameFormat.DomainUserName;
-			user.domain = str.Substring(0, num6);
-			user.userName = str.Substring(num6 + 1);
+			user.domain = str.Substring(0, separatorIndex);
+			user.userName = str.Substring(separatorIndex + 1);
 		}
-		else if (num == 0 && num2 == 2 && num3 == 0)
+		else if (atCount == 0 && slashCount == 2 && backslashCount == 0)
 		{
 			// Two '/': "corp/alice/shared" gives domain "corp", user "alice" and mailbox "shared".
-			int num7 = str.IndexOf('/');
+			int separatorIndex = str.IndexOf('/');
 			user.type = AccountNameFormat.DomainUserNameMailbox;
-			user.domain = str.Substring(0, num7);
-			str = str.Substring(num7 + 1);
-			num7 = str.IndexOf('/');
-			user.userName = str.Substring(0, num7);
-			user.mailbox = str.Substring(num7 + 1);
+			user.domain = str.Substring(0, separatorIndex);
+			str = str.Substring(separatorIndex + 1);
+			separatorIndex = str.IndexOf('/');
+			user.userName = str.Substring(0, separatorIndex);
+			user.mailbox = str.Substring(separatorIndex + 1);
 		}
 		// Any other mix, such as two '@' or '@' together with '/', keeps type None with all parts
 		// null. Mailbox is set only in the two-slash form.
