@@ -1008,10 +1008,10 @@ internal sealed class MessageEntry : System.IComparable<MessageEntry>
 	/// </summary>
 	public int CompareTo(MessageEntry other)
 	{
-		int num = this.Gid.CompareTo(other.Gid);
-		if (num != 0)
+		int gidOrder = this.Gid.CompareTo(other.Gid);
+		if (gidOrder != 0)
 		{
-			return num;
+			return gidOrder;
 		}
 		return this.Mid.CompareTo(other.Mid);
 	}
