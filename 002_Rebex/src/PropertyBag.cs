@@ -52,53 +52,53 @@ internal sealed class PropertyBag : PersistentSettings
 		}
 		PropertyBag result = new PropertyBag();
 		StringReader stringReader = new StringReader(str);
-		string text;
-		string text2 = null;
-		string text3 = null;
-		while ((text = stringReader.ReadLine()) != null)
+		string line;
+		string key = null;
+		string value = null;
+		while ((line = stringReader.ReadLine()) != null)
 		{
 			// Empty lines are skipped, so a value can never contain an empty line after a round
 			// trip through text.
-			if (text.Length == 0)
+			if (line.Length == 0)
 			{
 				continue;
 			}
-			if (text[0] != '\t' && text[0] != ' ')
+			if (line[0] != '\t' && line[0] != ' ')
 			{
 				// The pending key is stored only when the next key line begins, or after the loop
 				// for the last one.
-				if (text2 != null)
+				if (key != null)
 				{
-					result[text2] = text3;
+					result[key] = value;
 				}
-				text2 = null;
-				text3 = null;
+				key = null;
+				value = null;
 				// A non-indented line without a colon clears the pending key, so continuation
 				// lines after it are dropped.
-				int num = text.IndexOf(':');
-				if (num != -1)
+				int colonIndex = line.IndexOf(':');
+				if (colonIndex != -1)
 				{
-					text2 = text.Substring(0, num).Trim();
-					text3 = text.Substring(num + 1);
+					key = line.Substring(0, colonIndex).Trim();
+					value = line.Substring(colonIndex + 1);
 					// Only one space after the colon is dropped, so any further leading spaces
 					// stay part of the value.
-					if (text3.Length != 0 && text3[0] == ' ')
+					if (value.Length != 0 && value[0] == ' ')
 					{
-						text3 = text3.Substring(1);
+						value = value.Substring(1);
 					}
 				}
 			}
-			else if (text2 != null)
+			else if (key != null)
 			{
 				// A line starting with a tab or space continues the previous value; its first
 				// character is dropped and the line is joined with CRLF. Continuation lines seen
 				// before any key are ignored.
-				text3 = text3 + "\r\n" + text.Substring(1);
+				value = value + "\r\n" + line.Substring(1);
 			}
 		}
-		if (text2 != null)
+		if (key != null)
 		{
-			result[text2] = text3;
+			result[key] = value;
 		}
 		return result;
 	}
@@ -111,21 +111,21 @@ internal sealed class PropertyBag : PersistentSettings
 		list.Sort((string a, string b) => string.Compare(a, b, StringComparison.InvariantCultureIgnoreCase));
 		foreach (string item in list)
 		{
-			string text = _dict[item];
-			if (text == null)
+			string value = _dict[item];
+			if (value == null)
 			{
 				continue;
 			}
-			StringReader stringReader = new StringReader(text);
+			StringReader stringReader = new StringReader(value);
 			// An empty value yields no line at all, so the key disappears from the text form.
-			string text2 = stringReader.ReadLine();
-			if (text2 != null)
+			string line = stringReader.ReadLine();
+			if (line != null)
 			{
-				stringBuilder.AppendLine(item + ": " + text2);
-				while ((text2 = stringReader.ReadLine()) != null)
+				stringBuilder.AppendLine(item + ": " + line);
+				while ((line = stringReader.ReadLine()) != null)
 				{
 					// Each later line gets one leading space, which Deserialize strips again.
-					stringBuilder.AppendLine(" " + text2);
+					stringBuilder.AppendLine(" " + line);
 				}
 			}
 		}
@@ -148,8 +148,8 @@ internal sealed class PropertyBag : PersistentSettings
 	{
 		BinaryStreamHelper.RequireSignature(reader, "PSET1");
 		PropertyBag result = new PropertyBag();
-		int num = reader.ReadInt32();
-		for (int i = 0; i < num; i++)
+		int count = reader.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			string key = BinaryReadHelper.MSReadString(reader);
 			string value = BinaryReadHelper.MSReadString(reader);
