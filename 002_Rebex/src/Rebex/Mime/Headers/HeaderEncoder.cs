@@ -22,26 +22,26 @@ namespace Rebex.Mime.Headers
         public static void Encode(TextWriter writer, string val, bool unstructured, bool forceQuoted, int maxLineLength)
         {
             int column;
-            HeaderTextWriter writer2 = writer as HeaderTextWriter;
-            if (writer2 == null)
+            HeaderTextWriter headerWriter = writer as HeaderTextWriter;
+            if (headerWriter == null)
             {
                 maxLineLength = 0x7fffffff;
                 column = 0;
             }
             else
             {
-                column = writer2.Column;
+                column = headerWriter.Column;
             }
-            bool flag = forceQuoted;
+            bool needsQuoting = forceQuoted;
             // A value that already contains "=?" is always encoded, so it cannot be read back as
             // an encoded word.
-            bool flag2 = val.IndexOf("=?") >= 0;
-            bool flag3 = false;
-            if (!flag2)
+            bool needsEncoding = val.IndexOf("=?") >= 0;
+            bool foldPending = false;
+            if (!needsEncoding)
             {
                 StringBuilder builder = new StringBuilder();
-                int num2 = -1;
-                int num3 = 0;
+                int lastWhitespaceIndex = -1;
+                int escapeCount = 0;
                 for (int i = 0; i < val.Length; i++)
                 {
                     char c = val[i];
@@ -49,7 +49,7 @@ namespace Rebex.Mime.Headers
                     // break the line.
                     if ((c == ' ') || (c == '\t'))
                     {
-                        num2 = builder.Length;
+                        lastWhitespaceIndex = builder.Length;
                     }
                     else
                     {
@@ -57,7 +57,7 @@ namespace Rebex.Mime.Headers
                         // text, so they force encoded-word output.
                         if ((c < ' ') || (c > '\x007f'))
                         {
-                            flag2 = true;
+                            needsEncoding = true;
                             break;
                         }
                         if (!unstructured)
@@ -67,60 +67,60 @@ namespace Rebex.Mime.Headers
                             // quoted.
                             if ((c == '"') || (c == '\\'))
                             {
-                                flag = true;
-                                num3++;
+                                needsQuoting = true;
+                                escapeCount++;
                             }
-                            else if (!flag && !HeaderUtil.IsAtomCharacter(c))
+                            else if (!needsQuoting && !HeaderUtil.IsAtomCharacter(c))
                             {
-                                flag = true;
+                                needsQuoting = true;
                             }
                         }
                     }
                     column++;
-                    if ((writer2 != null) && ((column + num3) >= maxLineLength))
+                    if ((headerWriter != null) && ((column + escapeCount) >= maxLineLength))
                     {
                         // The first time the limit is hit, the writer's own fold is tried once.
                         // The column is rebased onto the continuation line, and the fold is
                         // applied only if the value is finally written plain.
-                        if (!flag3 && writer2.CanFold)
+                        if (!foldPending && headerWriter.CanFold)
                         {
-                            num2 = -1;
-                            column -= writer2.Column;
-                            flag3 = true;
+                            lastWhitespaceIndex = -1;
+                            column -= headerWriter.Column;
+                            foldPending = true;
                             builder.Append(c);
                             continue;
                         }
                         // With no whitespace to break at, or when quoting is required, folding is
                         // not attempted and the value is encoded instead.
-                        if ((num2 == -1) || flag)
+                        if ((lastWhitespaceIndex == -1) || needsQuoting)
                         {
-                            flag2 = true;
+                            needsEncoding = true;
                             break;
                         }
                         // Breaks before the last whitespace. For example, "abc def" with the break
                         // at 3 becomes "abc\r\n def", and the column restarts at 4 for " def".
-                        builder.Insert(num2, "\r\n");
-                        column = (builder.Length - num2) - 2;
-                        num2 = -1;
+                        builder.Insert(lastWhitespaceIndex, "\r\n");
+                        column = (builder.Length - lastWhitespaceIndex) - 2;
+                        lastWhitespaceIndex = -1;
                     }
                     builder.Append(c);
                 }
                 // The folded text is used only on the plain path. Quoting uses the original
                 // unfolded value.
-                if (!(flag || flag2))
+                if (!(needsQuoting || needsEncoding))
                 {
-                    if (flag3)
+                    if (foldPending)
                     {
-                        writer2.Fold();
+                        headerWriter.Fold();
                     }
                     val = builder.ToString();
                 }
             }
-            if (flag2)
+            if (needsEncoding)
             {
                 EncodeMime(writer, val, maxLineLength);
             }
-            else if (flag)
+            else if (needsQuoting)
             {
                 writer.Write(HeaderUtil.QuoteString(val, '"', '"'));
             }
@@ -135,36 +135,36 @@ namespace Rebex.Mime.Headers
         /// </summary>
         public static void EncodeMime(TextWriter writer, string val, int maxLineLength)
         {
-            HeaderTextWriter writer2 = writer as HeaderTextWriter;
-            Encoding defaultEncoding = (writer2 != null) ? writer2.DefaultEncoding : null;
+            HeaderTextWriter headerWriter = writer as HeaderTextWriter;
+            Encoding defaultEncoding = (headerWriter != null) ? headerWriter.DefaultEncoding : null;
             byte[] buffer;
             defaultEncoding = HeaderUtil.SelectEncoding(defaultEncoding, null, val, out buffer);
             string webName = defaultEncoding.WebName.ToLower(CultureInfo.InvariantCulture);
-            string str2 = Convert.ToBase64String(buffer, 0, buffer.Length);
-            string str3 = HeaderUtil.QuotedPrintableEncode(buffer, 0, buffer.Length);
-            string str4;
-            string str5;
+            string base64Text = Convert.ToBase64String(buffer, 0, buffer.Length);
+            string quotedPrintableText = HeaderUtil.QuotedPrintableEncode(buffer, 0, buffer.Length);
+            string encodingLetter;
+            string encodedText;
             bool quoted;
-            if (str2.Length < str3.Length)
+            if (base64Text.Length < quotedPrintableText.Length)
             {
-                str4 = "B";
-                str5 = str2;
+                encodingLetter = "B";
+                encodedText = base64Text;
                 quoted = false;
             }
             else
             {
-                str4 = "Q";
-                str5 = str3;
+                encodingLetter = "Q";
+                encodedText = quotedPrintableText;
                 quoted = true;
             }
-            if (writer2 == null)
+            if (headerWriter == null)
             {
                 writer.Write("=?");
                 writer.Write(webName);
                 writer.Write("?");
-                writer.Write(str4);
+                writer.Write(encodingLetter);
                 writer.Write("?");
-                writer.Write(str5);
+                writer.Write(encodedText);
                 writer.Write("?=");
             }
             else
@@ -172,15 +172,15 @@ namespace Rebex.Mime.Headers
                 // Lines are capped at 96 columns. The allowance leaves room for the delimiters,
                 // charset and letter: for "utf-8" and B it is 96 - (8 + 5 + 1) = 82.
                 maxLineLength = Math.Min(0x60, maxLineLength);
-                int num = maxLineLength - ((8 + webName.Length) + str4.Length);
-                Segmenter segmenter = new Segmenter(val, defaultEncoding, quoted, num);
-                bool flag2 = false;
+                int segmentLength = maxLineLength - ((8 + webName.Length) + encodingLetter.Length);
+                Segmenter segmenter = new Segmenter(val, defaultEncoding, quoted, segmentLength);
+                bool wordOpen = false;
                 string nextPart = segmenter.GetNextPart();
                 // An empty first part means the first character alone exceeds the segment size, so
                 // the line is folded before anything is written.
                 if (nextPart.Length == 0)
                 {
-                    writer2.ForceFold('\t');
+                    headerWriter.ForceFold('\t');
                     nextPart = segmenter.GetNextPart();
                 }
                 while (nextPart != null)
@@ -190,37 +190,37 @@ namespace Rebex.Mime.Headers
                     if (nextPart.Length == 0)
                     {
                         nextPart = segmenter.GetNextPart();
-                        if (flag2)
+                        if (wordOpen)
                         {
                             writer.Write("?=");
                             writer.Write(' ');
-                            flag2 = false;
+                            wordOpen = false;
                         }
                         continue;
                     }
-                    if (flag2)
+                    if (wordOpen)
                     {
                         // Parts keep being appended to the open word until the limit is reached.
                         // Then the word is closed and the line folded, and a new word opens below.
-                        if (writer2.Column >= maxLineLength)
+                        if (headerWriter.Column >= maxLineLength)
                         {
                             writer.Write("?=");
-                            flag2 = false;
-                            writer2.ForceFold('\t');
+                            wordOpen = false;
+                            headerWriter.ForceFold('\t');
                         }
                     }
-                    else if (writer2.Column >= (num - nextPart.Length))
+                    else if (headerWriter.Column >= (segmentLength - nextPart.Length))
                     {
-                        writer2.ForceFold('\t');
+                        headerWriter.ForceFold('\t');
                     }
-                    if (!flag2)
+                    if (!wordOpen)
                     {
                         writer.Write("=?");
                         writer.Write(webName);
                         writer.Write("?");
-                        writer.Write(str4);
+                        writer.Write(encodingLetter);
                         writer.Write("?");
-                        flag2 = true;
+                        wordOpen = true;
                         writer.Write(nextPart);
                         nextPart = segmenter.GetNextPart();
                     }
@@ -230,7 +230,7 @@ namespace Rebex.Mime.Headers
                         nextPart = segmenter.GetNextPart();
                     }
                 }
-                if (flag2)
+                if (wordOpen)
                 {
                     writer.Write("?=");
                 }
@@ -248,27 +248,27 @@ namespace Rebex.Mime.Headers
 
         public static void WriteFoldingSpace(TextWriter writer)
         {
-            HeaderTextWriter writer2 = writer as HeaderTextWriter;
-            if (writer2 == null)
+            HeaderTextWriter headerWriter = writer as HeaderTextWriter;
+            if (headerWriter == null)
             {
                 writer.Write(' ');
             }
             else
             {
-                writer2.WriteFoldingSpace(' ', '\t');
+                headerWriter.WriteFoldingSpace(' ', '\t');
             }
         }
 
         public static void WriteUnparsed(TextWriter writer, string data, int maxLineLength)
         {
-            HeaderTextWriter writer2 = writer as HeaderTextWriter;
-            if (writer2 == null)
+            HeaderTextWriter headerWriter = writer as HeaderTextWriter;
+            if (headerWriter == null)
             {
                 maxLineLength = 0x7fffffff;
             }
             else
             {
-                int column = writer2.Column;
+                int column = headerWriter.Column;
             }
             // Tabs mark fold points and empty pieces are skipped. Each fold becomes CRLF plus tab
             // with a HeaderTextWriter, or a single space without one.
@@ -280,7 +280,7 @@ namespace Rebex.Mime.Headers
                 {
                     if (i > 0)
                     {
-                        if (writer2 == null)
+                        if (headerWriter == null)
                         {
                             writer.Write(' ');
                         }
