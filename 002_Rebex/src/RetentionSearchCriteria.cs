@@ -50,10 +50,10 @@ internal sealed class RetentionSearchCriteria
 		{
 			return false;
 		}
-		bool flag = EnumerableExtensions.Anything(IncludedArchives);
-		bool flag2 = EnumerableExtensions.Anything(ExcludedArchives);
+		bool hasIncluded = EnumerableExtensions.Anything(IncludedArchives);
+		bool hasExcluded = EnumerableExtensions.Anything(ExcludedArchives);
 		// Included and excluded archives cannot both be given.
-		if (flag && flag2)
+		if (hasIncluded && hasExcluded)
 		{
 			return false;
 		}
@@ -72,7 +72,7 @@ internal sealed class RetentionSearchCriteria
 		}
 		// Archive selection alone is enough; with no query, sender, recipient or archive set, the
 		// criteria are invalid.
-		if (flag || flag2)
+		if (hasIncluded || hasExcluded)
 		{
 			return true;
 		}
@@ -130,7 +130,7 @@ internal sealed class RetentionSearchCriteria
 	public MessageSearchCriteria ToMessageSearchCriteria()
 	{
 		// Archive lists are not copied here.
-		MessageSearchCriteria obj = new MessageSearchCriteria
+		MessageSearchCriteria criteria = new MessageSearchCriteria
 		{
 			From = From,
 			To = To,
@@ -141,32 +141,32 @@ internal sealed class RetentionSearchCriteria
 			QuerySubject = QuerySubject
 		};
 		// Date ranges are evaluated against the local time zone of this machine.
-		obj.EvaluateDateRange(TimeZoneInfo.Local);
-		obj.EvaluateArchiveDateRange(TimeZoneInfo.Local);
-		return obj;
+		criteria.EvaluateDateRange(TimeZoneInfo.Local);
+		criteria.EvaluateArchiveDateRange(TimeZoneInfo.Local);
+		return criteria;
 	}
 
 	public static string ComposeArchiveSelectionSummary(IEnumerable<string> includedArchives, IEnumerable<string> excludedArchives)
 	{
-		int num = ((includedArchives != null) ? includedArchives.Count() : 0);
-		int num2 = ((excludedArchives != null) ? excludedArchives.Count() : 0);
-		if (num == 0 && num2 == 0)
+		int includedCount = ((includedArchives != null) ? includedArchives.Count() : 0);
+		int excludedCount = ((excludedArchives != null) ? excludedArchives.Count() : 0);
+		if (includedCount == 0 && excludedCount == 0)
 		{
 			return SR.RetentionPolicyAllArchivesSelected;
 		}
 		// Included archives take priority; exclusions are shown only when nothing is included.
-		if (num > 0)
+		if (includedCount > 0)
 		{
-			if (num != 1)
+			if (includedCount != 1)
 			{
-				return SR.RetentionPolicyMultipleArchivesSelected(num);
+				return SR.RetentionPolicyMultipleArchivesSelected(includedCount);
 			}
 			// A single included archive is shown by its own name.
 			return includedArchives.First();
 		}
-		if (num2 != 1)
+		if (excludedCount != 1)
 		{
-			return SR.RetentionPolicyMultipleArchivesExcluded(num2);
+			return SR.RetentionPolicyMultipleArchivesExcluded(excludedCount);
 		}
 		return SR.RetentionPolicyOneArchiveExcluded(excludedArchives.First());
 	}
