@@ -17,10 +17,10 @@ internal static class EnumExtensions
             throw new ArgumentException();
         }
         // The value is widened to long so the check works for every underlying enum type.
-        long num1 = Convert.ToInt64(value);
-        long num2 = Convert.ToInt64(flag);
+        long valueBits = Convert.ToInt64(value);
+        long flagBits = Convert.ToInt64(flag);
         // A zero flag always reports as set, because x & 0 equals 0.
-        return (num1 & num2) == num2;
+        return (valueBits & flagBits) == flagBits;
     }
 
     /// <summary>
