@@ -398,36 +398,36 @@ namespace ObroVik.MSO
 		protected override SortedList GetAttributes()
 		{
 			SortedList res = new SortedList();
-			IADXRibbonComponent aaa = ((IADXRibbonComponent)this);
+			IADXRibbonComponent ribbonComponent = ((IADXRibbonComponent)this);
 			// Shared takes priority over IdMso. A shared group never emits idMso, imageMso or an
 			// image.
 			if (this.shared)
 			{
-				res["visible"] = aaa.Visible ? "true" : "false";
+				res["visible"] = ribbonComponent.Visible ? "true" : "false";
                 // With a module namespace, Id "grpTools" becomes idQ "shared:grpTools". Without
                 // one, it stays the plain id "grpTools".
-                if (aaa.ADXModule.Namespace != string.Empty)
-                    res["idQ"] = "shared:" + aaa.Id;
+                if (ribbonComponent.ADXModule.Namespace != string.Empty)
+                    res["idQ"] = "shared:" + ribbonComponent.Id;
                 else
-				    res["id"]	= aaa.Id;
+				    res["id"]	= ribbonComponent.Id;
 				// Only the first non-empty placement value is written, in the order
 				// after-built-in, after-custom, before-built-in, before-custom.
-				if (aaa.InsertAfterIdMso != string.Empty)
-					res["insertAfterMso"] = aaa.InsertAfterIdMso;
-				else if (aaa.InsertAfterId != string.Empty)
-					res["insertAfterQ"] = aaa.InsertAfterId;
-				else if (aaa.InsertBeforeIdMso != string.Empty)
-					res["insertBeforeMso"] = aaa.InsertBeforeIdMso;
-				else if (aaa.InsertBeforeId != string.Empty)
-					res["insertBeforeQ"] = aaa.InsertBeforeId;
-				if (aaa.KeyTip != string.Empty)
-					res["keytip"] = aaa.KeyTip;
-				if (aaa.Caption != string.Empty)
-					res["label"] = aaa.Caption;
-				if (aaa.SuperTip != string.Empty)
-					res["supertip"] = aaa.SuperTip;
-				if (aaa.ScreenTip != string.Empty)
-					res["screentip"] = aaa.ScreenTip;
+				if (ribbonComponent.InsertAfterIdMso != string.Empty)
+					res["insertAfterMso"] = ribbonComponent.InsertAfterIdMso;
+				else if (ribbonComponent.InsertAfterId != string.Empty)
+					res["insertAfterQ"] = ribbonComponent.InsertAfterId;
+				else if (ribbonComponent.InsertBeforeIdMso != string.Empty)
+					res["insertBeforeMso"] = ribbonComponent.InsertBeforeIdMso;
+				else if (ribbonComponent.InsertBeforeId != string.Empty)
+					res["insertBeforeQ"] = ribbonComponent.InsertBeforeId;
+				if (ribbonComponent.KeyTip != string.Empty)
+					res["keytip"] = ribbonComponent.KeyTip;
+				if (ribbonComponent.Caption != string.Empty)
+					res["label"] = ribbonComponent.Caption;
+				if (ribbonComponent.SuperTip != string.Empty)
+					res["supertip"] = ribbonComponent.SuperTip;
+				if (ribbonComponent.ScreenTip != string.Empty)
+					res["screentip"] = ribbonComponent.ScreenTip;
 			}
 			else
 			{
@@ -435,30 +435,30 @@ namespace ObroVik.MSO
 				// A built-in group gets idMso plus the visibility callback only. Its id,
 				// placement, image and tip settings are not emitted.
 				if(this.IdMso != string.Empty)
-					res["idMso"] = aaa.IdMso;
+					res["idMso"] = ribbonComponent.IdMso;
 				else
 				{
-					if (aaa.ADXModule.Namespace != string.Empty)
-						res["idQ"] = "default:" + aaa.Id;
+					if (ribbonComponent.ADXModule.Namespace != string.Empty)
+						res["idQ"] = "default:" + ribbonComponent.Id;
 					else
-                        res["id"]	= aaa.Id;
-					if (aaa.InsertAfterIdMso != string.Empty)
-						res["insertAfterMso"] = aaa.InsertAfterIdMso;
-					else if (aaa.InsertAfterId != string.Empty)
-						res["insertAfterQ"] = aaa.InsertAfterId;
-					else if (aaa.InsertBeforeIdMso != string.Empty)
-						res["insertBeforeMso"] = aaa.InsertBeforeIdMso;
-					else if (aaa.InsertBeforeId != string.Empty)
-						res["insertBeforeQ"] = aaa.InsertBeforeId;
-					if (aaa.ImageMso != string.Empty)
-						res["imageMso"] = aaa.ImageMso;
+                        res["id"]	= ribbonComponent.Id;
+					if (ribbonComponent.InsertAfterIdMso != string.Empty)
+						res["insertAfterMso"] = ribbonComponent.InsertAfterIdMso;
+					else if (ribbonComponent.InsertAfterId != string.Empty)
+						res["insertAfterQ"] = ribbonComponent.InsertAfterId;
+					else if (ribbonComponent.InsertBeforeIdMso != string.Empty)
+						res["insertBeforeMso"] = ribbonComponent.InsertBeforeIdMso;
+					else if (ribbonComponent.InsertBeforeId != string.Empty)
+						res["insertBeforeQ"] = ribbonComponent.InsertBeforeId;
+					if (ribbonComponent.ImageMso != string.Empty)
+						res["imageMso"] = ribbonComponent.ImageMso;
 					res["getKeytip"] = "getKeytip_Callback";
 					res["getLabel"] = "getLabel_Callback";
 					res["getSupertip"] = "getSuperTip_Callback";
 					res["getScreentip"] = "getScreenTip_Callback";
 					// Image -1 is the default and means no image callback. Index 0 and above
 					// requests the image through a callback.
-					if(aaa.Image >= 0)
+					if(ribbonComponent.Image >= 0)
 						res["getImage"] = "getImage_Callback";
 				}
 			}

@@ -369,7 +369,7 @@ namespace ObroVik.MSO
 		protected override SortedList GetAttributes()
 		{
 			SortedList res = new SortedList();
-			IADXRibbonComponent aaa = ((IADXRibbonComponent)this);
+			IADXRibbonComponent ribbonComponent = ((IADXRibbonComponent)this);
 			// Shared takes priority over IdMso, so a shared tab with IdMso set still emits id or
 			// idQ and never idMso.
 			if (this.shared)
@@ -378,10 +378,10 @@ namespace ObroVik.MSO
                 // When the module declares a namespace, the id is qualified with the "shared:"
                 // prefix. For example, Id "tabMain" becomes idQ "shared:tabMain". Without a
                 // namespace the plain id attribute is used.
-                if (aaa.ADXModule.Namespace != string.Empty)
-                    res["idQ"] = "shared:" + aaa.Id;
+                if (ribbonComponent.ADXModule.Namespace != string.Empty)
+                    res["idQ"] = "shared:" + ribbonComponent.Id;
                 else
-				    res["id"]	= aaa.Id;
+				    res["id"]	= ribbonComponent.Id;
 				// At most one placement attribute is written, checked in the fixed order
 				// after-built-in, after-custom, before-built-in, before-custom. If several are
 				// set, only the first non-empty one takes effect.
@@ -403,7 +403,7 @@ namespace ObroVik.MSO
 			{
 				// A built-in tab is addressed by idMso alone, so its insert, keytip and caption
 				// settings are not emitted. Only visibility stays under add-in control.
-				res["idMso"] = aaa.IdMso;
+				res["idMso"] = ribbonComponent.IdMso;
 				res["getVisible"] = "getVisible_Callback";
 			}
 			else
@@ -411,10 +411,10 @@ namespace ObroVik.MSO
 				res["getVisible"] = "getVisible_Callback";
                 // A non-shared custom tab is qualified with "default:" when a namespace exists,
                 // for example idQ "default:tabMain".
-                if (aaa.ADXModule.Namespace != string.Empty)
-                    res["idQ"] = "default:" + aaa.Id;
+                if (ribbonComponent.ADXModule.Namespace != string.Empty)
+                    res["idQ"] = "default:" + ribbonComponent.Id;
                 else
-				    res["id"] = aaa.Id;
+				    res["id"] = ribbonComponent.Id;
 				if (this.InsertAfterIdMso != string.Empty)
 					res["insertAfterMso"] = this.InsertAfterIdMso;
 				else if (this.InsertAfterId != string.Empty)
