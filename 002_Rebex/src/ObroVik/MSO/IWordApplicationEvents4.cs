@@ -357,7 +357,7 @@ namespace ObroVik.MSO
         /// bytes in total and must keep that exact shape to match the native layout.
         /// </summary>
         [System.Runtime.InteropServices.FieldOffsetAttribute(1)]
-        public XlString.buy Data;
+        public XlString.FixedBuffer Data;
 
         /// <summary>
         /// Fixed 255-byte inline buffer; only FixedElementField is declared, so the remaining bytes
@@ -365,7 +365,7 @@ namespace ObroVik.MSO
         /// </summary>
         [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Sequential, Size=255)]
         [System.Runtime.CompilerServices.UnsafeValueType()]
-        public struct buy
+        public struct FixedBuffer
         {
 
             public byte FixedElementField;
