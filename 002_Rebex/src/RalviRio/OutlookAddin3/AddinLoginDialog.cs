@@ -274,7 +274,7 @@ namespace RalviRio.OutlookAddin3
 						}
 						else
 						{
-							string host = HostPort.Parse(ServerName, 8462, HostPort.ParseMode.Legacy).Host;
+							string host = HostPort.Parse(ServerName, AddinUtils.DefaultPort, HostPort.ParseMode.Legacy).Host;
 							issuerLabel = "RalviRio Server - " + host;
 						}
 
