@@ -25,7 +25,7 @@ namespace Rebex.Mime.Headers
             HeaderTextWriter headerWriter = writer as HeaderTextWriter;
             if (headerWriter == null)
             {
-                maxLineLength = 0x7fffffff;
+                maxLineLength = int.MaxValue;
                 column = 0;
             }
             else
@@ -264,7 +264,7 @@ namespace Rebex.Mime.Headers
             HeaderTextWriter headerWriter = writer as HeaderTextWriter;
             if (headerWriter == null)
             {
-                maxLineLength = 0x7fffffff;
+                maxLineLength = int.MaxValue;
             }
             else
             {
