@@ -497,7 +497,7 @@ internal sealed class HostPort
 			{
 				throw new FormatException("Invalid port.");
 			}
-			if (port < 1 || port > 65535)
+			if (port < 1 || port > IPEndPoint.MaxPort)
 			{
 				throw new FormatException("Invalid port.");
 			}
@@ -540,7 +540,7 @@ internal sealed class HostPort
 					throw new FormatException("Invalid port.");
 				}
 				// Ports outside 1 to 65535 are rejected; "mail:0" and "mail:70000" both throw.
-				if (port < 1 || port > 65535)
+				if (port < 1 || port > IPEndPoint.MaxPort)
 				{
 					throw new FormatException("Invalid port.");
 				}
