@@ -146,9 +146,9 @@ namespace ObroVik.MSO
         #region Internal implementation
         internal override string GetGUID()
         {
-            // Fixed class identifier the base class uses to match this wrapper to the embedded
-            // native control. It must stay identical to the control's registered CLSID, or the
-            // wrapper never binds.
+            // Fixed event interface identifier the base class uses to connect this wrapper to the
+            // embedded native control. It must stay identical to the IID of the control's event
+            // interface, or the wrapper never binds.
             return "8BD21D42-EC42-11CE-9E0D-00AA006002F3";
         }
 

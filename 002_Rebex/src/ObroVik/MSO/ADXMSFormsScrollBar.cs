@@ -108,9 +108,9 @@ namespace ObroVik.MSO
   
 		#region Overriden members
 		/// <summary>
-		/// GetGUID returns the class identifier of the native Forms scroll bar control. This is a
-		/// different GUID from the one in the Guid attribute on this class, which identifies the
-		/// wrapper itself for COM.
+		/// GetGUID returns the event interface identifier of the native Forms scroll bar control.
+		/// This is a different GUID from the one in the Guid attribute on this class, which
+		/// identifies the wrapper itself for COM.
 		/// </summary>
 		internal override string GetGUID()
 		{

@@ -114,7 +114,7 @@ namespace ObroVik.MSO
 		#region Overriden members
 		internal override string GetGUID()
 		{
-			// GetGUID returns the class identifier of the native Forms spin button. It differs
+			// GetGUID returns the event interface ID of the native Forms spin button. It differs
 			// from the Guid attribute on this class, which identifies the wrapper itself for COM.
 			return "79176FB2-B7F2-11CE-97EF-00AA006D2776";
 		}
