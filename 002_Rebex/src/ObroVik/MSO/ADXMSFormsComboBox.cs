@@ -168,8 +168,8 @@ namespace ObroVik.MSO
         /// <exclude/>
 		internal override string GetGUID()
 		{
-			// This class identifier goes with the ProgID below. Both must name the same control
-			// type.
+			// This event interface identifier goes with the ProgID below. Both must name the same
+			// control type.
 			return "8BD21D32-EC42-11CE-9E0D-00AA006002F3";
 		}
 
