@@ -10,7 +10,7 @@ port="${ARCHIVE_SERVER_PORT:-8462}"
 server=stubs/ArchiveServer/bin/Debug/net48/ArchiveServer.exe
 host=stubs/OutlookHost/bin/Debug/net48/OutlookHost.exe
 
-newest_source=$(find 001_zaldatixRalviRioMui 002_Rebex stubs -type f \( -name '*.cs' -o -name '*.csproj' -o -name '*.resx' \) \
+newest_source=$(find zaldatix.RalviRio.Mui RalviRio.OutlookAddin3 stubs -type f \( -name '*.cs' -o -name '*.csproj' -o -name '*.resx' \) \
   -not -path '*/bin/*' -not -path '*/obj/*' -newer "$host" 2>/dev/null | head -1 || true)
 if [ ! -f "$server" ] || [ ! -f "$host" ] || [ -n "$newest_source" ]; then
   dotnet build stubs/ArchiveServer/ArchiveServer.csproj -nologo -v q
