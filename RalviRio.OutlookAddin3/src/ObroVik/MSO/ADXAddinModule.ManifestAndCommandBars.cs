@@ -935,10 +935,10 @@ namespace ObroVik.MSO
 		{
 			if (this.GetContainer() != null && this.CommandBarByName(cmdBar.CommandBarName) == null)
 			{
-				// The next key is one past the last key, so indexes stay dense: with three bars at
+				// The next key is the current key count, so indexes stay dense: with three bars at
 				// keys 0..2 the new bar goes in at key 3. The name check above keeps the same bar
 				// name from being registered twice.
-				this.cmdByIndex[this.cmdByIndex.Count == 0 ? 0 : (int)this.cmdByIndex.GetKey(this.cmdByIndex.Count - 1) + 1] = cmdBar;
+				this.cmdByIndex[this.cmdByIndex.GetKeyList().Count] = cmdBar;
 				this.GetContainer().Add(cmdBar);
 				return cmdBar;
 			}
