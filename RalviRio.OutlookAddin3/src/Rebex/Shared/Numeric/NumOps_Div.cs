@@ -45,19 +45,12 @@ namespace Rebex.Shared.Numeric {
 			NumOps_Bit.LShSelfLE(tmp, shift);
 			// While the product exceeds the remainder the subtraction would wrap below zero; den is
 			// added to the remainder once for each step the guess is lowered.
-			while (LessLE(rem, tmp)) {
+			while (NumOps.CompareToLE(rem, tmp) < 0) {
 				quotientApprox--;
 				NumOps_Add.AddPow2AccLE(rem, den, shift);
 			}
 			NumOps_Sub.SubAccLE(rem, tmp);
 			NumOps_Add.AddPow2AccLE(quotientAcc, quotientApprox, shift);
-		}
-
-		private static bool LessLE(ulong[] a, ulong[] b) {
-			for (int i = a.Length - 1; i >= 0; i--) {
-				if (a[i] != b[i]) return a[i] < b[i];
-			}
-			return false;
 		}
 
 	}
