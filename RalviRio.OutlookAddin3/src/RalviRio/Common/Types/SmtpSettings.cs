@@ -20,6 +20,7 @@ namespace RalviRio.Common.Types
 		{
 			SimpleUriBuilder hostBuilder = null;
 
+			this.Protocol = StringExtensions.SafeTrim(StringExtensions.SafeTrim(request.GetStringValue("protocol")) ?? "smtp");
 			string host = StringExtensions.SafeTrim(request.GetStringValue("host"));
 			if (host != null)
 			{
@@ -27,7 +28,7 @@ namespace RalviRio.Common.Types
 				{
 					// Host may include a port, e.g. "mail.example.com:2525" gives port 2525;
 					// without one the chosen protocol's default port is used.
-					hostBuilder = SimpleUriBuilder.Parse(host, (StringExtensions.SafeTrim(request.GetStringValue("protocol")) ?? "smtp").DefaultPort(), SimpleUriBuilder.Relaxation.AllowAnyPath | SimpleUriBuilder.Relaxation.AllowAnyPortNumber);
+					hostBuilder = SimpleUriBuilder.Parse(host, this.Protocol.DefaultPort(), SimpleUriBuilder.Relaxation.AllowAnyPath | SimpleUriBuilder.Relaxation.AllowAnyPortNumber);
 				}
 				catch (FormatException)
 				{
@@ -36,7 +37,6 @@ namespace RalviRio.Common.Types
 			}
 
 			this.Hostname = StringExtensions.SafeTrim(hostBuilder?.Host);
-			this.Protocol = StringExtensions.SafeTrim(StringExtensions.SafeTrim(request.GetStringValue("protocol")) ?? "smtp");
 			this.Port = hostBuilder?.Port ?? this.Protocol.DefaultPort();
 			// Only the exact value "yes" turns the flag on; any other value or absence means off.
 			this.IgnoreSslPolicyErrors = request.GetStringValue("ignoreSslPolicyErrors") == "yes";
