@@ -95,7 +95,9 @@ namespace Rebex.AsyncHelpers
 				PreventInliningTaskCompletionSource<object> newWaitingTcs = new PreventInliningTaskCompletionSource<object>();
 				// A cancelled wait removes itself from the queue, so Release never hands a slot to
 				// an abandoned waiter. TrySetCanceled does nothing if the waiter was already
-				// released.
+				// released. The waiter is queued before registering, because a token cancelled
+				// meanwhile runs the callback at once.
+				_waitingTasksQueue.Add(newWaitingTcs);
 				CancellationTokenRegistration ctr = cancellationToken.Register(() =>
 				{
 					try
@@ -108,7 +110,6 @@ namespace Rebex.AsyncHelpers
 						newWaitingTcs.TrySetCanceled();
 					}
 				});
-				_waitingTasksQueue.Add(newWaitingTcs);
 				Task<object> resultTask = newWaitingTcs.Task;
 
 				// The cancellation registration is disposed once the wait finishes, whatever the
