@@ -186,9 +186,9 @@ namespace Rebex.Utils
 		/// Take data from the current Read position and pass to the delegate.
 		/// Automatically discard the data that were read after the passed call returns.
 		/// </summary>
-		public async void ReadAsync(SegmentReadAsync<T> reader)
+		public async Task ReadAsync(SegmentReadAsync<T> reader)
 		{
-			// The caller cannot await this method. Discard runs only after the reader's task
+			// The caller awaits the returned task. Discard runs only after the reader's task
 			// completes.
 			var seg = GetReadSegment();
 			int bytesRead = await reader(seg);
