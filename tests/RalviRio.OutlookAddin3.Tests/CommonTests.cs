@@ -277,5 +277,11 @@ namespace RalviRio.OutlookAddin3.Tests
 				File.Delete(path);
 			}
 		}
+
+		[Fact]
+		public void ItemInfoFieldsAllHoldsEveryField()
+		{
+			Assert.Equal((Rebex.IO.ItemInfoFields)127, Rebex.IO.ItemInfoFields.All);
+		}
 	}
 }

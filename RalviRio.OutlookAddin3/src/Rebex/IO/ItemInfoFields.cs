@@ -15,6 +15,6 @@ namespace Rebex.IO
     Created = 16, // 0x00000010
     Modified = 32, // 0x00000020
     Accessed = 64, // 0x00000040
-    All = Accessed | Modified | Length | Name | Flags | Type, // 0x0000006F
+    All = Accessed | Modified | Created | Length | Name | Flags | Type, // 0x0000007F
   }
 }
