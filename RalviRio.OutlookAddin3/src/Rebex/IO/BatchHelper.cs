@@ -6,15 +6,16 @@ namespace Rebex.IO
 	internal static class BatchHelper
 	{
 		/// <summary>
-		/// Only None and the hierarchy/directory retrieval steps have traversal states. Any other
+		/// Only the zero step and the hierarchy/directory retrieval steps have traversal states,
+		/// the zero step mapping to the zero state (neither enum names it). Any other
 		/// step throws ArgumentException, and the other mappings below follow the same rule.
 		/// </summary>
 		public static TraversingState ToTraversingState(BatchOperationStep step)
 		{
 			switch (step)
 			{
-				case BatchOperationStep.None:
-					return TraversingState.None;
+				case default(BatchOperationStep):
+					return default(TraversingState);
 				case BatchOperationStep.HierarchyRetrievalStarted:
 					return TraversingState.HierarchyRetrieving;
 				case BatchOperationStep.HierarchyRetrieved:
@@ -35,8 +36,8 @@ namespace Rebex.IO
 		{
 			switch (step)
 			{
-				case BatchOperationStep.None:
-					return DeleteProgressState.None;
+				case default(BatchOperationStep):
+					return default(DeleteProgressState);
 				case BatchOperationStep.FileProcessingStarted:
 					return DeleteProgressState.FileDeleting;
 				case BatchOperationStep.DirectoryProcessingStarted:
@@ -56,8 +57,8 @@ namespace Rebex.IO
 		{
 			switch (step)
 			{
-				case BatchOperationStep.None:
-					return TransferProgressState.None;
+				case default(BatchOperationStep):
+					return default(TransferProgressState);
 				case BatchOperationStep.FileProcessingStarted:
 					return TransferProgressState.FileTransferring;
 				case BatchOperationStep.FileTransferred:
