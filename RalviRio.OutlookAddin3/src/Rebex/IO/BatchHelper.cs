@@ -79,9 +79,9 @@ namespace Rebex.IO
 		/// </summary>
 		public static string FullReplace(string text, string oldValue, string newValue)
 		{
-			// Repeats until a pass leaves the length unchanged. Example: FullReplace("a///b",
+			// Repeats until a pass leaves the text unchanged. Example: FullReplace("a///b",
 			// "//", "/") gives "a//b", then "a/b", then stops.
-			for (var result = text.Replace(oldValue, newValue); result.Length != text.Length; text = result, result = text.Replace(oldValue, newValue))
+			for (var result = text.Replace(oldValue, newValue); result != text; text = result, result = text.Replace(oldValue, newValue))
 			{ }
 			return text;
 		}
