@@ -337,15 +337,14 @@ namespace ObroVik.MSO
 				if (this.DesignMode)
 					return false;
 				// A connected sink can still hold a sheet that was closed or deleted. Reading the
-				// Name and writing the same value back probes that the COM object still answers,
-				// and leaves the name unchanged.
+				// Name probes that the COM object still answers; nothing is written, so a
+				// protected workbook and the user's undo history are left alone.
 				if (xlEvents.IsConnected)
 				{
 					string sName = String.Empty;
 					try
 					{
 						sName = Convert.ToString(xlEvents.WorksheetObj.GetType().InvokeMember("Name", System.Reflection.BindingFlags.GetProperty, null, xlEvents.WorksheetObj, null), System.Globalization.CultureInfo.CurrentUICulture);
-						xlEvents.WorksheetObj.GetType().InvokeMember("Name", System.Reflection.BindingFlags.SetProperty, null, xlEvents.WorksheetObj, new object[] { sName }, System.Globalization.CultureInfo.CurrentUICulture);
 					}
 					catch
 					{
