@@ -142,22 +142,19 @@ namespace ObroVik.MSO
 		[Description("True if the current class instance is connected to the corresponding Word document."), Browsable(false)]
 		public override bool IsConnected
 		{
-			// Every property and method below calls this first. Each access therefore costs two
-			// extra late-bound calls to Word before the real call is made.
+			// Every property and method below calls this first. Each access therefore costs one
+			// extra late-bound call to Word before the real call is made.
 			get
 			{
 				// In the designer no live document exists, so this always reports false there.
 				if (!this.DesignMode)
 					try
 					{
-						// ConsecutiveHyphensLimit serves only as a probe. It is read and then
-						// written back unchanged, so the document is left as it was, and the write
-						// also fails when the document is closed or the wrapper is disconnected.
-						int i = Convert.ToInt32(this.documentObj.GetType().InvokeMember("ConsecutiveHyphensLimit", BindingFlags.GetProperty, null, this.documentObj, null));
-						// The write-back fails as well when Word refuses document changes, for
-						// example on some protected documents. Such a document is then treated as
+						// ConsecutiveHyphensLimit serves only as a probe. It is only read, so a
+						// protected document or one that refuses changes still counts as
+						// connected; the read fails when the document is closed or the wrapper is
 						// disconnected.
-						this.documentObj.GetType().InvokeMember("ConsecutiveHyphensLimit", BindingFlags.SetProperty, null, this.documentObj, new object[] { i });
+						int i = Convert.ToInt32(this.documentObj.GetType().InvokeMember("ConsecutiveHyphensLimit", BindingFlags.GetProperty, null, this.documentObj, null));
 						return true;
 					}
 					catch
