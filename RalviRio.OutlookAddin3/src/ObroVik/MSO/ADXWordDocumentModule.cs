@@ -4550,6 +4550,9 @@ namespace ObroVik.MSO
 					// release it without invalidating the object the caller still holds.
 					IntPtr IUnk = Marshal.GetIUnknownForObject(target);
 					documentObj = Marshal.GetObjectForIUnknown(IUnk);
+					// GetIUnknownForObject added a reference of its own; documentObj holds
+					// its own, so the raw pointer is released at once.
+					Marshal.Release(IUnk);
 					// Runs only after documentObj is set, because it reads InlineShapes from it.
 					// If it throws, ConnectTo returns false but documentObj stays assigned.
 					DoReconnectControls();
