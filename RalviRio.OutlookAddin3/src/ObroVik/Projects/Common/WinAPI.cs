@@ -132,7 +132,7 @@ namespace ObroVik.Projects.Common
         /// <summary>
         /// The RegCreateKeyEx function creates the specified registry key. If the key already exists in the registry, the function opens it.
         /// </summary>
-        /// <param name="hKey">hkey int: A handle to an open registry key or a predefined registry handle 
+        /// <param name="hKey">hkey System.IntPtr: A handle to an open registry key or a predefined registry handle 
         /// (HKEY_USERS, HKEY_CLASSES_ROOT, HKEY_LOCAL_MACHINE, HKEY_CURRENT_USER, HKEY_PERFORMANCE_DATA, 
         /// HKEY_DYN_DATA, HKEY_CURRENT_CONFIG)</param>
         /// <param name="lpSubKey">string: Pointer to a null-terminated string specifying the name of a subkey that this function 
@@ -150,13 +150,13 @@ namespace ObroVik.Projects.Common
         /// <param name="lpSecurityAttributes">System.IntPtr: Pointer to a SECURITY_ATTRIBUTES structure that determines whether 
         /// the returned handle can be inherited by child processes. If lpSecurityAttributes is NULL, 
         /// the handle cannot be inherited.</param>
-        /// <param name="phkResult">int: A pointer to a variable that receives a handle to the opened or created key. 
+        /// <param name="phkResult">System.IntPtr: A pointer to a variable that receives a handle to the opened or created key. 
         /// If the key is not one of the predefined registry keys, call the RegCloseKey function after you have finished using the handle.</param>
         /// <param name="lpdwDisposition">int: A pointer to a variable that receives one of the following disposition values 
         /// (REG_CREATED_NEW_KEY, REG_OPENED_EXISTING_KEY)</param>
         /// <returns>int</returns>
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern int RegCreateKeyEx(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, int Reserved, System.IntPtr lpClass, int dwOptions, int samDesired, System.IntPtr lpSecurityAttributes, ref int phkResult, ref int lpdwDisposition);
+        public static extern int RegCreateKeyEx(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, int Reserved, System.IntPtr lpClass, int dwOptions, int samDesired, System.IntPtr lpSecurityAttributes, ref System.IntPtr phkResult, ref int lpdwDisposition);
         /// <summary>
         /// The RegDeleteKey function deletes a subkey and its values.
         /// </summary>
