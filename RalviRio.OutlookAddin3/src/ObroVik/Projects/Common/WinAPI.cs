@@ -182,7 +182,7 @@ namespace ObroVik.Projects.Common
         /// <summary>
         /// The RegOpenKeyEx function opens the specified registry key.
         /// </summary>
-        /// <param name="hKey">int: Handle to an open key. The key must have been opened with KEY_NOTIFY access. 
+        /// <param name="hKey">System.IntPtr: Handle to an open key. The key must have been opened with KEY_NOTIFY access. 
         /// You can pass one of the predefined keys (HKEY_CLASSES_ROOT, HKEY_CURRENT_CONFIG, HKEY_CURRENT_USER, HKEY_LOCAL_MACHINE, HKEY_USERS)</param>
         /// <param name="lpSubKey">string: Pointer to a null-terminated string containing the name of the subkey with which the event 
         /// is to be associated. This parameter can be NULL.</param>
@@ -190,10 +190,10 @@ namespace ObroVik.Projects.Common
         /// <param name="samDesired">int: Specifies an access mask that describes the desired security access for the key. This 
         /// parameter can be one or more (KEY_ALL_ACCESS, KEY_CREATE_LINK, KEY_CREATE_SUB_KEY, KEY_ENUMERATE_SUB_KEYS, KEY_EXECUTE, KEY_NOTIFY, 
         /// KEY_QUERY_VALUE, KEY_READ, KEY_SET_VALUE, KEY_WOW64_32KEY, KEY_WOW64_64KEY, KEY_WRITE)</param>
-        /// <param name="phkResult">int: The handle of the opened key.</param>
+        /// <param name="phkResult">System.IntPtr: The handle of the opened key.</param>
         /// <returns>int</returns>
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern int RegOpenKeyEx(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, int ulOptions, int samDesired, ref int phkResult);
+        public static extern int RegOpenKeyEx(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, int ulOptions, int samDesired, ref System.IntPtr phkResult);
         /// <summary>
         /// The RegGetValue routine retrieves the type and data for the specified value name associated with an open registry key.
         /// </summary>
