@@ -271,25 +271,25 @@ namespace ObroVik.Projects.Common
         /// prior to system shutdown).Accessing the system registry with RegFlushKey will negatively impact the overall system performance, and should be avoided.
         /// RegFlushKey cannot flush subkeys. It can flush only the key that is specified by the hKey parameter.
         /// </summary>
-        /// <param name="hKey">int: A handle to the key for which the attributes are to be written to the registry.</param>
+        /// <param name="hKey">UIntPtr: A handle to the key for which the attributes are to be written to the registry.</param>
         /// <returns>int: If the function succeeds, the return value is ERROR_SUCCESS. If the function fails, the return value is a system error code. If writing the specified registry key where the write will cause a file system to flush, RegFlushKey returns when the requested flush is complete.</returns>
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode)]
-        public static extern int RegFlushKey(uint hKey);
+        public static extern int RegFlushKey(UIntPtr hKey);
 
         /// <summary>
-        /// This overload takes uint handles and plain LPWStr strings. It does not set SetLastError,
+        /// This overload takes UIntPtr handles and plain LPWStr strings. It does not set SetLastError,
         /// so Marshal.GetLastWin32Error is not reliable after it.
         /// </summary>
         [DllImport("advapi32.dll", CallingConvention=CallingConvention.Winapi, ExactSpelling = false, CharSet = CharSet.Unicode)]
         public static extern int RegCreateKeyEx(
-        uint hKey,
+        UIntPtr hKey,
         [MarshalAs(UnmanagedType.LPWStr)] string lpSubKey,
         uint reserved,
         [MarshalAs(UnmanagedType.LPWStr)] string lpClass,
         uint dwOptions,
         uint samDesired,
         IntPtr lpSecurityAttributes,
-        ref uint phkResult,
+        ref UIntPtr phkResult,
         ref uint lpdwDisposition);
         #endregion
 
