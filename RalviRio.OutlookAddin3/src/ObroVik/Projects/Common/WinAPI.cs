@@ -48,31 +48,31 @@ namespace ObroVik.Projects.Common
         /// <summary>
         /// The RegCreateKey function creates the specified registry key.
         /// </summary>
-        /// <param name="hKey">hKey int: A handle to an open registry key or a predefined registry handle 
+        /// <param name="hKey">hKey System.IntPtr: A handle to an open registry key or a predefined registry handle 
         /// (HKEY_USERS, HKEY_CLASSES_ROOT, HKEY_LOCAL_MACHINE, HKEY_CURRENT_USER, HKEY_PERFORMANCE_DATA, 
         /// HKEY_DYN_DATA, HKEY_CURRENT_CONFIG)</param>
         /// <param name="lpSubKey">string: Pointer to the subkey name of a key that this function opens or creates. 
         /// This key must be a subkey of the key identified by the hKey parameter. If this parameter is a pointer 
         /// to an empty string, the function returns the same handle as that passed in the hKey parameter.</param>
-        /// <param name="phkResult">int: A pointer to a variable that receives the handle of the opened or created key. 
+        /// <param name="phkResult">System.IntPtr: A pointer to a variable that receives the handle of the opened or created key. 
         /// If the key is not one of the predefined registry keys, call the RegCloseKey function after you have finished using the handle.</param>
         /// <returns>int</returns>
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern int RegCreateKey(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, ref int phkResult);
+        public static extern int RegCreateKey(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, ref System.IntPtr phkResult);
         /// <summary>
         /// The RegOpenKey function opens the specified registry key. Note that key names are not case sensitive.
         /// </summary>
-        /// <param name="hKey">hKey int: handle to a currently open key or one of the following predefined reserved handle values: 
+        /// <param name="hKey">hKey System.IntPtr: handle to a currently open key or one of the following predefined reserved handle values: 
         /// (HKEY_USERS, HKEY_CLASSES_ROOT, HKEY_LOCAL_MACHINE, HKEY_CURRENT_USER, HKEY_PERFORMANCE_DATA, 
         /// HKEY_DYN_DATA, HKEY_CURRENT_CONFIG)</param>
         /// <param name="lpSubKey">string: Pointer to the subkey name of a key that this function opens or creates.
         /// This key must be a subkey of the key identified by the hKey parameter. If this parameter is a pointer
         /// to an empty string, the function returns the same handle as that passed in the hKey parameter.</param>
-        /// <param name="phkResult">int: A pointer to a variable that receives the handle of the opened key. 
+        /// <param name="phkResult">System.IntPtr: A pointer to a variable that receives the handle of the opened key. 
         /// If the key is not one of the predefined registry keys, call the RegCloseKey function after you have finished using the handle.</param>
         /// <returns>int</returns>
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern int RegOpenKey(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, ref int phkResult);
+        public static extern int RegOpenKey(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, ref System.IntPtr phkResult);
         /// <summary>
         /// The RegQueryValueEx function retrieves the type and data for the specified value name associated with an open registry key.
         /// </summary>
