@@ -11,8 +11,8 @@ namespace ObroVik.Projects.Common
     #endregion
 
     /// <summary>
-    /// Native declarations from advapi32 and kernel32. Registry handles are passed as int, so each
-    /// call returns a status code and does not throw on failure.
+    /// Native declarations from advapi32 and kernel32. Registry handles are passed as IntPtr (UIntPtr
+    /// in the uint overload), and each call returns a status code and does not throw on failure.
     /// </summary>
     internal class WinAPI
     {
@@ -41,10 +41,10 @@ namespace ObroVik.Projects.Common
         /// <summary>
         /// The RegCloseKey function releases a handle to the specified registry key.
         /// </summary>
-        /// <param name="hKey">hKey int: A handle to the key to be closed. Cannot be a predfined registry handle.</param>
+        /// <param name="hKey">hKey System.IntPtr: A handle to the key to be closed. Cannot be a predfined registry handle.</param>
         /// <returns>int</returns>
         [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
-        public static extern int RegCloseKey(int hKey);
+        public static extern int RegCloseKey(System.IntPtr hKey);
         /// <summary>
         /// The RegCreateKey function creates the specified registry key.
         /// </summary>
@@ -76,7 +76,7 @@ namespace ObroVik.Projects.Common
         /// <summary>
         /// The RegQueryValueEx function retrieves the type and data for the specified value name associated with an open registry key.
         /// </summary>
-        /// <param name="hKey">int: A handle to an open registry key. The key must have been opened with the KEY_QUERY_VALUE access right.</param>
+        /// <param name="hKey">System.IntPtr: A handle to an open registry key. The key must have been opened with the KEY_QUERY_VALUE access right.</param>
         /// <param name="lpValueName">string: Pointer to a null-terminated string containing the name of the value to query. 
         /// This string must have been created as a Unicode string using the RegSetValueEx function; otherwise, it might not be found. 
         /// If lpValueName is NULL or an empty string pointer, the function returns the default value for the key if one is set; 
@@ -87,11 +87,11 @@ namespace ObroVik.Projects.Common
         /// <param name="lpcbData">int</param>
         /// <returns>int</returns>
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern int RegQueryValueEx(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName, int lpReserved, ref int lpType, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpData, ref int lpcbData);
+        public static extern int RegQueryValueEx(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName, int lpReserved, ref int lpType, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpData, ref int lpcbData);
         /// <summary>
         /// The RegQueryValueEx function retrieves the type and data for the specified value name associated with an open registry key.
         /// </summary>
-        /// <param name="hKey">int: A handle to an open registry key. The key must have been opened with the KEY_QUERY_VALUE access right.</param>
+        /// <param name="hKey">System.IntPtr: A handle to an open registry key. The key must have been opened with the KEY_QUERY_VALUE access right.</param>
         /// <param name="lpValueName">string: Pointer to a null-terminated string containing the name of the value to query. 
         /// This string must have been created as a Unicode string using the RegSetValueEx function; otherwise, it might not be found. 
         /// If lpValueName is NULL or an empty string pointer, the function returns the default value for the key if one is set; 
@@ -102,11 +102,11 @@ namespace ObroVik.Projects.Common
         /// <param name="lpcbData">int</param>
         /// <returns>int</returns>
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern int RegQueryValueEx(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName, int lpReserved, ref int lpType, System.IntPtr lpData, ref int lpcbData);
+        public static extern int RegQueryValueEx(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName, int lpReserved, ref int lpType, System.IntPtr lpData, ref int lpcbData);
         /// <summary>
         /// The RegSetValueEx function sets the data and type of a specified value under a registry key.
         /// </summary>
-        /// <param name="hKey">hKey int: A handle to a key. The key must have been opened with KEY_SET_VALUE access. </param>
+        /// <param name="hKey">hKey System.IntPtr: A handle to a key. The key must have been opened with KEY_SET_VALUE access. </param>
         /// <param name="lpValueName">string: Pointer to a null-terminated string containing the name of the value to set. 
         /// If a value with this name is not already present in the key, the function adds it to the key.</param>
         /// <param name="Reserved">int: This parameter is reserved and must be zero.</param>
@@ -115,11 +115,11 @@ namespace ObroVik.Projects.Common
         /// <param name="cbData">int: Size of the information pointed to by the lpData parameter, in bytes.</param>
         /// <returns>int</returns>
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern int RegSetValueEx(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName, int Reserved, int dwType, System.IntPtr lpData, int cbData);
+        public static extern int RegSetValueEx(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName, int Reserved, int dwType, System.IntPtr lpData, int cbData);
         /// <summary>
         /// The RegSetValueEx function sets the data and type of a specified value under a registry key.
         /// </summary>
-        /// <param name="hKey">hKey int: A handle to a key. The key must have been opened with KEY_SET_VALUE access. </param>
+        /// <param name="hKey">hKey System.IntPtr: A handle to a key. The key must have been opened with KEY_SET_VALUE access. </param>
         /// <param name="lpValueName">string: Pointer to a null-terminated string containing the name of the value to set. 
         /// If a value with this name is not already present in the key, the function adds it to the key.</param>
         /// <param name="Reserved">int: This parameter is reserved and must be zero.</param>
@@ -128,7 +128,7 @@ namespace ObroVik.Projects.Common
         /// <param name="cbData">int: Size of the information pointed to by the lpData parameter, in bytes.</param>
         /// <returns>int</returns>
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern int RegSetValueEx(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName, int Reserved, int dwType, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpData, int cbData);
+        public static extern int RegSetValueEx(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName, int Reserved, int dwType, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpData, int cbData);
         /// <summary>
         /// The RegCreateKeyEx function creates the specified registry key. If the key already exists in the registry, the function opens it.
         /// </summary>
@@ -165,11 +165,11 @@ namespace ObroVik.Projects.Common
         /// This subkey must not have subkeys. This parameter cannot be NULL.</param>
         /// <returns>LONG Return value</returns>
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern int RegDeleteKey(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey);
+        public static extern int RegDeleteKey(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey);
         /// <summary>
         /// The RegDeleteKeyEx function deletes a subkey and its values from the specified platform-specific view of the registry.
         /// </summary>
-        /// <param name="hKey">int: A handle to an open registry key. The key must have been opened with the KEY_WRITE access right.</param>
+        /// <param name="hKey">System.IntPtr: A handle to an open registry key. The key must have been opened with the KEY_WRITE access right.</param>
         /// <param name="lpSubKey">string: Pointer to a null-terminated string specifying the name of the subkey to delete. 
         /// This subkey must not have subkeys. This parameter cannot be NULL.</param>
         /// <param name="samDesired">int: Specifies an access mask that describes the desired security access for the key.
@@ -178,7 +178,7 @@ namespace ObroVik.Projects.Common
         /// <param name="Reserved">int: This parameter is reserved and must be zero.</param>
         /// <returns>LONG Return Value</returns>
         [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
-        public static extern int RegDeleteKeyEx(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, int samDesired, int Reserved);
+        public static extern int RegDeleteKeyEx(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, int samDesired, int Reserved);
         /// <summary>
         /// The RegOpenKeyEx function opens the specified registry key.
         /// </summary>
@@ -235,35 +235,35 @@ namespace ObroVik.Projects.Common
         /// If the data has the REG_SZ, REG_MULTI_SZ or REG_EXPAND_SZ type, this size includes any terminating null character or characters unless the data was stored without them.</param>
         /// <returns>LSTATUS Return Value</returns>
         [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
-        public static extern int RegGetValue(int hkey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValue, int dwFlags, ref int pdwType, System.IntPtr pvData, ref int pcbData);
+        public static extern int RegGetValue(System.IntPtr hkey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValue, int dwFlags, ref int pdwType, System.IntPtr pvData, ref int pcbData);
         /// <summary>
         /// The RegDeleteValue function removes a named value from the specified registry key.
         /// </summary>
-        /// <param name="hKey">int: A handle to an open registry key. The key must have been opened with the KEY_SET_VALUE access right.</param>
+        /// <param name="hKey">System.IntPtr: A handle to an open registry key. The key must have been opened with the KEY_SET_VALUE access right.</param>
         /// <param name="lpValueName">string: Pointer to a null-terminated string that names the value to remove. 
         /// If this parameter is NULL or an empty string, the value set by the RegSetValue function is removed.</param>
         /// <returns>The RegDeleteValue function returns ERROR_SUCCESS (zero) if successful, or an error code otherwise.</returns>
         [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
-        public static extern int RegDeleteValue(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName);
+        public static extern int RegDeleteValue(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName);
         /// <summary>
         /// Writes the name of the subkey at dwIndex into the lpName buffer. lpcName gives the
         /// buffer size in characters and receives the name length. The caller allocates and frees
         /// the buffer.
         /// </summary>
         [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
-        public static extern int RegEnumKeyEx(int hKey, int dwIndex, System.IntPtr lpName, ref int lpcName, System.IntPtr lpReserved, System.IntPtr lpClass, System.IntPtr lpcClass, ref System.Runtime.InteropServices.ComTypes.FILETIME lpftLastWriteTime);
+        public static extern int RegEnumKeyEx(System.IntPtr hKey, int dwIndex, System.IntPtr lpName, ref int lpcName, System.IntPtr lpReserved, System.IntPtr lpClass, System.IntPtr lpcClass, ref System.Runtime.InteropServices.ComTypes.FILETIME lpftLastWriteTime);
         /// <summary>
         /// Only the counts and maximum lengths passed by ref are filled. Each IntPtr argument given
         /// as IntPtr.Zero asks for nothing.
         /// </summary>
         [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
-        public static extern int RegQueryInfoKey(int hKey, System.IntPtr lpClass, System.IntPtr lpcClass, System.IntPtr lpReserved, ref int lpcSubKeys, ref int lpcMaxSubKeyLen, System.IntPtr lpcMaxClassLen, ref int lpcValues, ref int lpcMaxValueNameLen, ref int lpcMaxValueLen, System.IntPtr lpcbSecurityDescriptor, System.IntPtr lpftLastWriteTime);
+        public static extern int RegQueryInfoKey(System.IntPtr hKey, System.IntPtr lpClass, System.IntPtr lpcClass, System.IntPtr lpReserved, ref int lpcSubKeys, ref int lpcMaxSubKeyLen, System.IntPtr lpcMaxClassLen, ref int lpcValues, ref int lpcMaxValueNameLen, ref int lpcMaxValueLen, System.IntPtr lpcbSecurityDescriptor, System.IntPtr lpftLastWriteTime);
         /// <summary>
         /// Enumerates the value at dwIndex. With IntPtr.Zero for the type and data, only the name
         /// is fetched.
         /// </summary>
         [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
-        public static extern int RegEnumValue(int hKey, int dwIndex, System.IntPtr lpValueName, ref int lpcValueName, System.IntPtr lpReserved, System.IntPtr lpType, System.IntPtr lpData, System.IntPtr lpcbData);
+        public static extern int RegEnumValue(System.IntPtr hKey, int dwIndex, System.IntPtr lpValueName, ref int lpcValueName, System.IntPtr lpReserved, System.IntPtr lpType, System.IntPtr lpData, System.IntPtr lpcbData);
         /// <summary>
         /// The RegFlushKey function writes all the attributes of the specified open registry key into the registry. This function should only be used when 
         /// an application must be certain that any recent changes to the registry are written to disk. Don't call this function unless you must guarantee 
