@@ -11,8 +11,8 @@ namespace ObroVik.Projects.Common
     #endregion
 
     /// <summary>
-    /// Native declarations from advapi32 and kernel32. Registry handles are passed as int, so each
-    /// call returns a status code and does not throw on failure.
+    /// Native declarations from advapi32 and kernel32. Registry handles are passed as IntPtr (UIntPtr
+    /// in the uint overload), and each call returns a status code and does not throw on failure.
     /// </summary>
     internal class WinAPI
     {
@@ -41,42 +41,42 @@ namespace ObroVik.Projects.Common
         /// <summary>
         /// The RegCloseKey function releases a handle to the specified registry key.
         /// </summary>
-        /// <param name="hKey">hKey int: A handle to the key to be closed. Cannot be a predfined registry handle.</param>
+        /// <param name="hKey">hKey System.IntPtr: A handle to the key to be closed. Cannot be a predfined registry handle.</param>
         /// <returns>int</returns>
         [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
-        public static extern int RegCloseKey(int hKey);
+        public static extern int RegCloseKey(System.IntPtr hKey);
         /// <summary>
         /// The RegCreateKey function creates the specified registry key.
         /// </summary>
-        /// <param name="hKey">hKey int: A handle to an open registry key or a predefined registry handle 
+        /// <param name="hKey">hKey System.IntPtr: A handle to an open registry key or a predefined registry handle 
         /// (HKEY_USERS, HKEY_CLASSES_ROOT, HKEY_LOCAL_MACHINE, HKEY_CURRENT_USER, HKEY_PERFORMANCE_DATA, 
         /// HKEY_DYN_DATA, HKEY_CURRENT_CONFIG)</param>
         /// <param name="lpSubKey">string: Pointer to the subkey name of a key that this function opens or creates. 
         /// This key must be a subkey of the key identified by the hKey parameter. If this parameter is a pointer 
         /// to an empty string, the function returns the same handle as that passed in the hKey parameter.</param>
-        /// <param name="phkResult">int: A pointer to a variable that receives the handle of the opened or created key. 
+        /// <param name="phkResult">System.IntPtr: A pointer to a variable that receives the handle of the opened or created key. 
         /// If the key is not one of the predefined registry keys, call the RegCloseKey function after you have finished using the handle.</param>
         /// <returns>int</returns>
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern int RegCreateKey(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, ref int phkResult);
+        public static extern int RegCreateKey(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, ref System.IntPtr phkResult);
         /// <summary>
         /// The RegOpenKey function opens the specified registry key. Note that key names are not case sensitive.
         /// </summary>
-        /// <param name="hKey">hKey int: handle to a currently open key or one of the following predefined reserved handle values: 
+        /// <param name="hKey">hKey System.IntPtr: handle to a currently open key or one of the following predefined reserved handle values: 
         /// (HKEY_USERS, HKEY_CLASSES_ROOT, HKEY_LOCAL_MACHINE, HKEY_CURRENT_USER, HKEY_PERFORMANCE_DATA, 
         /// HKEY_DYN_DATA, HKEY_CURRENT_CONFIG)</param>
         /// <param name="lpSubKey">string: Pointer to the subkey name of a key that this function opens or creates.
         /// This key must be a subkey of the key identified by the hKey parameter. If this parameter is a pointer
         /// to an empty string, the function returns the same handle as that passed in the hKey parameter.</param>
-        /// <param name="phkResult">int: A pointer to a variable that receives the handle of the opened key. 
+        /// <param name="phkResult">System.IntPtr: A pointer to a variable that receives the handle of the opened key. 
         /// If the key is not one of the predefined registry keys, call the RegCloseKey function after you have finished using the handle.</param>
         /// <returns>int</returns>
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern int RegOpenKey(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, ref int phkResult);
+        public static extern int RegOpenKey(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, ref System.IntPtr phkResult);
         /// <summary>
         /// The RegQueryValueEx function retrieves the type and data for the specified value name associated with an open registry key.
         /// </summary>
-        /// <param name="hKey">int: A handle to an open registry key. The key must have been opened with the KEY_QUERY_VALUE access right.</param>
+        /// <param name="hKey">System.IntPtr: A handle to an open registry key. The key must have been opened with the KEY_QUERY_VALUE access right.</param>
         /// <param name="lpValueName">string: Pointer to a null-terminated string containing the name of the value to query. 
         /// This string must have been created as a Unicode string using the RegSetValueEx function; otherwise, it might not be found. 
         /// If lpValueName is NULL or an empty string pointer, the function returns the default value for the key if one is set; 
@@ -87,11 +87,11 @@ namespace ObroVik.Projects.Common
         /// <param name="lpcbData">int</param>
         /// <returns>int</returns>
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern int RegQueryValueEx(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName, int lpReserved, ref int lpType, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpData, ref int lpcbData);
+        public static extern int RegQueryValueEx(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName, int lpReserved, ref int lpType, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpData, ref int lpcbData);
         /// <summary>
         /// The RegQueryValueEx function retrieves the type and data for the specified value name associated with an open registry key.
         /// </summary>
-        /// <param name="hKey">int: A handle to an open registry key. The key must have been opened with the KEY_QUERY_VALUE access right.</param>
+        /// <param name="hKey">System.IntPtr: A handle to an open registry key. The key must have been opened with the KEY_QUERY_VALUE access right.</param>
         /// <param name="lpValueName">string: Pointer to a null-terminated string containing the name of the value to query. 
         /// This string must have been created as a Unicode string using the RegSetValueEx function; otherwise, it might not be found. 
         /// If lpValueName is NULL or an empty string pointer, the function returns the default value for the key if one is set; 
@@ -102,11 +102,11 @@ namespace ObroVik.Projects.Common
         /// <param name="lpcbData">int</param>
         /// <returns>int</returns>
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern int RegQueryValueEx(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName, int lpReserved, ref int lpType, System.IntPtr lpData, ref int lpcbData);
+        public static extern int RegQueryValueEx(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName, int lpReserved, ref int lpType, System.IntPtr lpData, ref int lpcbData);
         /// <summary>
         /// The RegSetValueEx function sets the data and type of a specified value under a registry key.
         /// </summary>
-        /// <param name="hKey">hKey int: A handle to a key. The key must have been opened with KEY_SET_VALUE access. </param>
+        /// <param name="hKey">hKey System.IntPtr: A handle to a key. The key must have been opened with KEY_SET_VALUE access. </param>
         /// <param name="lpValueName">string: Pointer to a null-terminated string containing the name of the value to set. 
         /// If a value with this name is not already present in the key, the function adds it to the key.</param>
         /// <param name="Reserved">int: This parameter is reserved and must be zero.</param>
@@ -115,11 +115,11 @@ namespace ObroVik.Projects.Common
         /// <param name="cbData">int: Size of the information pointed to by the lpData parameter, in bytes.</param>
         /// <returns>int</returns>
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern int RegSetValueEx(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName, int Reserved, int dwType, System.IntPtr lpData, int cbData);
+        public static extern int RegSetValueEx(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName, int Reserved, int dwType, System.IntPtr lpData, int cbData);
         /// <summary>
         /// The RegSetValueEx function sets the data and type of a specified value under a registry key.
         /// </summary>
-        /// <param name="hKey">hKey int: A handle to a key. The key must have been opened with KEY_SET_VALUE access. </param>
+        /// <param name="hKey">hKey System.IntPtr: A handle to a key. The key must have been opened with KEY_SET_VALUE access. </param>
         /// <param name="lpValueName">string: Pointer to a null-terminated string containing the name of the value to set. 
         /// If a value with this name is not already present in the key, the function adds it to the key.</param>
         /// <param name="Reserved">int: This parameter is reserved and must be zero.</param>
@@ -128,11 +128,11 @@ namespace ObroVik.Projects.Common
         /// <param name="cbData">int: Size of the information pointed to by the lpData parameter, in bytes.</param>
         /// <returns>int</returns>
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern int RegSetValueEx(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName, int Reserved, int dwType, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpData, int cbData);
+        public static extern int RegSetValueEx(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName, int Reserved, int dwType, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpData, int cbData);
         /// <summary>
         /// The RegCreateKeyEx function creates the specified registry key. If the key already exists in the registry, the function opens it.
         /// </summary>
-        /// <param name="hKey">hkey int: A handle to an open registry key or a predefined registry handle 
+        /// <param name="hKey">hkey System.IntPtr: A handle to an open registry key or a predefined registry handle 
         /// (HKEY_USERS, HKEY_CLASSES_ROOT, HKEY_LOCAL_MACHINE, HKEY_CURRENT_USER, HKEY_PERFORMANCE_DATA, 
         /// HKEY_DYN_DATA, HKEY_CURRENT_CONFIG)</param>
         /// <param name="lpSubKey">string: Pointer to a null-terminated string specifying the name of a subkey that this function 
@@ -150,13 +150,13 @@ namespace ObroVik.Projects.Common
         /// <param name="lpSecurityAttributes">System.IntPtr: Pointer to a SECURITY_ATTRIBUTES structure that determines whether 
         /// the returned handle can be inherited by child processes. If lpSecurityAttributes is NULL, 
         /// the handle cannot be inherited.</param>
-        /// <param name="phkResult">int: A pointer to a variable that receives a handle to the opened or created key. 
+        /// <param name="phkResult">System.IntPtr: A pointer to a variable that receives a handle to the opened or created key. 
         /// If the key is not one of the predefined registry keys, call the RegCloseKey function after you have finished using the handle.</param>
         /// <param name="lpdwDisposition">int: A pointer to a variable that receives one of the following disposition values 
         /// (REG_CREATED_NEW_KEY, REG_OPENED_EXISTING_KEY)</param>
         /// <returns>int</returns>
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern int RegCreateKeyEx(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, int Reserved, System.IntPtr lpClass, int dwOptions, int samDesired, System.IntPtr lpSecurityAttributes, ref int phkResult, ref int lpdwDisposition);
+        public static extern int RegCreateKeyEx(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, int Reserved, System.IntPtr lpClass, int dwOptions, int samDesired, System.IntPtr lpSecurityAttributes, ref System.IntPtr phkResult, ref int lpdwDisposition);
         /// <summary>
         /// The RegDeleteKey function deletes a subkey and its values.
         /// </summary>
@@ -165,11 +165,11 @@ namespace ObroVik.Projects.Common
         /// This subkey must not have subkeys. This parameter cannot be NULL.</param>
         /// <returns>LONG Return value</returns>
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern int RegDeleteKey(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey);
+        public static extern int RegDeleteKey(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey);
         /// <summary>
         /// The RegDeleteKeyEx function deletes a subkey and its values from the specified platform-specific view of the registry.
         /// </summary>
-        /// <param name="hKey">int: A handle to an open registry key. The key must have been opened with the KEY_WRITE access right.</param>
+        /// <param name="hKey">System.IntPtr: A handle to an open registry key. The key must have been opened with the KEY_WRITE access right.</param>
         /// <param name="lpSubKey">string: Pointer to a null-terminated string specifying the name of the subkey to delete. 
         /// This subkey must not have subkeys. This parameter cannot be NULL.</param>
         /// <param name="samDesired">int: Specifies an access mask that describes the desired security access for the key.
@@ -178,11 +178,11 @@ namespace ObroVik.Projects.Common
         /// <param name="Reserved">int: This parameter is reserved and must be zero.</param>
         /// <returns>LONG Return Value</returns>
         [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
-        public static extern int RegDeleteKeyEx(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, int samDesired, int Reserved);
+        public static extern int RegDeleteKeyEx(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, int samDesired, int Reserved);
         /// <summary>
         /// The RegOpenKeyEx function opens the specified registry key.
         /// </summary>
-        /// <param name="hKey">int: Handle to an open key. The key must have been opened with KEY_NOTIFY access. 
+        /// <param name="hKey">System.IntPtr: Handle to an open key. The key must have been opened with KEY_NOTIFY access. 
         /// You can pass one of the predefined keys (HKEY_CLASSES_ROOT, HKEY_CURRENT_CONFIG, HKEY_CURRENT_USER, HKEY_LOCAL_MACHINE, HKEY_USERS)</param>
         /// <param name="lpSubKey">string: Pointer to a null-terminated string containing the name of the subkey with which the event 
         /// is to be associated. This parameter can be NULL.</param>
@@ -190,10 +190,10 @@ namespace ObroVik.Projects.Common
         /// <param name="samDesired">int: Specifies an access mask that describes the desired security access for the key. This 
         /// parameter can be one or more (KEY_ALL_ACCESS, KEY_CREATE_LINK, KEY_CREATE_SUB_KEY, KEY_ENUMERATE_SUB_KEYS, KEY_EXECUTE, KEY_NOTIFY, 
         /// KEY_QUERY_VALUE, KEY_READ, KEY_SET_VALUE, KEY_WOW64_32KEY, KEY_WOW64_64KEY, KEY_WRITE)</param>
-        /// <param name="phkResult">int: The handle of the opened key.</param>
+        /// <param name="phkResult">System.IntPtr: The handle of the opened key.</param>
         /// <returns>int</returns>
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern int RegOpenKeyEx(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, int ulOptions, int samDesired, ref int phkResult);
+        public static extern int RegOpenKeyEx(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, int ulOptions, int samDesired, ref System.IntPtr phkResult);
         /// <summary>
         /// The RegGetValue routine retrieves the type and data for the specified value name associated with an open registry key.
         /// </summary>
@@ -235,35 +235,35 @@ namespace ObroVik.Projects.Common
         /// If the data has the REG_SZ, REG_MULTI_SZ or REG_EXPAND_SZ type, this size includes any terminating null character or characters unless the data was stored without them.</param>
         /// <returns>LSTATUS Return Value</returns>
         [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
-        public static extern int RegGetValue(int hkey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValue, int dwFlags, ref int pdwType, System.IntPtr pvData, ref int pcbData);
+        public static extern int RegGetValue(System.IntPtr hkey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpSubKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValue, int dwFlags, ref int pdwType, System.IntPtr pvData, ref int pcbData);
         /// <summary>
         /// The RegDeleteValue function removes a named value from the specified registry key.
         /// </summary>
-        /// <param name="hKey">int: A handle to an open registry key. The key must have been opened with the KEY_SET_VALUE access right.</param>
+        /// <param name="hKey">System.IntPtr: A handle to an open registry key. The key must have been opened with the KEY_SET_VALUE access right.</param>
         /// <param name="lpValueName">string: Pointer to a null-terminated string that names the value to remove. 
         /// If this parameter is NULL or an empty string, the value set by the RegSetValue function is removed.</param>
         /// <returns>The RegDeleteValue function returns ERROR_SUCCESS (zero) if successful, or an error code otherwise.</returns>
         [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
-        public static extern int RegDeleteValue(int hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName);
+        public static extern int RegDeleteValue(System.IntPtr hKey, [MarshalAs(UnmanagedType.VBByRefStr)] ref string lpValueName);
         /// <summary>
         /// Writes the name of the subkey at dwIndex into the lpName buffer. lpcName gives the
         /// buffer size in characters and receives the name length. The caller allocates and frees
         /// the buffer.
         /// </summary>
         [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
-        public static extern int RegEnumKeyEx(int hKey, int dwIndex, System.IntPtr lpName, ref int lpcName, System.IntPtr lpReserved, System.IntPtr lpClass, System.IntPtr lpcClass, ref System.Runtime.InteropServices.ComTypes.FILETIME lpftLastWriteTime);
+        public static extern int RegEnumKeyEx(System.IntPtr hKey, int dwIndex, System.IntPtr lpName, ref int lpcName, System.IntPtr lpReserved, System.IntPtr lpClass, System.IntPtr lpcClass, ref System.Runtime.InteropServices.ComTypes.FILETIME lpftLastWriteTime);
         /// <summary>
         /// Only the counts and maximum lengths passed by ref are filled. Each IntPtr argument given
         /// as IntPtr.Zero asks for nothing.
         /// </summary>
         [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
-        public static extern int RegQueryInfoKey(int hKey, System.IntPtr lpClass, System.IntPtr lpcClass, System.IntPtr lpReserved, ref int lpcSubKeys, ref int lpcMaxSubKeyLen, System.IntPtr lpcMaxClassLen, ref int lpcValues, ref int lpcMaxValueNameLen, ref int lpcMaxValueLen, System.IntPtr lpcbSecurityDescriptor, System.IntPtr lpftLastWriteTime);
+        public static extern int RegQueryInfoKey(System.IntPtr hKey, System.IntPtr lpClass, System.IntPtr lpcClass, System.IntPtr lpReserved, ref int lpcSubKeys, ref int lpcMaxSubKeyLen, System.IntPtr lpcMaxClassLen, ref int lpcValues, ref int lpcMaxValueNameLen, ref int lpcMaxValueLen, System.IntPtr lpcbSecurityDescriptor, System.IntPtr lpftLastWriteTime);
         /// <summary>
         /// Enumerates the value at dwIndex. With IntPtr.Zero for the type and data, only the name
         /// is fetched.
         /// </summary>
         [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
-        public static extern int RegEnumValue(int hKey, int dwIndex, System.IntPtr lpValueName, ref int lpcValueName, System.IntPtr lpReserved, System.IntPtr lpType, System.IntPtr lpData, System.IntPtr lpcbData);
+        public static extern int RegEnumValue(System.IntPtr hKey, int dwIndex, System.IntPtr lpValueName, ref int lpcValueName, System.IntPtr lpReserved, System.IntPtr lpType, System.IntPtr lpData, System.IntPtr lpcbData);
         /// <summary>
         /// The RegFlushKey function writes all the attributes of the specified open registry key into the registry. This function should only be used when 
         /// an application must be certain that any recent changes to the registry are written to disk. Don't call this function unless you must guarantee 
@@ -271,25 +271,25 @@ namespace ObroVik.Projects.Common
         /// prior to system shutdown).Accessing the system registry with RegFlushKey will negatively impact the overall system performance, and should be avoided.
         /// RegFlushKey cannot flush subkeys. It can flush only the key that is specified by the hKey parameter.
         /// </summary>
-        /// <param name="hKey">int: A handle to the key for which the attributes are to be written to the registry.</param>
+        /// <param name="hKey">UIntPtr: A handle to the key for which the attributes are to be written to the registry.</param>
         /// <returns>int: If the function succeeds, the return value is ERROR_SUCCESS. If the function fails, the return value is a system error code. If writing the specified registry key where the write will cause a file system to flush, RegFlushKey returns when the requested flush is complete.</returns>
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode)]
-        public static extern int RegFlushKey(uint hKey);
+        public static extern int RegFlushKey(UIntPtr hKey);
 
         /// <summary>
-        /// This overload takes uint handles and plain LPWStr strings. It does not set SetLastError,
+        /// This overload takes UIntPtr handles and plain LPWStr strings. It does not set SetLastError,
         /// so Marshal.GetLastWin32Error is not reliable after it.
         /// </summary>
         [DllImport("advapi32.dll", CallingConvention=CallingConvention.Winapi, ExactSpelling = false, CharSet = CharSet.Unicode)]
         public static extern int RegCreateKeyEx(
-        uint hKey,
+        UIntPtr hKey,
         [MarshalAs(UnmanagedType.LPWStr)] string lpSubKey,
         uint reserved,
         [MarshalAs(UnmanagedType.LPWStr)] string lpClass,
         uint dwOptions,
         uint samDesired,
         IntPtr lpSecurityAttributes,
-        ref uint phkResult,
+        ref UIntPtr phkResult,
         ref uint lpdwDisposition);
         #endregion
 
