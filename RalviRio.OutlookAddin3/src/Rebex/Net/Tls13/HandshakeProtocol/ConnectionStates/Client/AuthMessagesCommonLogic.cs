@@ -131,14 +131,6 @@ namespace Rebex.Net.Tls13.HandshakeProtocol.ConnectionStates.Client
             // this message.
             messages.Add(new HandshakeMessageKeyScheduleResultPair(certificateMessage, keyScheduleResult));
 
-            // For a post-handshake request both messages are hashed here, and
-            // ensureMessagesInTranscriptHash hashes them again under the same condition; any
-            // change to transcript handling must account for both calls.
-            if (certificateRequest.IsPostHandshakeMessage())
-            {
-                hashService.HashData(certificateRequest.TranscriptRawData);
-                hashService.HashData(certificateMessage.TranscriptRawData);
-            }
             // The order matters: the Certificate must be in the transcript hash before
             // CertificateVerify signs CurrentHash. A failure at any step stops the chain and skips
             // the later steps.
