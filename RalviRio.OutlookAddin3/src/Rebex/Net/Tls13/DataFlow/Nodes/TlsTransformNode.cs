@@ -238,7 +238,7 @@ namespace Rebex.Net.Tls13.DataFlow.Nodes
             // Only success items run the request checks and the transform.
             Task<TransformFuncResultPair<TState, Tls13Result<TOutput>>> processingFuncTask = item.Input.Match(
                 error => propagateErrorResult(error, lastState),
-                input =>
+                async input =>
                 {
                     // A completed request means an earlier stage already finished or faulted it,
                     // so this item can only be handled partly. The request's own exception is kept
@@ -251,13 +251,13 @@ namespace Rebex.Net.Tls13.DataFlow.Nodes
                     // Cancellation is checked once per item, before the transform starts. It is
                     // not checked again while the transform runs.
                     dataRequest.CancellationToken.ThrowIfCancellationRequested();
-                    return transformItem(item, lastState);
+                    return await transformItem(item, lastState).ConfigureAwait(false);
                 });
             Tls13Error myError = null;
             try
             {
-                // A fault from the awaited transform is handled by the catch blocks below. It
-                // becomes an error item instead of stopping the node.
+                // A fault from the request checks or the awaited transform is handled by the catch
+                // blocks below. It becomes an error item instead of stopping the node.
                 result = await processingFuncTask.ConfigureAwait(false);
             }
             catch (Tls13Exception ex)
