@@ -145,12 +145,13 @@ namespace Rebex.Net.Tls13.Compatibility
         /// <summary>
         /// Environment.TickCount has a resolution of milliseconds, so the elapsed time is converted
         /// to microseconds in a long. For example, 3 ms elapsed gives 3000 µs, which meets a 3000
-        /// µs limit and ends polling. A limit of 0 or less always stops after one pass.
+        /// µs limit and ends polling. A limit of 0 always stops after one pass; a negative limit
+        /// never stops, as with Socket.Poll, which waits without end for a negative timeout.
         /// </summary>
         private static bool canPollAgain(int microSeconds, int operationStart)
         {
             var elapsedUs = (Environment.TickCount - operationStart) * 1000L;
-            if (elapsedUs >= microSeconds)
+            if (microSeconds >= 0 && elapsedUs >= microSeconds)
             {
                 return false;
             }
