@@ -36,6 +36,15 @@ namespace Rebex.Net.Tls13.HandshakeProtocol.Messages
 			get { ThrowIfDisposed(); return _requiredBytesForFullMessage; }
 		}
 
+		public override bool IsPseudoMessage
+		{
+			get
+			{
+				ThrowIfDisposed();
+				return true;
+			}
+		}
+
 		public override string GetMessageName()
 		{
 			ThrowIfDisposed();
