@@ -29,7 +29,7 @@ namespace Rebex.Security.Cryptography.Cng
 		{ }
 
 		public ManagedBCryptAuthenticatedCipherModeInfo(Byte[] nounce)
-			: this(nounce, null, 0)
+			: this(nounce, new Byte[16], 0)
 		{ }
 
 		public ManagedBCryptAuthenticatedCipherModeInfo(Byte[] nounce, Byte[] authTag, Int32 maxAuthTagSize)
@@ -42,8 +42,8 @@ namespace Rebex.Security.Cryptography.Cng
 			// A null nonce is allowed and becomes 12 zero bytes; any other length is rejected.
 			if (nounce != null && nounce.Length != 12) throw new ArgumentException("AesGcmBcryptAlgorithm  - Nonce (IV) should have size 12 bytes.");
 			if (maxAuthTagSize < 0) throw new ArgumentOutOfRangeException("maxAuthTagSize");
-			// authTag is required and non-empty even though the overloads taking no tag pass null,
-			// so those overloads always throw here.
+			// authTag is required and non-empty; the overloads taking no tag pass a 16-byte buffer,
+			// the full AES-GCM tag size.
 			if (authTag == null) throw new ArgumentNullException("authTag");
 			if (authTag.Length == 0) throw new ArgumentException("authTag");
 			_nonce = nounce ?? new Byte[12];
