@@ -351,6 +351,7 @@ namespace Rebex.Security
         {
         }
 
+#if !WINRT
         /// <summary>
         /// Initializes a new instance of the <see cref="XtsStream" /> class using a specified stream.
         /// </summary>
@@ -368,7 +369,6 @@ namespace Rebex.Security
         {
         }
 
-#if !WINRT
         public XtsStream(Stream baseStream, PrivateKeyInfo key, XtsSettings settings)
             : this(baseStream, null, settings, ToAlgorithm(key))
         {
@@ -397,6 +397,7 @@ namespace Rebex.Security
         {
         }
 
+#if !WINRT
         public XtsStream(Stream baseStream, PublicKeyInfo key, int blockSize = 65536)
             : this(baseStream, null, new XtsSettings(blockSize), ToAlgorithm(key))
         {
@@ -406,6 +407,7 @@ namespace Rebex.Security
             : this(baseStream, null, new XtsSettings(blockSize), ToAlgorithm(key))
         {
         }
+#endif
 
         public XtsStream(Stream baseStream, AsymmetricKeyAlgorithm key, int blockSize = 65536)
             : this(baseStream, null, new XtsSettings(blockSize), CheckAlgorithm(key))
