@@ -282,9 +282,9 @@ internal sealed class ResourceLocalizer : Component, IExtenderProvider, ISupport
 
     using (ResXResourceWriter newWriter = new ResXResourceWriter(fileName)) {
       foreach (string key in sortedKeys) {
-        // Every value is cast to string, so a non-string resource kept from the old file throws
-        // here.
-        newWriter.AddResource(key, (string)table[key]);
+        // Values go in as they are, so a non-string resource kept from the old file (an image)
+        // is written back with its type.
+        newWriter.AddResource(key, table[key]);
       }
     }
   }
