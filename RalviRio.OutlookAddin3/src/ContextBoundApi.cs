@@ -744,11 +744,10 @@ internal sealed class ContextBoundApi<TContext> : IAdminApi
     }
 
     /// <summary>
-    /// The setter takes a StorageSettings value, while the getter above returns
-    /// GarbageCollectionSettings. Both types are forwarded exactly as the IServerApi signatures
-    /// declare them.
+    /// The setter takes the GarbageCollectionSettings that the getter above returns. Both are
+    /// forwarded exactly as the IServerApi signatures declare them.
     /// </summary>
-    void IAdminApi.StoreSetAutoCreateConfiguration(StorageSettings config)
+    void IAdminApi.StoreSetAutoCreateConfiguration(GarbageCollectionSettings config)
     {
         _impl.StoreSetAutoCreateConfiguration(_context, config);
     }

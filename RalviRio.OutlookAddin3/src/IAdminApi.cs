@@ -316,7 +316,7 @@ internal interface IAdminApi
 
 	GarbageCollectionSettings StoreGetAutoCreateConfiguration();
 
-	void StoreSetAutoCreateConfiguration(StorageSettings config);
+	void StoreSetAutoCreateConfiguration(GarbageCollectionSettings config);
 
 	void HomeCompact(System.Guid terminalID);
 

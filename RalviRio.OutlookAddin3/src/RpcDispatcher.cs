@@ -4272,11 +4272,11 @@ internal static class RpcDispatcher
 
             case "StoreSetAutoCreateConfiguration":
             {
-                StorageSettings configuration = null;
+                GarbageCollectionSettings configuration = null;
 
                 if (reader.ReadBoolean())
                 {
-                    configuration = StorageSettings.Deserialize(reader);
+                    configuration = GarbageCollectionSettings.Deserialize(reader);
                 }
 
                 try

@@ -2834,7 +2834,7 @@ internal sealed class ServerApiProxy : IAdminApi
 	}
 
 	/// <summary>
-	/// Reads a GarbageCollectionSettings result. The matching setter below sends a StorageSettings.
+	/// Reads a GarbageCollectionSettings result. The matching setter below sends the same record.
 	/// </summary>
 	GarbageCollectionSettings IAdminApi.StoreGetAutoCreateConfiguration()
 	{
@@ -2855,7 +2855,7 @@ internal sealed class ServerApiProxy : IAdminApi
 		}
 	}
 
-	void IAdminApi.StoreSetAutoCreateConfiguration(StorageSettings config)
+	void IAdminApi.StoreSetAutoCreateConfiguration(GarbageCollectionSettings config)
 	{
 		using (RalviRio.Core.MSMemoryStream requestStream = new RalviRio.Core.MSMemoryStream())
 		{

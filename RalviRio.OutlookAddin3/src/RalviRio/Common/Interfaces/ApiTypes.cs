@@ -173,7 +173,7 @@ internal interface IServerApi<TContext>
     void StoreRecoverHome(TContext context, Guid terminalID, byte[] masterKeyPassword);
     void StoreRepairDatabase(TContext context, Guid terminalID, int gid);
     GarbageCollectionSettings StoreGetAutoCreateConfiguration(TContext context);
-    void StoreSetAutoCreateConfiguration(TContext context, StorageSettings config);
+    void StoreSetAutoCreateConfiguration(TContext context, GarbageCollectionSettings config);
     void HomeCompact(TContext context, Guid terminalID);
     void MasterCompact(TContext context, Guid terminalID);
     /// <summary>
