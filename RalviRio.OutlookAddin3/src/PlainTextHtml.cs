@@ -19,6 +19,8 @@ internal static class PlainTextHtml
 
     private static Regex regexReplaceEmail = new Regex(@"\b(?:mailto:)?([A-Z0-9._%+-]+@(?:[A-Z0-9-]+\.)+[A-Z]{2,4})\b", RegexOptions.IgnoreCase | RegexOptions.Compiled);
     private static Regex regexReplaceUrl = new Regex(@"\b(https?|ftp|file)://(?:(?!&(?:lt|gt|quot|#39|nbsp);)[-A-Z0-9+&@#/%?=~_|!:,.;])*(?!&(?:lt|gt|quot|#39|nbsp);)[-A-Z0-9+&@#/%=~_|]", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+    // The same urls, but not inside a tag (an href value) nor in the text of a link.
+    private static Regex regexReplaceUrlInHtml = new Regex(regexReplaceUrl + @"(?![^<]*>)(?!(?:(?!<a\b).)*?</a>)", RegexOptions.IgnoreCase | RegexOptions.Compiled | RegexOptions.Singleline);
 
     /// <summary>
     /// Takes a string containing plain text and converts it to a complete html page, i.e. it wraps html and
@@ -96,8 +98,8 @@ internal static class PlainTextHtml
             : @"<a href=""#"" onclick=""" + openURLJSFunctionName + @"('$0');"">$0</a>";
 
         // Unlike ConvertPlainTextToHtml, this runs on existing HTML, so the input is not encoded
-        // first.
-        return regexReplaceUrl.Replace(input, url);
+        // first, and urls in tags or in links are left as they are.
+        return regexReplaceUrlInHtml.Replace(input, url);
     }
 
     /// <summary>

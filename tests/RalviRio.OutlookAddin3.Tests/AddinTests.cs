@@ -197,6 +197,14 @@ namespace RalviRio.OutlookAddin3.Tests
             Assert.Equal("quick_2D_search$_3F_q_3D_M_25_c3_25_bcller_2B__25_26_2B_Co", EncodeHashParameter(relativeUrl));
         }
 
+        [Fact]
+        public void HtmlLinksStayAsTheyAreAndOnlyBareUrlsBecomeLinks()
+        {
+            const string link = "<a href=\"http://a.example/x\">http://a.example/x</a>";
+            Assert.Equal(link + " and <a href=\"http://b.example/\">http://b.example/</a>",
+                PlainTextHtml.MakeLinksClickable(link + " and http://b.example/", null));
+        }
+
         [Theory]
         [InlineData(401, 2)]
         [InlineData(440, 2)]
