@@ -184,7 +184,7 @@ namespace ObroVik.MSO
 			{
 				try
 				{
-					ParentFolderRequest(this, this.parentFolder);
+					ParentFolderRequest(this, ref this.parentFolder);
 				}
 				catch (System.Exception exc)
 				{

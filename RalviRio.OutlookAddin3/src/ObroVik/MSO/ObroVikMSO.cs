@@ -536,7 +536,7 @@ namespace ObroVik.MSO {
 	/// This delegate is the only one here without ComVisible(false). It therefore takes the
 	/// assembly's default COM visibility.
 	/// </summary>
-	public delegate void ADXOLSolutionModuleParentFolderRequest(object sender, object parentFolder);
+	public delegate void ADXOLSolutionModuleParentFolderRequest(object sender, ref object parentFolder);
 
 	/// <summary>
 	/// This is the only enum here visible to COM. Each host is one bit, so a set of hosts is their
