@@ -193,12 +193,12 @@ namespace ObroVik.MSO
 			}
 			try
 			{
+				this.AddinModule = ObroVik.MSO.ADXAddinModule.CurrentInstance;
+				@interface = this.AddinModule.HostApplication;
 				// When no parent folder has been supplied, the mailbox root is used. It is reached
 				// as the Parent of a default folder taken from the MAPI namespace.
 				if (this.ParentFolder == null)
 				{
-					this.AddinModule = ObroVik.MSO.ADXAddinModule.CurrentInstance;
-					@interface = this.AddinModule.HostApplication;
 					myNS = AddinModule.HostApplication.GetType().InvokeMember("GetNamespace", System.Reflection.BindingFlags.InvokeMethod|System.Reflection.BindingFlags.Public|System.Reflection.BindingFlags.Instance, null, AddinModule.HostApplication, new object[] { "MAPI" });	
 					if (myNS != null) 
 					{
