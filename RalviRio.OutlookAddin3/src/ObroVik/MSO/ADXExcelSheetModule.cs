@@ -341,10 +341,9 @@ namespace ObroVik.MSO
 				// protected workbook and the user's undo history are left alone.
 				if (xlEvents.IsConnected)
 				{
-					string sName = String.Empty;
 					try
 					{
-						sName = Convert.ToString(xlEvents.WorksheetObj.GetType().InvokeMember("Name", System.Reflection.BindingFlags.GetProperty, null, xlEvents.WorksheetObj, null), System.Globalization.CultureInfo.CurrentUICulture);
+						xlEvents.WorksheetObj.GetType().InvokeMember("Name", System.Reflection.BindingFlags.GetProperty, null, xlEvents.WorksheetObj, null);
 					}
 					catch
 					{

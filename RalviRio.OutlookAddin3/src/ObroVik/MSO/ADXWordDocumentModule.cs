@@ -154,7 +154,7 @@ namespace ObroVik.MSO
 						// protected document or one that refuses changes still counts as
 						// connected; the read fails when the document is closed or the wrapper is
 						// disconnected.
-						int i = Convert.ToInt32(this.documentObj.GetType().InvokeMember("ConsecutiveHyphensLimit", BindingFlags.GetProperty, null, this.documentObj, null));
+						this.documentObj.GetType().InvokeMember("ConsecutiveHyphensLimit", BindingFlags.GetProperty, null, this.documentObj, null);
 						return true;
 					}
 					catch
